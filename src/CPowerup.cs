@@ -11,7 +11,7 @@ public class CPowerup : CObject
 	void OnTriggerEnter(Collider inObj)
 	{
 		// A car that already holds a weapon passes through without taking it.
-		if(m_state == PickupState.state_ready && CarFromCollider(inObj) && _lastCar.currentWeapon == Motorcycle_Controller.WeaponType.type_weapon_none)
+		if(m_state == PickupState.state_ready && CarFromCollider(inObj) && _lastCar.currentWeapon == Motorcycle_Controller.WeaponType.weapon_none)
 		{			
 			_lastCar.setWeapon(m_weaponType, false);
 			

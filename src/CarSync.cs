@@ -322,7 +322,7 @@ public class CarSync : NetplaySync
 					}
 				}
 				
-				if(moto.currentWeapon != Motorcycle_Controller.WeaponType.weapon_null)
+				if(moto.currentWeapon != Motorcycle_Controller.WeaponType.weapon_none)
 				{
 					PhotonView ownerView = PhotonView.Find(weaponsOwnerID);
 					Motorcycle_Controller ownerMoto = null;

@@ -1,0 +1,213 @@
+// The typed commands of the start: what a player's finger, keyboard and tilt would do, fed to the game
+// through the engine stand-in, and what the screen would show, printed.
+using System;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static class Commands
+{
+	public const string Usage = "commands: tap STRING [FRAMES] | key KEYCODE [FRAMES] | axis NAME VALUE [FRAMES] | tilt X Y | frames N | touch NAME | show [NAME] | quit";
+
+	/// <summary>
+	/// Runs one command line; returns what the player prints after it (null for a blank or comment line).
+	/// </summary>
+	public static string Run(string line)
+	{
+		string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#"))
+			return null;
+		string shown = null;
+		try
+		{
+			switch (w[0])
+			{
+				case "tap":
+					Tap(w[1], Count(w, 2));
+					break;
+				case "key":
+					KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);
+					EngineHost.SetKey(key, true);
+					Frames(Count(w, 2));
+					EngineHost.SetKey(key, false);
+					Frames(1);
+					break;
+				case "axis":
+					EngineHost.SetAxis(w[1], float.Parse(w[2]));
+					Frames(Count(w, 3));
+					EngineHost.SetAxis(w[1], 0f);
+					Frames(1);
+					break;
+				case "tilt":
+					EngineHost.SetAcceleration(new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0f));
+					Frames(1);
+					break;
+				case "frames":
+					Frames(Count(w, 1));
+					break;
+				case "touch":
+					Touch(w[1]);
+					Frames(1);
+					break;
+				case "show":
+					shown = w.Length > 1 ? ShowObject(w[1]) : ShowMenu();
+					break;
+				default:
+					return Usage;
+			}
+		}
+		catch (Exception e)
+		{
+			return "command failed: " + e.Message + "\n" + Describe();
+		}
+		if (EngineHost.quitRequested)
+			return shown;
+		return shown == null ? Describe() : shown + "\n" + Describe();
+	}
+
+	static int Count(string[] w, int index)
+	{
+		return w.Length > index ? int.Parse(w[index]) : 1;
+	}
+
+	public static void Frames(int n)
+	{
+		for (int i = 0; i < n && !EngineHost.quitRequested; i++)
+			EngineHost.RunFrame();
+	}
+
+	/// <summary>
+	/// The menu that is up: the back screen over everything, else MooManager's current menu.
+	/// </summary>
+	public static MooMenu ShownMenu()
+	{
+		if (Persistent.inBackScreen && Persistent.self != null)
+			return Persistent.self.backScreen;
+		return MooManager.self != null ? MooManager.self.currentMenu : null;
+	}
+
+	/// <summary>
+	/// The line printed after each command: the menu that is up, the level being played, the toast.
+	/// </summary>
+	public static string Describe()
+	{
+		MooMenu menu = ShownMenu();
+		string s = "[menu: " + (menu != null ? menu.name : "none") + "]";
+		if (LevelManager.playing)
+			s += " [playing lev_" + LevelManager.currentLevelID + "]";
+		if (Persistent.isToastShowing && Persistent.lastToastText != string.Empty)
+			s += " [toast: " + Persistent.lastToastText + "]";
+		return s;
+	}
+
+	/// <summary>
+	/// A finger on a button. A MooButton with that string on the shown menu (or anywhere, for a global_
+	/// string) is clicked through its own code; without one, a button with that string is clicked
+	/// there as the menu's. An on-screen control (a MooClick) of that name is clicked, or held for
+	/// FRAMES frames.
+	/// </summary>
+	public static void Tap(string what, int frames)
+	{
+		MooClick click = Find<MooClick>(what);
+		if (click != null)
+		{
+			click.click();
+			click.hold = true;
+			Frames(frames);
+			click.hold = false;
+			Frames(1);
+			return;
+		}
+		MooMenu menu = ShownMenu();
+		MooButton button = null;
+		foreach (MooButton b in UnityEngine.Object.FindObjectsOfType<MooButton>())
+			if (b.myString == what && (menu == null || b.transform.IsChildOf(menu.transform)))
+				button = b;
+		if (button == null)
+		{
+			GameObject holder = new GameObject(what);
+			holder.transform.parent = menu != null ? menu.transform : MooManager.self.transform;
+			button = holder.AddComponent<MooButton>();
+			button.myString = what;
+			button.performClick();
+			UnityEngine.Object.Destroy(holder);
+		}
+		else
+			button.performClick();
+		Frames(frames);
+	}
+
+	/// <summary>
+	/// The player's vehicle meets the named object: each is told of the other's collider, as the engine
+	/// reports a trigger, and as a collision where the object is solid.
+	/// </summary>
+	public static void Touch(string name)
+	{
+		GameObject target = GameObject.Find(name);
+		Motorcycle_Controller car = Motorcycle_Controller.playerCar;
+		if (target == null || car == null)
+			throw new ArgumentException(target == null ? "no object named " + name : "no vehicle");
+		Collider carCollider = null;
+		foreach (Collider c in car.GetComponentsInChildren<Collider>())
+			if (c.tag == "collider_InterCar")
+				carCollider = c;
+		Collider targetCollider = target.GetComponent<Collider>();
+		if (targetCollider == null || targetCollider.isTrigger)
+		{
+			EngineHost.Trigger(target, carCollider, "Enter");
+			if (targetCollider != null)
+				EngineHost.Trigger(car.gameObject, targetCollider, "Enter");
+		}
+		else
+		{
+			Collision hit = new Collision();
+			hit.gameObject = car.gameObject;
+			hit.relativeVelocity = car.rigidbody.velocity;
+			EngineHost.Collide(target, hit, "Enter");
+		}
+	}
+
+	static T Find<T>(string name) where T : Component
+	{
+		foreach (T t in UnityEngine.Object.FindObjectsOfType<T>())
+			if (t.name == name)
+				return t;
+		return null;
+	}
+
+	/// <summary>
+	/// The shown menu and the texts it shows.
+	/// </summary>
+	public static string ShowMenu()
+	{
+		MooMenu menu = ShownMenu();
+		if (menu == null)
+			return "no menu";
+		StringBuilder s = new StringBuilder(menu.name);
+		foreach (MooSubText t in menu.GetComponentsInChildren<MooSubText>())
+			s.Append("\n  " + t.name + ": " + t.text);
+		foreach (UILabel t in menu.GetComponentsInChildren<UILabel>())
+			s.Append("\n  " + t.name + ": " + t.text);
+		foreach (MooButton b in menu.GetComponentsInChildren<MooButton>())
+			s.Append("\n  button " + b.myString);
+		return s.ToString();
+	}
+
+	/// <summary>
+	/// One object's components and their public fields.
+	/// </summary>
+	public static string ShowObject(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go == null)
+			return "no object named " + name;
+		StringBuilder s = new StringBuilder(go.name);
+		foreach (Component c in go.GetComponents<Component>())
+		{
+			s.Append("\n  " + c.GetType().Name);
+			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+				s.Append("\n    " + f.Name + " = " + f.GetValue(c));
+		}
+		return s.ToString();
+	}
+}

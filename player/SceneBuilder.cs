@@ -1,0 +1,225 @@
+// The host's part of the scene: builds the objects a Unity scene and its prefabs would hold, with the
+// game's own components, and registers the blank placeholder prefabs for Resources.Load.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class SceneBuilder
+{
+	public static readonly string[] menuNames = {
+		"moo_intro", "moo_levelselectsimple", "moo_brief", "moo_loading", "moo_levelpassed", "moo_levelpassed_last",
+		"moo_levelfailed", "moo_netplay", "moo_shop", "moo_tiltselect", "moo_vselect", "moo_purchase", "moo_pause",
+		"moo_messagebox", "moo_info", "moo_backscreen" };
+	static readonly Type[] menuTypes = {
+		typeof(Moo_Intro), typeof(Moo_LevelSelectSimple), typeof(Moo_Brief), typeof(Moo_LoadingScreen), typeof(Moo_LevelPassed), typeof(Moo_LevelPassed_Last),
+		typeof(Moo_LevelFailed), typeof(Moo_Netplay), typeof(Moo_Shop), typeof(Moo_TiltSelect), typeof(Moo_VSelect), typeof(Moo_Purchase), typeof(Moo_PauseMenu),
+		typeof(Moo_MessageBox), typeof(Moo_InfoMenu), typeof(Moo_BackScreen) };
+
+	static readonly string[] pooledNames = {
+		"weapon_missile", "weapon_cannon", "weapon_stopsign", "weapon_oilslick", "NosCan", "NosCan5", "sparkle_star",
+		"puff", "puff_wide", "puff_bus", "puff_car", "puff_cone" };
+
+	/// <summary>
+	/// A new run as play mode starts it: fresh statics, the scene's objects, the prefabs; the first frame
+	/// is left to the caller.
+	/// </summary>
+	public static void Build()
+	{
+		EngineHost.NewRun(typeof(Persistent).Assembly);
+		RegisterPrefabs();
+
+		List<GameObject> roots = new List<GameObject>();
+
+		GameObject manager = Root(roots, "MooManager", typeof(MooManager));
+		for (int i = 0; i < menuNames.Length; i++)
+			Child(manager, menuNames[i], menuTypes[i]);
+		Child(manager.transform.Find("moo_brief").gameObject, "brief", typeof(BriefReader));
+
+		GameObject persistent = Root(roots, "Persistent", typeof(Persistent));
+		persistent.GetComponent<Persistent>().backScreen = manager.transform.Find("moo_backscreen").GetComponent<MooMenu>();
+
+		Root(roots, "UpgradeManager", typeof(UpgradeManager));
+		Root(roots, "NetplayManager", typeof(NetplayManager), typeof(NetplayRestorator));
+		Root(roots, "GameManager", typeof(GameManager));
+		GameObject controls = Root(roots, "ControlHandler", typeof(ControlHandler));
+		Root(roots, "SoundHandler", typeof(SoundHandler), typeof(AudioSource));
+		Root(roots, "Instructor", typeof(Instructor));
+		Root(roots, "TiltQuat", typeof(TiltQuat));
+		Root(roots, "MooHud", typeof(MooHud));
+		Root(roots, "Main Camera", typeof(Camera), typeof(CameraFollow2D));
+		GameObject ui = Root(roots, "UI Root", typeof(UIRoot));
+		Child(ui, "UI Camera", typeof(Camera), typeof(MooCam));
+		Root(roots, "Game_Scavenge", typeof(Game_Scavenge));
+		Root(roots, "Game_Gather", typeof(Game_Gather));
+		Root(roots, "NetplayChat", typeof(NetplayChat));
+
+		foreach (GameObject root in roots)
+			FillTree(root);
+		// ControlHandler swaps its controls between the hands through a UISwitchable on each.
+		foreach (Transform t in controls.transform)
+			if (t.GetComponent<UISwitchable>() == null)
+				t.gameObject.AddComponent<UISwitchable>();
+
+		foreach (GameObject root in roots)
+			root.SetActive(true);
+	}
+
+	static GameObject Root(List<GameObject> roots, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		foreach (Type t in components)
+			go.AddComponent(t);
+		roots.Add(go);
+		return go;
+	}
+
+	static GameObject Child(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		foreach (Type t in components)
+			go.AddComponent(t);
+		return go;
+	}
+
+	/// <summary>
+	/// Fills what a scene would have set: every public reference of the game's scripts on these objects
+	/// that is still empty gets a blank placeholder child of the type that the field names; a game
+	/// script placed that way has its own references filled once more.
+	/// </summary>
+	static void FillTree(GameObject root)
+	{
+		foreach (MonoBehaviour m in root.GetComponentsInChildren<MonoBehaviour>(true))
+			Fill(m, 2);
+	}
+
+	static void Fill(Component c, int depth)
+	{
+		if (depth == 0 || c.GetType().Assembly != typeof(Persistent).Assembly || c is MooSubText)
+			return;
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			if (!typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || (UnityEngine.Object)f.GetValue(c) != null)
+				continue;
+			object placeholder = Placeholder(f.FieldType, c.gameObject, f.Name);
+			if (placeholder == null)
+				continue;
+			f.SetValue(c, placeholder);
+			if (placeholder is Component)
+				Fill((Component)placeholder, depth - 1);
+		}
+	}
+
+	static object Placeholder(Type t, GameObject owner, string name)
+	{
+		if (t == typeof(Material))
+			return new Material(Shader.Find("blank"));
+		if (t == typeof(Texture) || t == typeof(Texture2D))
+			return new Texture2D(1, 1);
+		if (t == typeof(AudioClip))
+			return new AudioClip();
+		if (t == typeof(PhysicMaterial))
+			return new PhysicMaterial();
+		if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))
+			return null;
+		GameObject go = Child(owner, name);
+		if (t == typeof(GameObject))
+			return go;
+		if (t == typeof(Transform))
+			return go.transform;
+		if (t == typeof(Renderer))
+			t = typeof(MeshRenderer);
+		if (t == typeof(Collider))
+			t = typeof(BoxCollider);
+		if (t.IsAbstract)
+			return null;
+		return go.AddComponent(t);
+	}
+
+	// ###################### PREFABS ######################
+
+	static GameObject Prefab(string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		EngineHost.RegisterResource(name, go);
+		foreach (Type t in components)
+			go.AddComponent(t);
+		return go;
+	}
+
+	static void RegisterPrefabs()
+	{
+		for (int i = 0; i <= LevelManager.max_levels; i++)
+			MakeLevel("lev_" + i);
+
+		foreach (string name in PoolNames())
+			Prefab(name, PooledType(name));
+
+		for (int i = 0; i < 7; i++)
+			MakeVehicle(VehicleResource(i));
+	}
+
+	static IEnumerable<string> PoolNames() { return pooledNames; }
+
+	static Type PooledType(string name)
+	{
+		switch (name)
+		{
+			case "weapon_missile": return typeof(Missile);
+			case "weapon_cannon": return typeof(Missile);
+			case "weapon_stopsign": return typeof(Stopper);
+			case "weapon_oilslick": return typeof(Stopper);
+			default: return typeof(Poolable);
+		}
+	}
+
+	/// <summary>
+	/// The resource name of vehicle id, as UpgradeManager.init registers it.
+	/// </summary>
+	static string VehicleResource(int id)
+	{
+		string[] names = { "snubby_p", "todd_p", "single_p", "nancy_p", "prudence_p", "larry_p", "rusty_p" };
+		return "okMainBOOTY_" + names[id];
+	}
+
+	/// <summary>
+	/// An empty level: its LevelDetails, a start point and a short closed loop of waypoints, and one of
+	/// each level object so that a drive meets them; nothing is drawn.
+	/// </summary>
+	static void MakeLevel(string name)
+	{
+		GameObject level = Prefab(name, typeof(LevelDetails));
+		GameObject start = Child(level, "start");
+		start.transform.localPosition = new Vector3(0, 1, -10);
+		Vector3[] loop = { new Vector3(0, 0, 0), new Vector3(40, 0, 0), new Vector3(40, 0, 40), new Vector3(0, 0, 40) };
+		for (int i = 0; i < loop.Length; i++)
+		{
+			GameObject wp = Child(level, "waypointholder_" + i, typeof(Waypoint), typeof(BoxCollider));
+			wp.GetComponent<Waypoint>().m_Index = i;
+			wp.GetComponent<BoxCollider>().isTrigger = true;
+			wp.transform.localPosition = loop[i];
+		}
+		FillTree(level);
+	}
+
+	/// <summary>
+	/// A vehicle: its controller with four suspensions, gears, damage, a photon view and the sync that
+	/// observes it, and the collider tagged as a car's, a child of the car as CObject expects.
+	/// </summary>
+	static void MakeVehicle(string name)
+	{
+		GameObject car = Prefab(name, typeof(Rigidbody), typeof(Motorcycle_Controller), typeof(RPMSettings), typeof(CarDamage),
+			typeof(PhotonView), typeof(CarSync), typeof(CDestroy));
+		car.layer = LayerMask.NameToLayer("Motorcycle");
+		GameObject hull = Child(car, "collider_InterCar", typeof(BoxCollider));
+		hull.tag = "collider_InterCar";
+		Motorcycle_Controller mc = car.GetComponent<Motorcycle_Controller>();
+		mc.suspensionFL = Child(car, "suspensionFL", typeof(Suspension)).GetComponent<Suspension>();
+		mc.suspensionFR = Child(car, "suspensionFR", typeof(Suspension)).GetComponent<Suspension>();
+		mc.suspensionRL = Child(car, "suspensionRL", typeof(Suspension)).GetComponent<Suspension>();
+		mc.suspensionRR = Child(car, "suspensionRR", typeof(Suspension)).GetComponent<Suspension>();
+		FillTree(car);
+	}
+}

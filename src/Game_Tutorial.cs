@@ -1,0 +1,18 @@
+/// <summary>
+/// The tutorial mode. force_brake lets the brake button work even while the Instructor is busy.
+/// </summary>
+public class Game_Tutorial
+{
+	public static bool active;
+	public static bool force_brake;
+	
+	public static void fixedTick()
+	{
+	}
+	
+	public static void cleanup()
+	{
+		active = false;
+		force_brake = false;
+	}
+}

@@ -1,0 +1,83 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of the menus. MooManager pops a menu up and down; the safe* hooks run only while it is up.
+/// popUp shows the object at once, and the next Update makes it state_up and calls didPopUp.
+/// </summary>
+public class MooMenu : MonoBehaviour
+{
+	public enum stateType { state_down, state_popping_up, state_up }
+
+	public stateType state = stateType.state_down;
+
+	protected bool popped_by_manager = false;
+	bool started = false;
+
+	void Start()
+	{
+		if (!started)
+		{
+			started = true;
+			safeStart();
+		}
+	}
+
+	void Update()
+	{
+		if (state == stateType.state_popping_up)
+		{
+			state = stateType.state_up;
+			didPopUp();
+		}
+		if (state == stateType.state_up)
+			safeUpdate();
+	}
+
+	void FixedUpdate()
+	{
+		if (state == stateType.state_up)
+			safeFixedUpdate();
+	}
+
+	public virtual void safeStart() { }
+	public virtual void safeUpdate() { }
+	public virtual void safeFixedUpdate() { }
+
+	public virtual void popUp()
+	{
+		gameObject.SetActive(true);
+		state = stateType.state_popping_up;
+	}
+
+	public virtual void didPopUp() { }
+
+	/// <summary>
+	/// Menus go down at once, so forced and unforced pop-downs are the same here.
+	/// </summary>
+	public virtual void popDown(bool forced)
+	{
+		state = stateType.state_down;
+		popped_by_manager = false;
+		gameObject.SetActive(false);
+	}
+
+	public virtual void buttonPressed(string inString) { }
+
+	public void set_popped_by_manager()
+	{
+		popped_by_manager = true;
+	}
+
+	/// <summary>
+	/// Asks the ads for the banner that fits this screen, with nothing reserved.
+	/// </summary>
+	public void updateAdMob()
+	{
+		AdHandler.showAdvert(Persistent.self.GetBannerType(0, 0, true, name));
+	}
+
+	/// <summary>
+	/// Each menu shows itself through its own static show, which hides this one.
+	/// </summary>
+	public static void show() { }
+}

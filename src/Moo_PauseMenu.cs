@@ -1,0 +1,60 @@
+using UnityEngine;
+
+/// <summary>
+/// Options/pause screen. Shown over a menu it returns there; shown in a level it pauses the game
+/// until it goes down. Its check boxes send name_on/name_off for the saved settings.
+/// </summary>
+public class Moo_PauseMenu : MooMenu
+{
+	static string returnMenu = string.Empty;
+	static bool pausedGame = false;
+
+	public static void show(bool fromMenu)
+	{
+		returnMenu = string.Empty;
+		if (fromMenu && MooManager.self.currentMenu != null)
+		{
+			returnMenu = MooManager.self.currentMenu.name;
+		}
+		else if (LevelManager.playing && !pausedGame)
+		{
+			pausedGame = true;
+			Motorcycle_Controller.pause();
+		}
+		MooManager.show("moo_pause");
+	}
+
+	public override void popDown(bool forced)
+	{
+		base.popDown(forced);
+		if (pausedGame)
+		{
+			pausedGame = false;
+			Motorcycle_Controller.unpause();
+		}
+	}
+
+	public override void buttonPressed(string inString)
+	{
+		base.buttonPressed(inString);
+
+		if (inString == "resume" || inString == "back")
+		{
+			if (returnMenu != string.Empty)
+			{
+				MooManager.show(returnMenu);
+			}
+			else
+			{
+				popDown(false);
+				MooManager.self.currentMenu = null;
+			}
+		}
+
+		if (inString.StartsWith("shadows_")) Persistent.setShadowsEnabled(inString == "shadows_on");
+		if (inString.StartsWith("distance_")) Persistent.setDrawDistance(inString == "distance_on");
+		if (inString.StartsWith("hideai_")) RaceManager.hideAI(inString == "hideai_on");
+		if (inString.StartsWith("tilt_")) ControlHandler.setTilt(inString == "tilt_on");
+		if (inString.StartsWith("right_")) ControlHandler.setLeftie(inString == "right_on");
+	}
+}

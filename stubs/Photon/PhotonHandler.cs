@@ -1,0 +1,18 @@
+// Stand-in for Photon PUN's PhotonHandler: the hidden object whose Update delivers the cloud's replies and runs serialization.
+using UnityEngine;
+
+public class PhotonHandler : MonoBehaviour
+{
+	const int serializeEveryFrames = 6;   // PUN's default of 10 sends a second, at 60 frames a second
+
+	static CloudRegionCode bestRegion = CloudRegionCode.none;
+	int frames;
+
+	public static CloudRegionCode BestRegionCodeInPreferences { get { return bestRegion; } set { bestRegion = value; } }
+
+	public void Update()
+	{
+		PhotonNetwork.Tick();
+		if (++frames % serializeEveryFrames == 0) PhotonNetwork.RunViewUpdate();
+	}
+}

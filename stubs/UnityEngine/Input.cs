@@ -1,0 +1,58 @@
+// Stand-in for the Unity engine: Input, fed by the host through EngineHost; edges are computed once per frame.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Input
+	{
+		internal class Edges<K>
+		{
+			internal HashSet<K> held = new HashSet<K>(), last = new HashSet<K>(), down = new HashSet<K>(), up = new HashSet<K>();
+			internal void Set(K k, bool on) { if (on) held.Add(k); else held.Remove(k); }
+			internal void Step()
+			{
+				down.Clear(); up.Clear();
+				foreach (K k in held) if (!last.Contains(k)) down.Add(k);
+				foreach (K k in last) if (!held.Contains(k)) up.Add(k);
+				last = new HashSet<K>(held);
+			}
+		}
+		internal static Edges<KeyCode> keys = new Edges<KeyCode>();
+		internal static Edges<string> buttons = new Edges<string>();
+		internal static Edges<int> mouse = new Edges<int>();
+		internal static Dictionary<string, float> axes = new Dictionary<string, float>();
+		internal static Vector3 accel = Vector3.zero;
+
+		internal static void Step() { keys.Step(); buttons.Step(); mouse.Step(); }
+
+		public static bool GetKey(KeyCode key) { return keys.held.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return keys.down.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return keys.up.Contains(key); }
+		public static bool GetButton(string buttonName) { return buttons.held.Contains(buttonName); }
+		public static bool GetButtonDown(string buttonName) { return buttons.down.Contains(buttonName); }
+		public static bool GetButtonUp(string buttonName) { return buttons.up.Contains(buttonName); }
+		public static bool GetMouseButton(int button) { return mouse.held.Contains(button); }
+		public static bool GetMouseButtonDown(int button) { return mouse.down.Contains(button); }
+		public static bool GetMouseButtonUp(int button) { return mouse.up.Contains(button); }
+		public static float GetAxisRaw(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+		public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
+		public static bool anyKey { get { return keys.held.Count > 0 || buttons.held.Count > 0 || mouse.held.Count > 0; } }
+		public static Vector3 acceleration { get { return accel; } }
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static int touchCount { get { return 0; } }
+	}
+
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Delete = 127,
+		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
+		Mouse0 = 323, Mouse1, Mouse2,
+		JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4,
+		JoystickButton5, JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9
+	}
+}
