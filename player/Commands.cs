@@ -95,14 +95,19 @@ public static class Commands
 		string s = "[menu: " + (menu != null ? menu.name : "none") + "]";
 		if (LevelManager.playing)
 			s += " [playing lev_" + LevelManager.currentLevelID + "]";
+		Motorcycle_Controller car = Motorcycle_Controller.playerCar;
+		if (car != null && LevelManager.playing)
+			s += string.Format(" [car: torque {0:0.#} steer {1:0.#} brake {2:0.#} pitch {3:0.##} lap {4} weapon {5}]",
+				car.suspensionFL.getMotorTorque(), car.suspensionFL.getSteerAngle(), car.suspensionRL.getBrakeTorque(),
+				car.source_engine.pitch, car.currentLap, car.currentWeapon);
 		if (Persistent.isToastShowing && Persistent.lastToastText != string.Empty)
 			s += " [toast: " + Persistent.lastToastText + "]";
 		return s;
 	}
 
 	/// <summary>
-	/// A finger on a button. A MooButton with that string on the shown menu (or anywhere, for a global_
-	/// string) is clicked through its own code; without one, a button with that string is clicked
+	/// A finger on a button. A MooButton with that string or name on the shown menu (anywhere while no
+	/// menu is up) is clicked through its own code; without one, a button with that string is clicked
 	/// there as the menu's. An on-screen control (a MooClick) of that name is clicked, or held for
 	/// FRAMES frames.
 	/// </summary>
@@ -121,7 +126,7 @@ public static class Commands
 		MooMenu menu = ShownMenu();
 		MooButton button = null;
 		foreach (MooButton b in UnityEngine.Object.FindObjectsOfType<MooButton>())
-			if (b.myString == what && (menu == null || b.transform.IsChildOf(menu.transform)))
+			if ((b.myString == what || b.name == what) && (menu == null || b.transform.IsChildOf(menu.transform)))
 				button = b;
 		if (button == null)
 		{

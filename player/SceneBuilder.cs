@@ -16,9 +16,8 @@ public static class SceneBuilder
 		typeof(Moo_LevelFailed), typeof(Moo_Netplay), typeof(Moo_Shop), typeof(Moo_TiltSelect), typeof(Moo_VSelect), typeof(Moo_Purchase), typeof(Moo_PauseMenu),
 		typeof(Moo_MessageBox), typeof(Moo_InfoMenu), typeof(Moo_BackScreen) };
 
-	static readonly string[] pooledNames = {
-		"weapon_missile", "weapon_cannon", "weapon_stopsign", "weapon_oilslick", "NosCan", "NosCan5", "sparkle_star",
-		"puff", "puff_wide", "puff_bus", "puff_car", "puff_cone" };
+	static readonly string[] effectNames = {
+		"sparkle_star", "puff_air", "puff_ground", "puff_road", "puff_mud", "puff_water", "puff_wide", "puff_bus", "puff_car", "puff_cone" };
 
 	/// <summary>
 	/// A new run as play mode starts it: fresh statics, the scene's objects, the prefabs; the first frame
@@ -34,13 +33,13 @@ public static class SceneBuilder
 		GameObject manager = Root(roots, "MooManager", typeof(MooManager));
 		for (int i = 0; i < menuNames.Length; i++)
 			Child(manager, menuNames[i], menuTypes[i]);
-		Child(manager.transform.Find("moo_brief").gameObject, "brief", typeof(BriefReader));
+		manager.transform.Find("moo_brief").gameObject.AddComponent<BriefReader>();
 
 		GameObject persistent = Root(roots, "Persistent", typeof(Persistent));
 		persistent.GetComponent<Persistent>().backScreen = manager.transform.Find("moo_backscreen").GetComponent<MooMenu>();
 
 		Root(roots, "UpgradeManager", typeof(UpgradeManager));
-		Root(roots, "NetplayManager", typeof(NetplayManager), typeof(NetplayRestorator));
+		Root(roots, "NetplayManager", typeof(NetplayManager), typeof(NetplayRestorator), typeof(NetplayLogger), typeof(NetplayDebug));
 		Root(roots, "GameManager", typeof(GameManager));
 		GameObject controls = Root(roots, "ControlHandler", typeof(ControlHandler));
 		Root(roots, "SoundHandler", typeof(SoundHandler), typeof(AudioSource));
@@ -50,7 +49,16 @@ public static class SceneBuilder
 		Root(roots, "Main Camera", typeof(Camera), typeof(CameraFollow2D));
 		GameObject ui = Root(roots, "UI Root", typeof(UIRoot));
 		Child(ui, "UI Camera", typeof(Camera), typeof(MooCam));
-		Root(roots, "Game_Scavenge", typeof(Game_Scavenge));
+		GameObject scavenge = Root(roots, "Game_Scavenge", typeof(Game_Scavenge));
+		// The coins' spawn points, as the scene lists them.
+		GameObject spawnSource = Child(scavenge, "spawnSource");
+		for (int i = 0; i < 6; i++)
+		{
+			GameObject point = Child(spawnSource, "spawn_" + i);
+			point.transform.position = new Vector3(10 * i, 0, 20);
+			scavenge.GetComponent<Game_Scavenge>().spawnList.Add(point.transform);
+		}
+		scavenge.GetComponent<Game_Scavenge>().spawnSource = spawnSource;
 		Root(roots, "Game_Gather", typeof(Game_Gather));
 		Root(roots, "NetplayChat", typeof(NetplayChat));
 
@@ -86,8 +94,9 @@ public static class SceneBuilder
 
 	/// <summary>
 	/// Fills what a scene would have set: every public reference of the game's scripts on these objects
-	/// that is still empty gets a blank placeholder child of the type that the field names; a game
-	/// script placed that way has its own references filled once more.
+	/// that is still empty gets the component of that type on the object or a parent, else a blank
+	/// placeholder child of the type that the field names; a game script placed that way has its own
+	/// references filled once more.
 	/// </summary>
 	static void FillTree(GameObject root)
 	{
@@ -101,15 +110,31 @@ public static class SceneBuilder
 			return;
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
-			if (!typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || (UnityEngine.Object)f.GetValue(c) != null)
+			// Vehicles are spawned by the level, never placed, so references to one stay empty.
+			if (!typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(Motorcycle_Controller)
+				|| (UnityEngine.Object)f.GetValue(c) != null)
 				continue;
-			object placeholder = Placeholder(f.FieldType, c.gameObject, f.Name);
+			object placeholder = typeof(Component).IsAssignableFrom(f.FieldType) ? Above(c.transform, f.FieldType) : null;
+			if (placeholder != null)
+			{
+				f.SetValue(c, placeholder);
+				continue;
+			}
+			placeholder = Placeholder(f.FieldType, c.gameObject, f.Name);
 			if (placeholder == null)
 				continue;
 			f.SetValue(c, placeholder);
 			if (placeholder is Component)
 				Fill((Component)placeholder, depth - 1);
 		}
+	}
+
+	static Component Above(Transform t, Type type)
+	{
+		for (; t != null; t = t.parent)
+			if (t.GetComponent(type) != null)
+				return t.GetComponent(type);
+		return null;
 	}
 
 	static object Placeholder(Type t, GameObject owner, string name)
@@ -154,25 +179,32 @@ public static class SceneBuilder
 		for (int i = 0; i <= LevelManager.max_levels; i++)
 			MakeLevel("lev_" + i);
 
-		foreach (string name in PoolNames())
-			Prefab(name, PooledType(name));
+		foreach (string name in effectNames)
+			Prefab(name, typeof(Rigidbody), typeof(Puff));
+		MakeWeapon("weapon_missile", typeof(Missile));
+		MakeWeapon("weapon_cannon", typeof(Missile));
+		MakeWeapon("weapon_stopsign", typeof(Stopper));
+		MakeWeapon("weapon_oilslick", typeof(Stopper));
+		MakeCoin("NosCan", "Coin1", 1);
+		MakeCoin("NosCan5", "Coin5", 5);
 
 		for (int i = 0; i < 7; i++)
 			MakeVehicle(VehicleResource(i));
 	}
 
-	static IEnumerable<string> PoolNames() { return pooledNames; }
-
-	static Type PooledType(string name)
+	static void MakeWeapon(string name, Type type)
 	{
-		switch (name)
-		{
-			case "weapon_missile": return typeof(Missile);
-			case "weapon_cannon": return typeof(Missile);
-			case "weapon_stopsign": return typeof(Stopper);
-			case "weapon_oilslick": return typeof(Stopper);
-			default: return typeof(Poolable);
-		}
+		FillTree(Prefab(name, typeof(Rigidbody), typeof(SphereCollider), typeof(MeshRenderer), typeof(TrailRenderer), type));
+	}
+
+	static void MakeCoin(string name, string tag, int value)
+	{
+		GameObject coin = Prefab(name, typeof(SphereCollider), typeof(CNetworkCoin));
+		coin.tag = tag;
+		coin.GetComponent<SphereCollider>().isTrigger = true;
+		coin.GetComponent<CNetworkCoin>().networkValue = value;
+		coin.GetComponent<CNetworkCoin>().m_isCollectable = true;
+		FillTree(coin);
 	}
 
 	/// <summary>
@@ -193,6 +225,7 @@ public static class SceneBuilder
 		GameObject level = Prefab(name, typeof(LevelDetails));
 		GameObject start = Child(level, "start");
 		start.transform.localPosition = new Vector3(0, 1, -10);
+		level.GetComponent<LevelDetails>().startPoint = start.transform;
 		Vector3[] loop = { new Vector3(0, 0, 0), new Vector3(40, 0, 0), new Vector3(40, 0, 40), new Vector3(0, 0, 40) };
 		for (int i = 0; i < loop.Length; i++)
 		{
@@ -201,7 +234,32 @@ public static class SceneBuilder
 			wp.GetComponent<BoxCollider>().isTrigger = true;
 			wp.transform.localPosition = loop[i];
 		}
+		string[] weapons = { "missile", "cannon", "stopsign", "oilslick", "boost" };
+		for (int i = 0; i < weapons.Length; i++)
+		{
+			GameObject pickup = Solid(level, "pickup_" + weapons[i], new Vector3(2 * i, 0, 5), true, typeof(CPowerup));
+			pickup.GetComponent<CPowerup>().m_weaponType = (Motorcycle_Controller.WeaponType)Enum.Parse(typeof(Motorcycle_Controller.WeaponType), "weapon_" + weapons[i]);
+		}
+		Solid(level, "boost_pad", new Vector3(0, 0, 10), true, typeof(CGroundBoost));
+		Solid(level, "cone", new Vector3(3, 0, 12), true, typeof(CGroundBoost)).GetComponent<CGroundBoost>().isCone = true;
+		Solid(level, "doom_machine", new Vector3(20, 0, 0), false, typeof(Rigidbody), typeof(CDoomMachine));
+		Solid(level, "fence", new Vector3(30, 0, 0), false, typeof(Rigidbody), typeof(FenceCollider));
+		Solid(level, "billboard", new Vector3(40, 0, 20), true, typeof(BillboardTrigger), typeof(BillboardAd), typeof(MooAdvertButton))
+			.GetComponent<MooAdvertButton>().isBillboard = true;
+		Solid(level, "side_portal", new Vector3(0, 0, 30), true, typeof(SidePortal)).GetComponent<SidePortal>().matchX = true;
+		Solid(level, "sin_bounce", new Vector3(10, 0, 30), true, typeof(SinBounce));
+		Solid(level, "spawn_randomiser", new Vector3(20, 0, 30), true, typeof(SpawnRandomiser));
 		FillTree(level);
+	}
+
+	static GameObject Solid(GameObject level, string name, Vector3 position, bool trigger, params Type[] components)
+	{
+		GameObject go = Child(level, name, typeof(MeshRenderer), typeof(BoxCollider));
+		go.GetComponent<BoxCollider>().isTrigger = trigger;
+		go.transform.localPosition = position;
+		foreach (Type t in components)
+			go.AddComponent(t);
+		return go;
 	}
 
 	/// <summary>
@@ -220,6 +278,7 @@ public static class SceneBuilder
 		mc.suspensionFR = Child(car, "suspensionFR", typeof(Suspension)).GetComponent<Suspension>();
 		mc.suspensionRL = Child(car, "suspensionRL", typeof(Suspension)).GetComponent<Suspension>();
 		mc.suspensionRR = Child(car, "suspensionRR", typeof(Suspension)).GetComponent<Suspension>();
+		car.GetComponent<PhotonView>().observed = car.GetComponent<CarSync>();
 		FillTree(car);
 	}
 }

@@ -15,6 +15,6 @@ public class BriefReader : MonoBehaviour
 		if (self == null)
 			return;
 		self.txt_title.text = "Level " + TT.blue(inLevel.ToString());
-		self.txt_description.wrapText = "Race " + TT.blue("5 laps") + " and finish in the " + TT.green("top 3") + " to pass!";
+		self.txt_description.text = "Race " + TT.blue("5 laps") + " and finish in the " + TT.green("top 3") + " to pass!";
 	}
 }

@@ -11,15 +11,10 @@ public class MooMenu : MonoBehaviour
 	public stateType state = stateType.state_down;
 
 	protected bool popped_by_manager = false;
-	bool started = false;
 
 	void Start()
 	{
-		if (!started)
-		{
-			started = true;
-			safeStart();
-		}
+		safeStart();
 	}
 
 	void Update()

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Options/pause screen. Shown over a menu it returns there; shown in a level it pauses the game
-/// until it goes down. Its check boxes send name_on/name_off for the saved settings.
+/// until it goes down. "exit" and "restart" leave the level; its check boxes send name_on/name_off
+/// for the saved settings.
 /// </summary>
 public class Moo_PauseMenu : MooMenu
 {
@@ -49,6 +50,14 @@ public class Moo_PauseMenu : MooMenu
 				popDown(false);
 				MooManager.self.currentMenu = null;
 			}
+		}
+
+		// ControlHandler ignores global_ strings while the game is paused, so these unpause first.
+		if (inString == "exit" || inString == "restart")
+		{
+			popDown(false);
+			MooManager.self.currentMenu = null;
+			ControlHandler.buttonPressed("global_" + inString);
 		}
 
 		if (inString.StartsWith("shadows_")) Persistent.setShadowsEnabled(inString == "shadows_on");

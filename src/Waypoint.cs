@@ -17,8 +17,6 @@ public class Waypoint : WaypointTrigger
 	public bool m_isClaimed;
 	[HideInInspector]
 	public WaypointLocation m_location = WaypointLocation.None;
-	[HideInInspector]
-	public Waypoint m_left;
-	[HideInInspector]
-	public Waypoint m_right;
+	internal Waypoint m_left;
+	internal Waypoint m_right;
 }

@@ -28,13 +28,26 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return keys.held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keys.down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keys.up.Contains(key); }
-		public static bool GetButton(string buttonName) { return buttons.held.Contains(buttonName); }
+		// Unity's default input settings for the buttons and the axis that the game reads by name.
+		static readonly Dictionary<string, KeyCode[]> defaultButtons = new Dictionary<string, KeyCode[]> {
+			{ "Jump", new[] { KeyCode.Space } }, { "Fire1", new[] { KeyCode.LeftControl, KeyCode.Mouse0 } }, { "Fire2", new[] { KeyCode.LeftAlt, KeyCode.Mouse1 } } };
+		public static bool GetButton(string buttonName)
+		{
+			KeyCode[] k;
+			return buttons.held.Contains(buttonName) || (defaultButtons.TryGetValue(buttonName, out k) && System.Array.Exists(k, GetKey));
+		}
 		public static bool GetButtonDown(string buttonName) { return buttons.down.Contains(buttonName); }
 		public static bool GetButtonUp(string buttonName) { return buttons.up.Contains(buttonName); }
 		public static bool GetMouseButton(int button) { return mouse.held.Contains(button); }
 		public static bool GetMouseButtonDown(int button) { return mouse.down.Contains(button); }
 		public static bool GetMouseButtonUp(int button) { return mouse.up.Contains(button); }
-		public static float GetAxisRaw(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+		public static float GetAxisRaw(string axisName)
+		{
+			float v;
+			if (axes.TryGetValue(axisName, out v) && v != 0f) return v;
+			if (axisName != "Horizontal") return 0f;
+			return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1f : 0f);
+		}
 		public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
 		public static bool anyKey { get { return keys.held.Count > 0 || buttons.held.Count > 0 || mouse.held.Count > 0; } }
 		public static Vector3 acceleration { get { return accel; } }
