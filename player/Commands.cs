@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class Commands
 {
-	public const string Usage = "commands: tap STRING [FRAMES] | key KEYCODE [FRAMES] | axis NAME VALUE [FRAMES] | tilt X Y | frames N | touch NAME | show [NAME] | quit";
+	public const string Usage = "commands: tap STRING [FRAMES] | pick LIST ITEM | key KEYCODE [FRAMES] | axis NAME VALUE [FRAMES] | tilt X Y | frames N | touch NAME | show [NAME] | quit";
 
 	/// <summary>
 	/// Runs one command line; returns what the player prints after it (null for a blank or comment line).
@@ -24,6 +24,10 @@ public static class Commands
 			{
 				case "tap":
 					Tap(w[1], Count(w, 2));
+					break;
+				case "pick":
+					Find<UIPopupList>(w[1]).value = string.Join(" ", w, 2, w.Length - 2);
+					Frames(1);
 					break;
 				case "key":
 					KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);
@@ -102,6 +106,11 @@ public static class Commands
 				car.source_engine.pitch, car.currentLap, car.currentWeapon);
 		if (Persistent.isToastShowing && Persistent.lastToastText != string.Empty)
 			s += " [toast: " + Persistent.lastToastText + "]";
+		if (Instructor.isBusy)
+			s += " [message: " + Instructor.self.mainText.text + "]";
+		ControlHandler hud = ControlHandler.self;
+		if (hud != null && hud.txt_top_middle.gameObject.activeSelf)
+			s += " [hud: " + hud.txt_top_left.text + " | " + hud.txt_top_middle.text + " | " + hud.txt_top_right.text + "]";
 		return s;
 	}
 
@@ -109,7 +118,7 @@ public static class Commands
 	/// A finger on a button. A MooButton with that string or name on the shown menu (anywhere while no
 	/// menu is up) is clicked through its own code; without one, a button with that string is clicked
 	/// there as the menu's. An on-screen control (a MooClick) of that name is clicked, or held for
-	/// FRAMES frames.
+	/// FRAMES frames. roomN is the Nth row of the room list.
 	/// </summary>
 	public static void Tap(string what, int frames)
 	{
@@ -121,6 +130,15 @@ public static class Commands
 			Frames(frames);
 			click.hold = false;
 			Frames(1);
+			return;
+		}
+		int row;
+		if (what.StartsWith("room") && int.TryParse(what.Substring(4), out row))
+		{
+			if (row < 1 || row > NetplayButtons.currentButtonList.Count)
+				throw new ArgumentException("no " + what + " in the room list");
+			NetplayButtons.currentButtonList[row - 1].SendMessage("OnClick");
+			Frames(frames);
 			return;
 		}
 		MooMenu menu = ShownMenu();
@@ -194,7 +212,12 @@ public static class Commands
 		foreach (UILabel t in menu.GetComponentsInChildren<UILabel>())
 			s.Append("\n  " + t.name + ": " + t.text);
 		foreach (MooButton b in menu.GetComponentsInChildren<MooButton>())
-			s.Append("\n  button " + b.myString);
+			s.Append("\n  button " + (b.myString != string.Empty ? b.myString : b.name));
+		foreach (UIPopupList l in menu.GetComponentsInChildren<UIPopupList>())
+			s.Append("\n  list " + l.name + ": " + l.value);
+		for (int i = 0; i < NetplayButtons.currentButtonList.Count; i++)
+			if (NetplayButtons.currentButtonList[i] != null && NetplayButtons.currentButtonList[i].transform.IsChildOf(menu.transform))
+				s.Append("\n  room" + (i + 1) + ": " + NetplayButtons.currentButtonList[i].topLabel + " | " + NetplayButtons.currentButtonList[i].bottomlabel);
 		return s.ToString();
 	}
 

@@ -60,7 +60,7 @@ public static class SceneBuilder
 		}
 		scavenge.GetComponent<Game_Scavenge>().spawnSource = spawnSource;
 		Root(roots, "Game_Gather", typeof(Game_Gather));
-		Root(roots, "NetplayChat", typeof(NetplayChat));
+		GameObject chat = Root(roots, "NetplayChat", typeof(NetplayChat));
 
 		foreach (GameObject root in roots)
 			FillTree(root);
@@ -68,6 +68,9 @@ public static class SceneBuilder
 		foreach (Transform t in controls.transform)
 			if (t.GetComponent<UISwitchable>() == null)
 				t.gameObject.AddComponent<UISwitchable>();
+
+		// Picking a phrase from the chat list tells the chat, as the scene wires it.
+		chat.GetComponent<UIPopupList>().onChange.Add(new EventDelegate(chat.GetComponent<NetplayChat>().listUpdated));
 
 		foreach (GameObject root in roots)
 			root.SetActive(true);

@@ -9,11 +9,6 @@ public class AirportManager
 	public static List<Airport> airports = new List<Airport>();
 	public static List<Upgrade> upgrades = new List<Upgrade>();
 	
-	/// <summary>
-	/// The vehicle the player chose; LevelManager.LoadLevel passes it back to RaceManager.
-	/// </summary>
-	public static int selectedAirplaneId = 0;
-	
 	public static void registerAirplane(Airplane inAirplane)
 	{
 		airplanes.Add(inAirplane);

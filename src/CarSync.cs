@@ -522,8 +522,6 @@ public class CarSync : NetplaySync
 				
 				if(pendingOutgoingWeaponPacket)
 				{
-					// Weapon fields are written after the flag, but the reader consumes only the
-					// flag. A set flag would therefore shift later reads.
 					stream.SendNext((byte)1);
 					stream.SendNext(pendingOutgoingWeaponPosition);
 					stream.SendNext(pendingOutgoingWeaponRotation);
@@ -851,12 +849,16 @@ public class CarSync : NetplaySync
 			if(incomingWeaponPacket)
 			{
 				Debug.Log("Recieving unhandled incomingWeaponPacket");
+				// Position, rotation, timeout, target, owner and own id follow the flag.
+				for(int i=0; i<6; i++)
+					stream.ReceiveNext();
 			}
 			
 			bool incomingWeaponPayload = (((byte)stream.ReceiveNext()) > 0);
 			if(incomingWeaponPayload)
 			{
 				Debug.Log("Recieving unhandled incomingWeaponPayload");
+				stream.ReceiveNext();
 			}
 		}
 	}

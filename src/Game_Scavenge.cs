@@ -70,8 +70,7 @@ public class Game_Scavenge : MonoBehaviour
 		// inBit 33 wraps to bit 1, so spawn points past 31 repeat the mask of the earlier points.
 		int bitShift = ((byte)(inBit % 32)); // get the low 5 bits of the wave
 		int bitVal = inVal & (1 << bitShift); // shift the bit to that position
-		// Bit 31 makes bitVal negative, so "> 0" reports it as unset.
-		return bitVal > 0;  // if we've got a non-zero value, we've got our bit
+		return bitVal != 0;  // if we've got a non-zero value, we've got our bit
 	}
 	
 	public static bool finished
@@ -484,8 +483,7 @@ public class Game_Scavenge : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// This is a single backward bubble pass. It moves the best entry to the front, but the rest is
-	/// not fully sorted. Ties are broken by the lower recorded time.
+	/// Backward bubble passes, best score first. Ties are broken by the lower recorded time.
 	/// </summary>
 	public static List<KeyValuePair<int,int> > sortedScores()
 	{
@@ -496,6 +494,7 @@ public class Game_Scavenge : MonoBehaviour
 			sortedOut.Add(kvPair);
 		}
 		
+		for (int pass=0; pass<sortedOut.Count; pass++)
 		for (int n=sortedOut.Count-1; n>0; n--)
 		{
 			KeyValuePair<int, int> curP = sortedOut[n];

@@ -6,8 +6,8 @@ public class LevelManager : MonoBehaviour
 	
 	public static int _selectedAirplaneId = 0;
 	/// <summary>
-	/// The getter reads PlayerPrefs on every call, because loadedAirplaneOnce is never set here.
-	/// The setter always stores 0, not the new value.
+	/// The getter reads PlayerPrefs on every call, because loadedAirplaneOnce is never set here,
+	/// so the setter stores the new value there.
 	/// </summary>
 	public static int selectedAirplaneId
 	{
@@ -20,7 +20,7 @@ public class LevelManager : MonoBehaviour
 		set
 		{
 			_selectedAirplaneId = value;
-			PlayerPrefs.SetInt("selectedAirplaneId", 0);
+			PlayerPrefs.SetInt("selectedAirplaneId", value);
 			PlayerPrefs.Save();
 		}
 	}
@@ -153,7 +153,7 @@ public class LevelManager : MonoBehaviour
 		levelCache = inLevel;
 
 		LoopScript.reset();
-		RaceManager.setPlayerCharacter(AirportManager.selectedAirplaneId);
+		RaceManager.setPlayerCharacter(selectedAirplaneId);
 		
 		MooManager.hideAllMenus();
 		Moo_LoadingScreen.show();

@@ -53,9 +53,9 @@ public class Moo_LevelPassed : MooMenu {
 	bool alwaysDoStars = true;
 	
 	public void bounceStar1(){
-		// Bounce callbacks return at once while isShowing is true, so no sparkle or sound plays
+		// Bounce callbacks return at once once the screen has gone, so no sparkle or sound plays
 		// then.
-		if(isShowing){ return; }
+		if(!isShowing){ return; }
 		
 		if(star1Enabled){
 			sparkle1 = bounceToStar(targetStar1);
@@ -67,7 +67,7 @@ public class Moo_LevelPassed : MooMenu {
 	}
 	
 	public void bounceStar2(){
-		if(isShowing){ return; }
+		if(!isShowing){ return; }
 		
 		if(star2Enabled){
 			sparkle2 = bounceToStar(targetStar2);
@@ -80,7 +80,7 @@ public class Moo_LevelPassed : MooMenu {
 	
 	public void bounceStar3(){
 		
-		if(isShowing){ return; }
+		if(!isShowing){ return; }
 		
 		if(star3Enabled){
 			sparkle3 = bounceToStar(targetStar3);

@@ -148,6 +148,14 @@ public class NetplayButtons : MonoBehaviour
     }
     #endregion
 
+    /// <summary>
+    /// NGUI sends OnClick to the pressed row, which joins the room it was given.
+    /// </summary>
+    void OnClick()
+    {
+        Moo_Netplay.self.roomButton(roomName);
+    }
+
     #region Colour Functions
     public static string blue(string inString)
     {

@@ -34,8 +34,7 @@ public class Persistent : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Only the flag and the saved pref follow inVal; both shadow lights are turned off in either
-	/// case.
+	/// The shadow light is on with shadows, the shadowless one without.
 	/// </summary>
 	public static void setShadowsEnabled(bool inVal)
 	{
@@ -44,10 +43,10 @@ public class Persistent : MonoBehaviour
 			shadowsEnabled = inVal;
 			
 			if(Persistent.self.light_shadow != null)
-				Persistent.self.light_shadow.SetActive(false);
+				Persistent.self.light_shadow.SetActive(inVal);
 			
 			if(Persistent.self.light_shadowless != null)
-				Persistent.self.light_shadowless.SetActive(false);
+				Persistent.self.light_shadowless.SetActive(!inVal);
 				
 			PlayerPrefs.SetInt("shadows_enabled", inVal ? 1 : 0);
 		}

@@ -27,12 +27,12 @@ public class RaceManager
 			_positions[i] = i;
 			_racing[i] = false;
 		}
-		_characters[0] = AirportManager.selectedAirplaneId;
+		_characters[0] = LevelManager.selectedAirplaneId;
 	}
 	
 	public static void setPlayerCharacter(int inID)
 	{
-		AirportManager.selectedAirplaneId = inID;
+		LevelManager.selectedAirplaneId = inID;
 		_characters[0] = inID;
 	}
 	
