@@ -22,6 +22,7 @@ public static class Program
 			if (output != null)
 				Console.WriteLine(output);
 		}
+		Application.Quit();
 		return 0;
 	}
 }

@@ -77,7 +77,8 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
-		public static void Quit() { EngineHost.quitRequested = true; }
+		// As in Unity, quitting writes PlayerPrefs.
+		public static void Quit() { EngineHost.quitRequested = true; PlayerPrefs.Save(); }
 	}
 
 	public static class Debug
