@@ -116,7 +116,7 @@ public static class Commands
 
 	/// <summary>
 	/// A finger on a button. A MooButton with that string or name on the shown menu (anywhere while no
-	/// menu is up) is clicked through its own code; without one, a button with that string is clicked
+	/// menu is up) is clicked through its own code, unless the menu hides it; without one, a button with that string is clicked
 	/// there as the menu's. An on-screen control (a MooClick) of that name is clicked, or held for
 	/// FRAMES frames. roomN is the Nth row of the room list.
 	/// </summary>
@@ -143,9 +143,11 @@ public static class Commands
 		}
 		MooMenu menu = ShownMenu();
 		MooButton button = null;
-		foreach (MooButton b in UnityEngine.Object.FindObjectsOfType<MooButton>())
-			if ((b.myString == what || b.name == what) && (menu == null || b.transform.IsChildOf(menu.transform)))
+		foreach (MooButton b in (menu != null ? menu.GetComponentsInChildren<MooButton>(true) : UnityEngine.Object.FindObjectsOfType<MooButton>()))
+			if (b.myString == what || b.name == what)
 				button = b;
+		if (button != null && !button.gameObject.activeInHierarchy)
+			throw new ArgumentException("the button " + what + " is hidden");
 		if (button == null)
 		{
 			GameObject holder = new GameObject(what);

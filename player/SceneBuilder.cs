@@ -17,7 +17,7 @@ public static class SceneBuilder
 		typeof(Moo_MessageBox), typeof(Moo_InfoMenu), typeof(Moo_BackScreen) };
 
 	static readonly string[] effectNames = {
-		"sparkle_star", "puff_air", "puff_ground", "puff_road", "puff_mud", "puff_water", "puff_wide", "puff_bus", "puff_car", "puff_cone" };
+		"puff_air", "puff_ground", "puff_road", "puff_mud", "puff_water", "puff_wide", "puff_bus", "puff_car", "puff_cone" };
 
 	/// <summary>
 	/// A new run as play mode starts it: fresh statics, the scene's objects, the prefabs; the first frame
@@ -64,6 +64,12 @@ public static class SceneBuilder
 
 		foreach (GameObject root in roots)
 			FillTree(root);
+		// The buttons that the menus show and hide carry their strings, as in the scene.
+		Moo_MessageBox box = manager.transform.Find("moo_messagebox").GetComponent<Moo_MessageBox>();
+		box.btn_ok.myString = "ok";
+		box.btn_yes.myString = "yes";
+		box.btn_no.myString = "no";
+		manager.transform.Find("moo_info").GetComponent<Moo_InfoMenu>().btn_buy.myString = "buy";
 		// ControlHandler swaps its controls between the hands through a UISwitchable on each.
 		foreach (Transform t in controls.transform)
 			if (t.GetComponent<UISwitchable>() == null)
@@ -184,6 +190,7 @@ public static class SceneBuilder
 
 		foreach (string name in effectNames)
 			Prefab(name, typeof(Rigidbody), typeof(Puff));
+		Prefab("sparkle_star");
 		MakeWeapon("weapon_missile", typeof(Missile));
 		MakeWeapon("weapon_cannon", typeof(Missile));
 		MakeWeapon("weapon_stopsign", typeof(Stopper));
@@ -246,7 +253,7 @@ public static class SceneBuilder
 		Solid(level, "boost_pad", new Vector3(0, 0, 10), true, typeof(CGroundBoost));
 		Solid(level, "cone", new Vector3(3, 0, 12), true, typeof(CGroundBoost)).GetComponent<CGroundBoost>().isCone = true;
 		Solid(level, "doom_machine", new Vector3(20, 0, 0), false, typeof(Rigidbody), typeof(CDoomMachine));
-		Solid(level, "fence", new Vector3(30, 0, 0), false, typeof(Rigidbody), typeof(FenceCollider));
+		Solid(level, "fence", new Vector3(30, 0, 0), false, typeof(Rigidbody), typeof(FenceCollider)).rigidbody.constraints = RigidbodyConstraints.FreezeAll;
 		Solid(level, "billboard", new Vector3(40, 0, 20), true, typeof(BillboardTrigger), typeof(BillboardAd), typeof(MooAdvertButton))
 			.GetComponent<MooAdvertButton>().isBillboard = true;
 		Solid(level, "side_portal", new Vector3(0, 0, 30), true, typeof(SidePortal)).GetComponent<SidePortal>().matchX = true;
@@ -283,5 +290,7 @@ public static class SceneBuilder
 		mc.suspensionRR = Child(car, "suspensionRR", typeof(Suspension)).GetComponent<Suspension>();
 		car.GetComponent<PhotonView>().observed = car.GetComponent<CarSync>();
 		FillTree(car);
+		// The name tag over another player's car is a label.
+		car.GetComponent<CarSync>().nameLabel.gameObject.AddComponent<UILabel>();
 	}
 }

@@ -133,7 +133,7 @@ public class NetplayChat : MonoBehaviour
             }
             else
             {
-                _pendingChatMessage = NetplayButtons.red("[LOCAL]:") + "You are sending messages too fast!";
+                _pendingChatMessage = "[LOCAL]" + NetplayButtons.red("You are sending messages too fast!");
             }
         }
         else

@@ -11,6 +11,12 @@ using Xunit;
 /// </summary>
 public abstract class GameTest
 {
+	// The game's advert feed asks a fixed address; tests point it at a closed port of this machine.
+	static GameTest()
+	{
+		System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy("http://127.0.0.1:9");
+	}
+
 	protected GameTest()
 	{
 		Start(null);
@@ -33,7 +39,10 @@ public abstract class GameTest
 	{
 		string output = null;
 		foreach (string c in commands)
+		{
 			output = Commands.Run(c);
+			Assert.False(output != null && output.StartsWith("command failed"), c + ": " + output);
+		}
 		return output;
 	}
 

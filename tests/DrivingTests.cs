@@ -1,0 +1,190 @@
+using UnityEngine;
+using Xunit;
+
+// Jobs 5-7: driving controls, weapons and level objects.
+public class DrivingTests : GameTest
+{
+	Motorcycle_Controller car;
+
+	void Play()
+	{
+		PlayLevel();
+		car = Motorcycle_Controller.playerCar;
+	}
+
+	// Holds a key for some frames; the caller checks, then Release lets go.
+	static void Hold(KeyCode key, int frames)
+	{
+		EngineHost.SetKey(key, true);
+		Run("frames " + frames);
+	}
+
+	static void Release(KeyCode key)
+	{
+		EngineHost.SetKey(key, false);
+		Run("frames 1");
+	}
+
+	static T Find<T>(string name) where T : Component
+	{
+		return GameObject.Find(name).GetComponent<T>();
+	}
+
+	[Fact]
+	public void KeysSetTorqueSteeringBrakesAndPitchOnTheWheelsAndTheCameraFollows()
+	{
+		Play();
+		Assert.Same(car.transform, CameraFollow2D.self.camLookTarget);
+		Assert.False(CameraFollow2D.self.menumode);
+
+		Hold(KeyCode.UpArrow, 20);
+		Assert.True(car.suspensionFL.getMotorTorque() > 100f);
+		Assert.True(car.suspensionRR.getMotorTorque() > 100f);
+		Assert.True(car.source_engine.pitch > 0.3f);
+		Release(KeyCode.UpArrow);
+
+		Hold(KeyCode.D, 3);
+		Assert.True(car.suspensionFL.getSteerAngle() > 0f);
+		Assert.True(car.suspensionFR.getSteerAngle() > 0f);
+		Assert.Equal(0f, car.suspensionRL.getSteerAngle());
+		Release(KeyCode.D);
+
+		Hold(KeyCode.Space, 3);
+		Assert.True(car.suspensionRL.getBrakeTorque() > 0f);
+		Assert.True(car.suspensionRR.getBrakeTorque() > 0f);
+		Release(KeyCode.Space);
+	}
+
+	[Theory]
+	[InlineData("tilt", true)]
+	[InlineData("touch", false)]
+	public void TiltSteersOnlyWhenTiltWasChosen(string scheme, bool steers)
+	{
+		Run("tap play", "tap " + scheme, "frames 55", "tilt 0.5 0", "frames 2");
+		Assert.Equal(steers, Motorcycle_Controller.playerCar.suspensionFL.getSteerAngle() > 0f);
+	}
+
+	[Fact]
+	public void OnScreenButtonsDriveSwitchCabinViewSirenAndRecover()
+	{
+		Play();
+		Run("tap btnUp 10");
+		Assert.True(car.suspensionFL.getMotorTorque() > 100f);
+
+		Run("tap camButton");
+		Assert.True(car.getCabin());
+		Assert.True(CameraFollow2D.doFixedCam);
+		Run("tap camButton");
+		Assert.False(car.getCabin());
+
+		Run("tap btnSiren_on");
+		Assert.False(ControlHandler.siren_enabled);
+		Assert.True(ControlHandler.self.btnSiren_off.gameObject.activeSelf);
+		Run("tap btnSiren_off");
+		Assert.True(ControlHandler.siren_enabled);
+
+		car.transform.eulerAngles = new Vector3(0, 0, 90);
+		Run("tap global_recover");
+		Assert.Equal(0f, car.transform.eulerAngles.z, 3);
+	}
+
+	[Fact]
+	public void MissilePickupShowsItsIconAndFiringLaunchesItUntilItGoesBackToThePool()
+	{
+		Play();
+		Run("touch pickup_missile");
+		Assert.Equal(Motorcycle_Controller.WeaponType.weapon_missile, car.currentWeapon);
+		Assert.True(MooHud.self.icon_missile.activeSelf);
+		// A car holding a weapon passes through another pickup.
+		Run("touch pickup_cannon");
+		Assert.Equal(Motorcycle_Controller.WeaponType.weapon_missile, car.currentWeapon);
+		Assert.Equal(CObject.PickupState.state_ready, Find<CPowerup>("pickup_cannon").m_state);
+
+		GameObject missile = GameObject.Find("weapon_missile");
+		Run("key Space");
+		Assert.Equal(Motorcycle_Controller.WeaponType.weapon_none, car.currentWeapon);
+		Assert.False(MooHud.self.icon_missile.activeSelf);
+		Assert.Null(missile.transform.parent);
+		Assert.False(missile.GetComponent<Rigidbody>().isKinematic);
+		Run("frames 230");
+		Assert.False(missile.activeSelf);
+
+		// The pickup is back after 5 s and the next missile is the pooled one.
+		Run("frames 30", "touch pickup_missile");
+		Assert.Same(missile, GameObject.Find("weapon_missile"));
+	}
+
+	[Theory]
+	[InlineData("cannon")]
+	[InlineData("stopsign")]
+	[InlineData("oilslick")]
+	[InlineData("boost")]
+	public void EachPickupGivesItsWeaponAndIconAndFiringDeploysIt(string weapon)
+	{
+		Play();
+		float torque = car.calculatedMaxTorque;
+		GameObject icon = (GameObject)typeof(MooHud).GetField("icon_" + weapon).GetValue(MooHud.self);
+		Run("touch pickup_" + weapon);
+		Assert.Equal("weapon_" + weapon, car.currentWeapon.ToString());
+		Assert.True(icon.activeSelf);
+		Run("key Space");
+		Assert.Equal(Motorcycle_Controller.WeaponType.weapon_none, car.currentWeapon);
+		Assert.False(icon.activeSelf);
+		if (weapon == "boost")
+			Assert.Equal(torque + 100f, car.calculatedMaxTorque);
+		else
+			Assert.Null(GameObject.Find("weapon_" + weapon).transform.parent);
+	}
+
+	[Fact]
+	public void LevelObjectsReactToTheCarAndComeBackOnRestart()
+	{
+		Play();
+		float torque = car.calculatedMaxTorque;
+		Run("touch boost_pad");
+		Assert.Equal(torque + 100f, car.calculatedMaxTorque);
+		Run("touch cone");
+		Assert.Equal(CObject.PickupState.state_regenerating, Find<CGroundBoost>("cone").m_state);
+		Assert.NotNull(GameObject.Find("puff_cone"));
+		Run("touch billboard");
+		Assert.False(Find<Renderer>("billboard").enabled);
+		Assert.Equal(new Vector3(0, 1000, 0), Find<Rigidbody>("doom_machine").angularVelocity);
+		Assert.Equal(car.transform.position.z, GameObject.Find("side_portal").transform.position.z);
+		Assert.NotEqual(0f, GameObject.Find("sin_bounce").transform.position.y);
+
+		Run("tap global_restart", "frames 55");
+		Assert.True(LevelManager.playing);
+		Assert.Equal(CObject.PickupState.state_ready, Find<CGroundBoost>("cone").m_state);
+		Assert.True(Find<Renderer>("billboard").enabled);
+	}
+
+	[Fact]
+	public void BoostLastsTwoSecondsConeAndBillboardComeBackAfterEight()
+	{
+		Play();
+		float torque = car.calculatedMaxTorque;
+		Run("touch boost_pad", "touch cone", "touch billboard", "frames 95");
+		Assert.Equal(torque + 100f, car.calculatedMaxTorque);
+		Run("frames 10");
+		Assert.Equal(torque, car.calculatedMaxTorque);
+		Run("frames 285");
+		Assert.Equal(CObject.PickupState.state_regenerating, Find<CGroundBoost>("cone").m_state);
+		Assert.False(Find<Renderer>("billboard").enabled);
+		Run("frames 10");
+		Assert.Equal(CObject.PickupState.state_ready, Find<CGroundBoost>("cone").m_state);
+		Assert.True(Find<Renderer>("billboard").enabled);
+	}
+
+	[Fact]
+	public void RegisteredObjectsHideTheirMeshBeyondTheDrawDistance()
+	{
+		Play();
+		Renderer cone = Find<Renderer>("cone");
+		car.transform.position = new Vector3(0, 1, 100);
+		Run("frames 1");
+		Assert.False(cone.enabled);
+		car.transform.position = new Vector3(0, 1, 60);
+		Run("frames 1");
+		Assert.True(cone.enabled);
+	}
+}

@@ -1,0 +1,191 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Threading;
+using ArabicSupport;
+using UnityEngine;
+using Xunit;
+
+// Jobs 14 (ads and analytics), 15 (settings) and 16 (Arabic text).
+public class ServiceTests : GameTest
+{
+	// ###################### ADS AND ANALYTICS ######################
+
+	const AdmobAd.BannerAdType Smart = AdmobAd.BannerAdType.Universal_SmartBanner;
+	const AdmobAd.BannerAdType Small = AdmobAd.BannerAdType.Universal_Banner_320x50;
+	const AdmobAd.BannerAdType Mid = AdmobAd.BannerAdType.Tablets_IAB_Banner_468x60;
+	const AdmobAd.BannerAdType Wide = AdmobAd.BannerAdType.Tablets_IAB_LeaderBoard_728x90;
+
+	// Reserved height is scaled to a 480-high screen; too little room falls back to the smart banner.
+	[Theory]
+	[InlineData(1024, 768, 0, 0, true, Smart)]
+	[InlineData(1024, 768, 0, 40, true, Mid)]
+	[InlineData(1024, 768, 0, 0, false, Wide)]
+	[InlineData(1024, 768, 0, 60, false, Wide)]
+	[InlineData(1024, 768, 0, 40, false, Mid)]
+	[InlineData(1024, 768, 0, 32, false, Small)]
+	[InlineData(1024, 768, 0, 20, false, Smart)]
+	[InlineData(800, 480, 100, 0, false, Mid)]
+	[InlineData(800, 480, 100, 55, false, Small)]
+	[InlineData(800, 480, 100, 40, false, Smart)]
+	[InlineData(400, 800, 0, 40, false, Small)]
+	[InlineData(400, 800, 0, 20, false, Smart)]
+	[InlineData(300, 480, 0, 60, false, Smart)]
+	public void BannerSizeFitsTheScreenBesideTheReservedSpace(int w, int h, float reservedW, float reservedH, bool smart, AdmobAd.BannerAdType expected)
+	{
+		EngineHost.SetScreenSize(w, h);
+		Assert.Equal(expected, Persistent.self.GetBannerType(reservedW, reservedH, smart, "test"));
+	}
+
+	// The pre-close feed and its image, served by a local server that stands in for the ad host.
+	[Fact]
+	public void PreCloseBannerFeedIsParsedAndItsImageFetchedWithoutTheQuery()
+	{
+		byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 3, 0, 0, 0, 2, 8, 6, 0, 0, 0, 0, 0, 0, 0 };
+		string feed = "{\"slots\":[{\"slotid\":\"slot1\",\"adurl\":\"http://ads.example/go\",\"imgurl\":\"http://ads.example/img.png?x=1\"}]}";
+		List<string> asked = new List<string>();
+		int port;
+		using (System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0))
+		{
+			probe.Start();
+			port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+		}
+		HttpListener server = new HttpListener();
+		server.Prefixes.Add("http://*:" + port + "/");
+		server.Start();
+		Thread serve = new Thread(() =>
+		{
+			try
+			{
+				while (true)
+				{
+					HttpListenerContext c = server.GetContext();
+					lock (asked) asked.Add(c.Request.Url.PathAndQuery);
+					byte[] body = c.Request.Url.AbsolutePath == "/ad/23.json" ? System.Text.Encoding.UTF8.GetBytes(feed) : png;
+					c.Response.OutputStream.Write(body, 0, body.Length);
+					c.Response.Close();
+				}
+			}
+			catch (Exception) { }
+		});
+		serve.IsBackground = true;
+		serve.Start();
+		IWebProxy saved = HttpClient.DefaultProxy;
+		try
+		{
+			HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
+			Start(null);
+			Run("frames 5");
+		}
+		finally
+		{
+			HttpClient.DefaultProxy = saved;
+			server.Stop();
+		}
+		Assert.Equal("http://ads.example/go", GameManager.Instance.GetPreAdURL(1));
+		Assert.Equal(string.Empty, GameManager.Instance.GetPreAdURL(0));
+		Assert.Equal(3, GameManager.Instance.GetPreBannerTexture(1).width);
+		Assert.Equal(2, GameManager.Instance.GetPreBannerTexture(1).height);
+		Assert.Null(GameManager.Instance.GetPreBannerTexture(2));
+		Assert.Contains("/img.png", asked);
+		Assert.DoesNotContain("/img.png?x=1", asked);
+	}
+
+	// No IAS advert is ever served, so the billboard keeps its own link; a click logs and opens it.
+	[Fact]
+	public void BillboardAdvertKeepsItsOwnLinkAndItsClickIsLogged()
+	{
+		PlayLevel();
+		Run("frames 25");
+		MooAdvertButton billboard = GameObject.Find("billboard").GetComponent<MooAdvertButton>();
+		Assert.Equal(StaticBits.moreGamesURL, billboard.url);
+		Assert.Same(billboard.sourceMaterial.mainTexture, billboard.targetMaterial.mainTexture);
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			Run("tap billboard");
+			Assert.Contains("Analytics: IAS: IAS Ad Clicked: " + StaticBits.moreGamesURL, log.ToString());
+			Assert.Contains("OpenURL: " + StaticBits.moreGamesURL, log.ToString());
+			log.GetStringBuilder().Clear();
+			Run("tap global_moregames");
+			Assert.Contains("Analytics: MoreGames button Click:0", log.ToString());
+			Assert.Contains("OpenURL: " + StaticBits.moreGamesURL, log.ToString());
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+	}
+
+	// ###################### SETTINGS ######################
+
+	static float[] CullDistances { get { return CameraFollow2D.self.camera.layerCullDistances; } }
+
+	static void AssertSettings(bool shadows, bool longDistance, bool aiHidden, bool tilt, bool right)
+	{
+		Assert.Equal(shadows, Persistent.self.light_shadow.activeSelf);
+		Assert.Equal(!shadows, Persistent.self.light_shadowless.activeSelf);
+		Assert.Equal(longDistance ? 0f : 180f, CullDistances[LayerMask.NameToLayer("ground_terrain")]);
+		Assert.Equal(longDistance ? 0f : 90f, CullDistances[LayerMask.NameToLayer("Motorcycle")]);
+		Assert.Equal(longDistance ? 0f : 90f, CullDistances[LayerMask.NameToLayer("MUUUUUD")]);
+		Assert.Equal(0f, CullDistances[LayerMask.NameToLayer("Water")]);
+		Assert.Equal(aiHidden, RaceManager.aiHidden);
+		Assert.Equal(tilt, ControlHandler.tilt_enabled);
+		Assert.Equal(right, ControlHandler.right_enabled);
+	}
+
+	[Fact]
+	public void SettingsFromThePauseMenuAreSavedAndReadBackOnTheNextStart()
+	{
+		string prefs = Path.GetTempFileName();
+		try
+		{
+			Start(prefs);
+			AssertSettings(false, false, false, false, true);
+			Run("tap global_options");
+			Assert.Equal("moo_pause", Menu);
+			Run("tap shadows_on", "tap distance_on", "tap hideai_on", "tap tilt_on", "tap right_off");
+			AssertSettings(true, true, true, true, false);
+			Start(prefs);
+			AssertSettings(true, true, true, true, false);
+			Run("tap global_options", "tap shadows_off", "tap distance_off", "tap hideai_off", "tap right_on", "tap tilt_off");
+			Start(prefs);
+			AssertSettings(false, false, false, false, true);
+		}
+		finally
+		{
+			File.Delete(prefs);
+		}
+	}
+
+	// ###################### ARABIC ######################
+
+	[Fact]
+	public void ArabicScriptsPutTheFixedTextOnTheirTextAtStart()
+	{
+		string text = "سَلام 12";
+		GameObject mesh = new GameObject("mesh");
+		mesh.AddComponent<TextMesh>();
+		Fix3dTextCS fix3d = mesh.AddComponent<Fix3dTextCS>();
+		fix3d.text = text;
+		fix3d.tashkeel = false;
+		GameObject gui = new GameObject("gui");
+		gui.AddComponent<GUIText>();
+		gui.AddComponent<FixGUITextCS>().text = text;
+		GameObject example = new GameObject("example");
+		example.AddComponent<GUIText>();
+		SetArabicTextExample ex = example.AddComponent<SetArabicTextExample>();
+		ex.text = text;
+		Run("frames 1");
+		Assert.Equal(ArabicFixer.Fix(text, false, true), mesh.GetComponent<TextMesh>().text);
+		Assert.Equal(ArabicFixer.Fix(text, true, true), gui.guiText.text);
+		Assert.Equal(ArabicFixer.Fix(text, true, true), example.guiText.text);
+		Assert.NotEqual(text, example.guiText.text);
+		Assert.NotEqual(gui.guiText.text, mesh.GetComponent<TextMesh>().text);
+	}
+}

@@ -1,0 +1,129 @@
+using UnityEngine;
+using Xunit;
+
+// Jobs 10 (vehicles, unlocks, shop) and 11 (back screen).
+public class ShopTests : GameTest
+{
+	static string Text(string menu, string field)
+	{
+		MooMenu m = MooManager.self.getMenu(menu);
+		return ((MooSubText)m.GetType().GetField(field).GetValue(m)).text;
+	}
+
+	[Fact]
+	public void VehicleSelectSpawnsTheChosenVehicleNext()
+	{
+		Run("tap vs");
+		Assert.Equal("moo_vselect", Menu);
+		Run("tap global_car3", "frames 55");
+		Assert.True(LevelManager.playing);
+		Assert.Equal("okMainBOOTY_single_p(Clone)", LevelDetails.self.spawnedCars[0].name);
+		Assert.Equal(2, PlayerPrefs.GetInt("selectedAirplaneId"));
+		Run("tap global_restart", "frames 55");
+		Assert.Equal("okMainBOOTY_single_p(Clone)", LevelDetails.self.spawnedCars[0].name);
+	}
+
+	// Cost -1 opens only by a purchase; any other cost by the stars of levels 1..40 (the cash).
+	[Theory]
+	[InlineData(0, -1, 0, null, true)]
+	[InlineData(2, 3, 2, null, false)]
+	[InlineData(2, 3, 3, null, true)]
+	[InlineData(2, -1, 120, null, false)]
+	[InlineData(2, -1, 0, "vehicle_unlocked_2", true)]
+	[InlineData(2, -1, 0, "vehicle_unlocked_3", false)]
+	[InlineData(2, -1, 0, "flyplane_unlock_all_vehicles", true)]
+	public void VehicleUnlocksByStarsOrOnlyByPurchaseAtCostMinusOne(int id, int cost, int stars, string purchase, bool unlocked)
+	{
+		AirportManager.airplaneFromId(id).setCost(cost);
+		for (int level = 1; stars > 0; level++, stars -= 3)
+			PlayerPrefs.SetInt("starsForLevel_" + level, Mathf.Min(stars, 3));
+		if (purchase != null)
+			PurchaseManager.SetPurchasedForTest(purchase);
+		UpgradeManager.setCacheDirty();
+		Assert.True(UpgradeManager.totalCash >= 0);
+		Assert.Equal(unlocked, UpgradeManager.isAirplaneUnlocked(id));
+		Run("tap vs");
+		Assert.Equal(!unlocked, Text("moo_vselect", "txt_vehicles").Contains(AirportManager.airplaneFromId(id).title + " " + TT.grey("Locked")));
+	}
+
+	[Fact]
+	public void StarsAreCountedFromLevelOneAndCappedAtThreePerLevel()
+	{
+		PlayerPrefs.SetInt("starsForLevel_0", 3);
+		PlayerPrefs.SetInt("starsForLevel_40", 2);
+		UpgradeManager.setCacheDirty();
+		Assert.Equal(2, UpgradeManager.totalCash);
+		for (int level = 1; level <= 40; level++)
+			PlayerPrefs.SetInt("starsForLevel_" + level, 5);
+		Assert.Equal(2, UpgradeManager.totalCash);
+		UpgradeManager.setCacheDirty();
+		Assert.Equal(120, UpgradeManager.totalCash);
+	}
+
+	[Fact]
+	public void ShopInfoPageBuyShowsNewPricesButPurchaseStaysInForce()
+	{
+		AirportManager.airplaneFromId(1).setCost(-1);
+		Run("tap shop");
+		Assert.Equal("moo_shop", Menu);
+		Run("tap item_1");
+		Assert.Equal("moo_info", Menu);
+		Assert.Contains("can</color> afford this!", Text("moo_info", "txt_instruction"));
+		Run("tap buy");
+		Assert.Equal("moo_messagebox", Menu);
+		Assert.Equal("New Prices!", Text("moo_messagebox", "titleMesh"));
+		Run("tap ok");
+		Assert.Equal("moo_shop", Menu);
+		Assert.False(UpgradeManager.isAirplaneUnlocked(1));
+		foreach (MooUpgradeButton b in Object.FindObjectsOfType<MooUpgradeButton>())
+			Assert.Equal(b.myString != "item_1", b.isBought);
+	}
+
+	// The info page: owned, previous one locked, not enough stars; no buy button in each.
+	[Theory]
+	[InlineData(0, 0, "You already own this!")]
+	[InlineData(2, -1, "Purchase previous upgrades first!")]
+	[InlineData(1, 4, "can't</color> afford this!")]
+	public void ShopInfoPageTellsWhyAVehicleCannotBeBought(int id, int cost, string instruction)
+	{
+		AirportManager.airplaneFromId(1).setCost(cost == 0 ? 0 : -1);
+		AirportManager.airplaneFromId(id).setCost(cost);
+		Run("tap shop", "tap item_" + id);
+		Assert.Equal("moo_info", Menu);
+		Assert.EndsWith(instruction, Text("moo_info", "txt_instruction"));
+		Assert.False(((Moo_InfoMenu)MooManager.self.getMenu("moo_info")).btn_buy.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void BuyAllOnLevelSelectOpensThePurchaseScreenWhichBillingLeavesUnpaid()
+	{
+		PlayerPrefs.SetInt("levelMax", 11);
+		Run("tap jeep", "tap back");
+		Assert.Equal("moo_levelselectsimple", Menu);
+		Run("tap buy");
+		Assert.Equal("moo_purchase", Menu);
+		Run("tap buy");
+		Assert.Equal("Not bought", Text("moo_messagebox", "titleMesh"));
+		Run("tap ok");
+		Assert.Equal("moo_levelselectsimple", Menu);
+	}
+
+	[Fact]
+	public void EscapeShowsTheBackScreenNoResumesYesQuits()
+	{
+		PlayLevel();
+		Run("key Escape");
+		Assert.Equal("moo_backscreen", Menu);
+		Assert.True(Persistent.inBackScreen);
+		Moo_BackScreen back = (Moo_BackScreen)Persistent.self.backScreen;
+		Run("frames 2");
+		foreach (MooAdvertButton b in new[] { back.btn1, back.btn2, back.btn3 })
+			Assert.Equal(StaticBits.moreGamesURL, b.url);
+		Run("tap no");
+		Assert.False(Persistent.inBackScreen);
+		Assert.True(LevelManager.playing);
+		Assert.Null(Menu);
+		Run("frames 12", "key Escape", "tap yes");
+		Assert.True(EngineHost.quitRequested);
+	}
+}
