@@ -13,7 +13,7 @@ public class UITexture : MonoBehaviour
 
 public class UILabel : MonoBehaviour
 {
-	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+	public enum Overflow { ShrinkContent, ResizeFreely }
 
 	public string text = "";
 	public Overflow overflowMethod = Overflow.ShrinkContent;

@@ -14,7 +14,7 @@ public static class PhotonCloud
 	public static Room AddRoom(string name, int maxPlayers, Hashtable props)
 	{
 		Room r = new Room(name, maxPlayers, props);
-		r.Join(new PhotonPlayer(false, 0, name + " host"));
+		r.Join(new PhotonPlayer(0, name + " host"));
 		rooms.Add(r);
 		return r;
 	}
@@ -24,23 +24,8 @@ public static class PhotonCloud
 	{
 		Room r = PhotonNetwork.room;
 		if (r == null) return null;
-		PhotonPlayer p = r.Join(new PhotonPlayer(false, 0, name));
+		PhotonPlayer p = r.Join(new PhotonPlayer(0, name));
 		PhotonNetwork.Later(1, () => PhotonNetwork.Send(PhotonNetworkingMessage.OnPhotonPlayerConnected, p));
 		return p;
-	}
-
-	// Another client leaves this client's room; OnPhotonPlayerDisconnected (and OnMasterClientSwitched) follow on the next frame.
-	public static void RemovePlayer(PhotonPlayer p)
-	{
-		Room r = PhotonNetwork.room;
-		if (r == null || p == PhotonNetwork.player) return;
-		PhotonPlayer oldMaster = r.master;
-		if (!r.players.Remove(p)) return;
-		PhotonPlayer newMaster = r.master;
-		PhotonNetwork.Later(1, () =>
-		{
-			PhotonNetwork.Send(PhotonNetworkingMessage.OnPhotonPlayerDisconnected, p);
-			if (newMaster != oldMaster) PhotonNetwork.Send(PhotonNetworkingMessage.OnMasterClientSwitched, newMaster);
-		});
 	}
 }

@@ -17,7 +17,7 @@ public static class PhotonNetwork
 	public static bool autoJoinLobby = true;
 	public static bool isMessageQueueRunning = true;
 	public static NetworkingPeer networkingPeer = new NetworkingPeer();
-	public static PhotonPlayer player = new PhotonPlayer(true, -1, "");
+	public static PhotonPlayer player = new PhotonPlayer(-1, "");
 
 	static PeerState state = PeerState.PeerCreated;
 	static bool initialConnect;

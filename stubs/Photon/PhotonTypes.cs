@@ -16,29 +16,26 @@ namespace ExitGames.Client.Photon
 
 public enum PeerState { Uninitialized, PeerCreated, ConnectingToNameServer, ConnectingToMasterserver, Authenticating, ConnectedToMaster, JoinedLobby, DisconnectingFromMasterserver, ConnectingToGameserver, Joining, Joined, Leaving, Disconnecting, Disconnected }
 
-public enum CloudRegionCode { eu, us, asia, jp, au, none }
+public enum CloudRegionCode { eu, none }
 
 public enum DisconnectCause { ExceptionOnConnect = 1023 }
 
 public enum PhotonNetworkingMessage
 {
-	OnConnectedToPhoton, OnLeftRoom, OnMasterClientSwitched, OnPhotonCreateRoomFailed, OnPhotonJoinRoomFailed, OnCreatedRoom,
+	OnConnectedToPhoton, OnLeftRoom, OnPhotonCreateRoomFailed, OnPhotonJoinRoomFailed, OnCreatedRoom,
 	OnJoinedLobby, OnLeftLobby, OnDisconnectedFromPhoton, OnConnectionFail, OnFailedToConnectToPhoton, OnJoinedRoom,
-	OnPhotonPlayerConnected, OnPhotonPlayerDisconnected, OnPhotonRandomJoinFailed, OnConnectedToMaster, OnPhotonSerializeView
+	OnPhotonPlayerConnected, OnPhotonRandomJoinFailed, OnConnectedToMaster, OnPhotonSerializeView
 }
 
 public class PhotonPlayer
 {
 	public int ID { get; internal set; }
 	public string name { get; set; }
-	public readonly bool isLocal;
 
-	public PhotonPlayer(bool isLocal, int id, string name) { this.isLocal = isLocal; ID = id; this.name = name; }
-
-	public override string ToString() { return "#" + ID.ToString("00") + " '" + name + "'"; }
+	public PhotonPlayer(int id, string name) { ID = id; this.name = name; }
 }
 
-public class TypedLobby { public string name; }
+public class TypedLobby { }
 
 public class RoomOptions
 {
@@ -73,8 +70,6 @@ public class RoomInfo
 	}
 
 	internal PhotonPlayer Join(PhotonPlayer p) { p.ID = nextActor++; players.Add(p); return p; }
-
-	public override string ToString() { return "Room: '" + name + "' " + (open ? "open" : "closed") + " " + playerCount + "/" + maxPlayers; }
 }
 
 public class Room : RoomInfo
@@ -84,11 +79,7 @@ public class Room : RoomInfo
 
 public class PhotonMessageInfo
 {
-	public readonly PhotonPlayer sender;
-	public readonly double timestamp;
-	public readonly PhotonView photonView;
-
-	public PhotonMessageInfo(PhotonPlayer sender, double timestamp, PhotonView view) { this.sender = sender; this.timestamp = timestamp; photonView = view; }
+	public PhotonMessageInfo(PhotonPlayer sender, double timestamp, PhotonView view) { }
 }
 
 // Values written with SendNext are read back in the same order with ReceiveNext (PeekNext reads without moving on).
@@ -105,7 +96,6 @@ public class PhotonStream
 	}
 
 	public bool isWriting { get { return write; } }
-	public bool isReading { get { return !write; } }
 	public int Count { get { return data.Count; } }
 
 	public void SendNext(object obj)

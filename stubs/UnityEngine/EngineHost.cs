@@ -19,8 +19,6 @@ namespace UnityEngine
 		internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		internal static GameObject pendingOwner;
 		static List<Coroutine> coroutines = new List<Coroutine>();
-		class Invocation { internal MonoBehaviour owner; internal string method; internal double due; internal float rate; }
-		static List<Invocation> invokes = new List<Invocation>();
 		static Dictionary<Type, Dictionary<string, MethodInfo[]>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 
 		// ---- runs ----
@@ -69,7 +67,6 @@ namespace UnityEngine
 		{
 			frameCount++;
 			Input.Step();
-			Time.unscaled += Time.FrameSeconds;
 			Time.frameDelta = Time.FrameSeconds * Time.timeScale;
 			Time.scaledTime += Time.frameDelta;
 			RunStarts();
@@ -84,7 +81,6 @@ namespace UnityEngine
 			RunStarts();
 			Broadcast("Update");
 			RunCoroutines();
-			RunInvokes();
 			RunStarts();
 			Broadcast("LateUpdate");
 			RunDestroys();
@@ -107,8 +103,6 @@ namespace UnityEngine
 		// ---- input and screen ----
 
 		public static void SetKey(KeyCode key, bool held) { Input.keys.Set(key, held); }
-		public static void SetButton(string name, bool held) { Input.buttons.Set(name, held); }
-		public static void SetMouseButton(int button, bool held) { Input.mouse.Set(button, held); }
 		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
 		public static void SetAcceleration(Vector3 a) { Input.accel = a; }
 		public static void SetScreenSize(int w, int h) { Screen.w = w; Screen.h = h; }
@@ -125,10 +119,6 @@ namespace UnityEngine
 				MonoBehaviour mb = c as MonoBehaviour;
 				if ((object)mb != null && mb.awoken && !mb.isDestroyed) Call(mb, message, arg, true, true);
 			}
-		}
-		public static void ApplicationPause(bool paused)
-		{
-			foreach (MonoBehaviour mb in Live()) if (mb.on && !mb.isDestroyed && mb.go.activeInHierarchy) Call(mb, "OnApplicationPause", paused, true, true);
 		}
 
 		// ---- objects ----
@@ -289,20 +279,20 @@ namespace UnityEngine
 			object r;
 			try { r = pick.Invoke(mb, pick.GetParameters().Length == 1 ? new object[] { arg } : null); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
-			if (asCoroutine && r is IEnumerator) StartCoroutine(mb, (IEnumerator)r, name);
+			if (asCoroutine && r is IEnumerator) StartCoroutine(mb, (IEnumerator)r);
 			return r;
 		}
 
-		// ---- coroutines and Invoke ----
+		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (!owner.go.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = owner, routine = routine, method = method };
+			Coroutine c = new Coroutine { owner = owner, routine = routine };
 			coroutines.Add(c);
 			Step(c);
 			return c;
@@ -316,7 +306,6 @@ namespace UnityEngine
 			catch (Exception e) { Debug.LogException(e); more = false; }
 			if (!more) { c.done = true; return; }
 			c.wait = c.routine.Current;
-			if (c.wait is WaitForSeconds) c.until = Time.scaledTime + ((WaitForSeconds)c.wait).seconds - 1e-5;
 		}
 
 		static void RunCoroutines()
@@ -329,7 +318,6 @@ namespace UnityEngine
 				if (!c.owner || !c.owner.go.activeInHierarchy) { c.done = true; continue; }
 				if (c.frame == frameCount) continue;
 				object w = c.wait;
-				if (w is WaitForSeconds && Time.scaledTime < c.until) continue;
 				if (w is Coroutine && !((Coroutine)w).done) continue;
 				if (w is WWW) ((WWW)w).Wait();
 				Step(c);
@@ -339,36 +327,6 @@ namespace UnityEngine
 		internal static void StopInactiveCoroutines()
 		{
 			foreach (Coroutine c in coroutines) if (!c.owner || !c.owner.go.activeInHierarchy) c.done = true;
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner, string method, IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines)
-				if ((object)c.owner == (object)owner && (method == null || c.method == method) && (routine == null || c.routine == routine)) c.done = true;
-		}
-
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
-		{
-			invokes.Add(new Invocation { owner = owner, method = method, due = Time.scaledTime + time - 1e-5, rate = rate });
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			invokes.RemoveAll(v => (object)v.owner == (object)owner && (method == null || v.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Exists(v => (object)v.owner == (object)owner && v.method == method);
-		}
-		static void RunInvokes()
-		{
-			foreach (Invocation v in invokes.ToArray())
-			{
-				if (!invokes.Contains(v)) continue;
-				if (!v.owner) { invokes.Remove(v); continue; }
-				if (Time.scaledTime < v.due) continue;
-				if (v.rate > 0f) v.due += v.rate; else invokes.Remove(v);
-				Call(v.owner, v.method, null, false, true);
-			}
 		}
 	}
 }

@@ -12,23 +12,17 @@ namespace UnityEngine
 		internal bool isAsset;
 		string tagName = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
 			EngineHost.objects.Add(this);
 			tr = (Transform)EngineHost.Create(typeof(Transform), this);
 		}
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 
 		public Transform transform { get { return tr; } }
 		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag { get { return tagName; } set { tagName = value; } }
-		public bool CompareTag(string tag) { return tagName == tag; }
 		public bool activeSelf { get { return selfActive; } }
 		public bool activeInHierarchy
 		{
@@ -61,8 +55,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type need in new Type[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (need != null && GetComponent(need) == null) AddComponent(need);
+				if (r.m_Type0 != null && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			Component c = EngineHost.Create(type, this);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if ((object)mb != null && activeInHierarchy && InScene) EngineHost.Awake(mb);
@@ -79,23 +72,12 @@ namespace UnityEngine
 			foreach (Component c in comps) if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in comps) if (c.GetType().Name == type) return c;
-			return null;
-		}
 		public T[] GetComponents<T>()
 		{
 			List<T> r = new List<T>();
 			foreach (Component c in comps) if (c is T) r.Add((T)(object)c);
 			return r.ToArray();
 		}
-		public T GetComponentInChildren<T>()
-		{
-			T[] a = GetComponentsInChildren<T>(false);
-			return a.Length > 0 ? a[0] : default(T);
-		}
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			List<T> r = new List<T>();
@@ -108,37 +90,16 @@ namespace UnityEngine
 			foreach (Component c in go.comps) if (c is T) r.Add((T)(object)c);
 			foreach (Transform child in go.tr.children) Collect(child.go, includeInactive, r);
 		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = tr; (object)t != null; t = t.parentT)
-			{
-				T c = t.go.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
 
 		public void SendMessage(string methodName) { EngineHost.SendTo(this, methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { EngineHost.SendTo(this, methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { EngineHost.SendTo(this, methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { EngineHost.SendTo(this, methodName, null, options); }
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
 		{
 			bool found = false;
 			for (Transform t = tr; (object)t != null; t = t.parentT)
 				found |= EngineHost.SendTo(t.go, methodName, value, SendMessageOptions.DontRequireReceiver);
 			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			bool found = false;
-			foreach (GameObject go in Subtree(this)) found |= EngineHost.SendTo(go, methodName, value, SendMessageOptions.DontRequireReceiver);
-			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 		internal static List<GameObject> Subtree(GameObject root)
 		{
@@ -152,9 +113,7 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public static GameObject Find(string name)
 		{
@@ -168,14 +127,6 @@ namespace UnityEngine
 				if (i < 0 || (i == 0 && path[0] == "" && (object)t == null)) return go;
 			}
 			return null;
-		}
-		public static GameObject FindWithTag(string tag) { GameObject[] a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> r = new List<GameObject>();
-			foreach (GameObject go in EngineHost.AllGameObjects()) if (go.activeInHierarchy && go.tagName == tag) r.Add(go);
-			return r.ToArray();
 		}
 	}
 }

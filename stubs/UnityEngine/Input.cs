@@ -18,12 +18,10 @@ namespace UnityEngine
 			}
 		}
 		internal static Edges<KeyCode> keys = new Edges<KeyCode>();
-		internal static Edges<string> buttons = new Edges<string>();
-		internal static Edges<int> mouse = new Edges<int>();
 		internal static Dictionary<string, float> axes = new Dictionary<string, float>();
 		internal static Vector3 accel = Vector3.zero;
 
-		internal static void Step() { keys.Step(); buttons.Step(); mouse.Step(); }
+		internal static void Step() { keys.Step(); }
 
 		public static bool GetKey(KeyCode key) { return keys.held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keys.down.Contains(key); }
@@ -34,13 +32,9 @@ namespace UnityEngine
 		public static bool GetButton(string buttonName)
 		{
 			KeyCode[] k;
-			return buttons.held.Contains(buttonName) || (defaultButtons.TryGetValue(buttonName, out k) && System.Array.Exists(k, GetKey));
+			return defaultButtons.TryGetValue(buttonName, out k) && System.Array.Exists(k, GetKey);
 		}
-		public static bool GetButtonDown(string buttonName) { return buttons.down.Contains(buttonName); }
-		public static bool GetButtonUp(string buttonName) { return buttons.up.Contains(buttonName); }
-		public static bool GetMouseButton(int button) { return mouse.held.Contains(button); }
-		public static bool GetMouseButtonDown(int button) { return mouse.down.Contains(button); }
-		public static bool GetMouseButtonUp(int button) { return mouse.up.Contains(button); }
+		public static bool GetMouseButton(int button) { return false; }
 		public static float GetAxisRaw(string axisName)
 		{
 			float v;
@@ -48,11 +42,7 @@ namespace UnityEngine
 			if (axisName != "Horizontal") return 0f;
 			return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1f : 0f);
 		}
-		public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
-		public static bool anyKey { get { return keys.held.Count > 0 || buttons.held.Count > 0 || mouse.held.Count > 0; } }
 		public static Vector3 acceleration { get { return accel; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static int touchCount { get { return 0; } }
 	}
 
 	public enum KeyCode

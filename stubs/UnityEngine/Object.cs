@@ -20,7 +20,6 @@ namespace UnityEngine
 			get { Component c = this as Component; return (object)c != null && (object)c.go != null ? c.go.name : objName; }
 			set { Component c = this as Component; if ((object)c != null && (object)c.go != null) c.go.name = value; else objName = value; }
 		}
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override int GetHashCode() { return id; }
 		public override bool Equals(object o) { return o is Object other ? this == other : false; }
@@ -42,7 +41,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (!Dead(obj)) EngineHost.pendingDestroys.Add(new KeyValuePair<Object, double>(obj, Time.scaledTime + t)); }
 		public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { EngineHost.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { }
 
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -51,9 +49,6 @@ namespace UnityEngine
 			foreach (Object o in FindAll(typeof(T))) r.Add((T)o);
 			return r.ToArray();
 		}
-		public static Object[] FindObjectsOfType(Type type) { return FindAll(type).ToArray(); }
-		public static T FindObjectOfType<T>() where T : Object { T[] a = FindObjectsOfType<T>(); return a.Length > 0 ? a[0] : null; }
-		public static Object FindObjectOfType(Type type) { List<Object> a = FindAll(type); return a.Count > 0 ? a[0] : null; }
 		static List<Object> FindAll(Type type)
 		{
 			List<Object> r = new List<Object>();
@@ -185,39 +180,23 @@ namespace UnityEngine
 	}
 
 	public class YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal float seconds;
-		public WaitForSeconds(float seconds) { this.seconds = seconds; }
-	}
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-	}
+	public class AsyncOperation : YieldInstruction { }
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string method;
 		internal bool done;
 		internal object wait;
 		internal int frame;
-		internal double until;
 	}
 
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum Space { World = 0, Self = 1 }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -1,9 +1,8 @@
 // Stand-in for the Unity engine: renderers, materials, textures, camera, text and audio; nothing is drawn or heard.
-using System;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
+	public enum TextureFormat { ARGB32 = 5 }
 
 	public class Texture : Object
 	{
@@ -14,11 +13,9 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		public TextureFormat format { get; private set; }
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { w = width; h = height; this.format = format; }
+		public Texture2D(int width, int height) { w = width; h = height; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 		// Reads the size from PNG, JPEG or GIF data; anything else gives Unity's 8x8 placeholder.
 		public bool LoadImage(byte[] data)
 		{
@@ -90,7 +87,6 @@ namespace UnityEngine
 			get { Instance(); return shared.Length > 0 ? shared[0] : null; }
 			set { sharedMaterial = value; instanced = true; }
 		}
-		public Material[] materials { get { Instance(); return (Material[])shared.Clone(); } set { sharedMaterials = value; instanced = true; } }
 		void Instance()
 		{
 			if (instanced) return;
@@ -103,56 +99,30 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public class TrailRenderer : Renderer { public float time { get; set; } = 5f; }
 
-	public class ParticleSystem : Component
-	{
-		bool playing = true;
-		public bool isPlaying { get { return playing; } }
-		public bool enableEmission { get; set; } = true;
-		public float emissionRate { get; set; } = 10f;
-		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
-		public void Emit(int count) { }
-	}
+	public class ParticleSystem : Component { }
 
 	public class Camera : Behaviour
 	{
 		float[] cull = new float[32];
 		public float fieldOfView { get; set; } = 60f;
-		public bool orthographic { get; set; }
-		public float orthographicSize { get; set; } = 5f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public int cullingMask { get; set; } = -1;
-		public float depth { get; set; }
 		public float[] layerCullDistances { get { return (float[])cull.Clone(); } set { cull = (float[])value.Clone(); } }
-		public static Camera main
-		{
-			get
-			{
-				foreach (Camera c in Object.FindObjectsOfType<Camera>()) if (c.enabled && c.CompareTag("MainCamera")) return c;
-				return null;
-			}
-		}
 	}
 
 	public class GUIElement : Behaviour { }
 	public class GUIText : GUIElement
 	{
 		public string text { get; set; } = "";
-		public Color color { get; set; } = Color.white;
 	}
 	public class TextMesh : Component
 	{
 		public string text { get; set; } = "";
-		public Color color { get; set; } = Color.white;
 	}
 
 	public class AudioListener : Behaviour
 	{
 		public static bool pause;
-		public static float volume = 1f;
 	}
-	public class AudioClip : Object { public float length { get; set; } }
+	public class AudioClip : Object { }
 	// Play starts and Stop ends isPlaying; without sound a clip never finishes by itself.
 	public class AudioSource : Behaviour
 	{
@@ -161,14 +131,7 @@ namespace UnityEngine
 		public bool isPlaying { get { return playing; } }
 		public float pitch { get; set; } = 1f;
 		public float volume { get; set; } = 1f;
-		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public void Play() { playing = true; }
-		public void Play(ulong delay) { playing = true; }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 }

@@ -12,16 +12,13 @@ namespace UnityEngine
 		static HttpClient client;
 		Task<HttpResponseMessage> task;
 		byte[] data;
-		string err;
 		bool finished;
 
-		public string url { get; private set; }
 		public WWW(string url)
 		{
-			this.url = url;
 			if (client == null) client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 			try { task = client.GetAsync(url); }
-			catch (Exception e) { err = e.Message; }
+			catch (Exception) { }
 		}
 
 		internal void Wait()
@@ -33,15 +30,11 @@ namespace UnityEngine
 			{
 				HttpResponseMessage r = task.GetAwaiter().GetResult();
 				data = r.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-				if (!r.IsSuccessStatusCode) err = (int)r.StatusCode + " " + r.ReasonPhrase;
 			}
-			catch (Exception e) { err = e.Message; data = null; }
+			catch (Exception) { data = null; }
 		}
 
-		public bool isDone { get { Wait(); return true; } }
 		public float progress { get { Wait(); return 1f; } }
-		public string error { get { Wait(); return err; } }
-		public byte[] bytes { get { Wait(); return data ?? new byte[0]; } }
 		public string text
 		{
 			get
