@@ -39,7 +39,13 @@ public static class SceneBuilder
 		persistent.GetComponent<Persistent>().backScreen = manager.transform.Find("moo_backscreen").GetComponent<MooMenu>();
 
 		Root(roots, "UpgradeManager", typeof(UpgradeManager));
-		Root(roots, "NetplayManager", typeof(NetplayManager), typeof(NetplayRestorator), typeof(NetplayLogger), typeof(NetplayDebug));
+		GameObject netplay = Root(roots, "NetplayManager", typeof(NetplayManager), typeof(NetplayRestorator), typeof(NetplayLogger), typeof(NetplayDebug), typeof(PhotonView));
+		// The restorator is observed by the scene's own photon view.
+		netplay.GetComponent<PhotonView>().viewID = 1;
+		netplay.GetComponent<PhotonView>().observed = netplay.GetComponent<NetplayRestorator>();
+		NetplayServerStats stats = Root(roots, "ServerStats", typeof(NetplayServerStats)).GetComponent<NetplayServerStats>();
+		stats.numPlayers = true;
+		stats.serverPing = true;
 		Root(roots, "GameManager", typeof(GameManager));
 		GameObject controls = Root(roots, "ControlHandler", typeof(ControlHandler));
 		Root(roots, "SoundHandler", typeof(SoundHandler), typeof(AudioSource));

@@ -187,6 +187,7 @@ public class OnlineTests : GameTest
 
 		Motorcycle_Controller copy = RemoteCopy(other);
 		Assert.False(copy.GetComponent<PhotonView>().isMine);
+		Assert.Equal("Rival Racer", copy.GetComponent<CarSync>().nameLabel.GetComponent<UILabel>().text);
 		copy.GetComponent<CarSync>().smoothingOnFixedUpdate = true;
 		Serialize(copy, sent);
 		Assert.Equal(127 / 255f, copy.source_engine.pitch, 4);
@@ -197,6 +198,22 @@ public class OnlineTests : GameTest
 		Assert.Equal(1f, copy.rigidbody.position.x, 1);
 		Assert.True(copy.rigidbody.position.z > 3f && copy.rigidbody.position.z < 3.1f);
 		Assert.True(copy.rigidbody.rotation.eulerAngles.y > 1f);
+	}
+
+	[Fact]
+	public void RoomStatsLobbyCountsAndTheRestoratorFollowTheRoom()
+	{
+		Motorcycle_Controller car = PlayInNewRoom("btn_newroom");
+		Assert.Equal(1, PlayerPrefs.GetInt("NET lobbies joined", 0));
+		Assert.Equal(1, PlayerPrefs.GetInt("NET rooms joined", 0));
+		PhotonCloud.AddPlayer("Other");
+		Run("frames 8");
+		UILabel stats = GameObject.Find("ServerStats").GetComponent<NetplayServerStats>().myFont;
+		Assert.StartsWith(NetplayButtons.blue(NetplayManager.getExternalRoomName(PhotonNetwork.room.name)) + "\n Players: " + NetplayButtons.blue("2"), stats.text);
+		Assert.Contains("Ping: ", stats.text);
+		// A new arrival is told which view is this client's car.
+		PhotonView view = car.GetComponent<PhotonView>();
+		Assert.Equal(new object[] { "bob", view.viewID, view.ownerId }, PhotonCloud.lastSent[1]);
 	}
 
 	// A buffered weapon launch and a payload follow the flags; the reader must take them all.

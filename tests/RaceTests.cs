@@ -38,9 +38,8 @@ public class RaceTests : GameTest
 		Run("frames 125");
 		Assert.Equal("moo_levelpassed", Menu);
 		Assert.Equal(2, PlayerPrefs.GetInt("levelMax", 0));
-		// The sparkle goes back to the pool the frame after it is made, so it is looked for among all objects.
 		Run("frames 30");
-		Assert.Contains(EngineHost.AllGameObjects(), go => go.name == "sparkle_star");
+		Assert.NotNull(GameObject.Find("sparkle_star"));
 		Run("tap global_exit");
 		Assert.Equal("moo_intro", Menu);
 	}
