@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class SceneBuilder
 {
-	public static readonly string[] menuNames = {
+	static readonly string[] menuNames = {
 		"moo_intro", "moo_levelselectsimple", "moo_brief", "moo_loading", "moo_levelpassed", "moo_levelpassed_last",
 		"moo_levelfailed", "moo_netplay", "moo_shop", "moo_tiltselect", "moo_vselect", "moo_purchase", "moo_pause",
 		"moo_messagebox", "moo_info", "moo_backscreen" };
@@ -119,6 +119,7 @@ public static class SceneBuilder
 			Fill(m, 2);
 	}
 
+	// A MooSubText finds its own text parts, so its references stay empty.
 	static void Fill(Component c, int depth)
 	{
 		if (depth == 0 || c.GetType().Assembly != typeof(Persistent).Assembly || c is MooSubText)
