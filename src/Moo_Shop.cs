@@ -63,12 +63,6 @@ public class Moo_Shop : MooMenu
 	{
 		base.buttonPressed(inString);
 
-		foreach (MooUpgradeButton b in buttons)
-		{
-			if (b.myString == inString)
-				itemClicked(b);
-		}
-
 		if (inString == "back")
 		{
 			string back = MooManager.self.backMenu;
