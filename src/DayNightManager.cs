@@ -1,12 +1,9 @@
 /// <summary>
-/// Pseudo singleton for a level's day/night setting; cleared with the level.
+/// Pseudo singleton for a level's day/night setting. No level in the game has one, so there is nothing to clear.
 /// </summary>
 public class DayNightManager
 {
-	public static DayNightManager self;
-	
 	public static void cleanup()
 	{
-		self = null;
 	}
 }

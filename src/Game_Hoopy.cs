@@ -3,14 +3,7 @@
 /// </summary>
 public class Game_Hoopy
 {
-	public static bool active;
-	
 	public static void fixedTick()
 	{
-	}
-	
-	public static void cleanup()
-	{
-		active = false;
 	}
 }

@@ -3,7 +3,6 @@
 /// </summary>
 public class Game_Tutorial
 {
-	public static bool active;
 	public static bool force_brake;
 	
 	public static void fixedTick()
@@ -12,7 +11,6 @@ public class Game_Tutorial
 	
 	public static void cleanup()
 	{
-		active = false;
 		force_brake = false;
 	}
 }

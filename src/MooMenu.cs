@@ -10,8 +10,6 @@ public class MooMenu : MonoBehaviour
 
 	public stateType state = stateType.state_down;
 
-	protected bool popped_by_manager = false;
-
 	void Start()
 	{
 		safeStart();
@@ -52,15 +50,14 @@ public class MooMenu : MonoBehaviour
 	public virtual void popDown(bool forced)
 	{
 		state = stateType.state_down;
-		popped_by_manager = false;
 		gameObject.SetActive(false);
 	}
 
 	public virtual void buttonPressed(string inString) { }
 
+	// Menus pop down alike however they were popped up, so nothing is kept of it.
 	public void set_popped_by_manager()
 	{
-		popped_by_manager = true;
 	}
 
 	/// <summary>
@@ -70,9 +67,4 @@ public class MooMenu : MonoBehaviour
 	{
 		AdHandler.showAdvert(Persistent.self.GetBannerType(0, 0, true, name));
 	}
-
-	/// <summary>
-	/// Each menu shows itself through its own static show, which hides this one.
-	/// </summary>
-	public static void show() { }
 }

@@ -53,7 +53,7 @@ public class Moo_LevelPassed : MooMenu {
 	bool alwaysDoStars = true;
 	
 	public void bounceStar1(){
-		// Bounce callbacks return at once once the screen has gone, so no sparkle or sound plays
+		// Bounce callbacks return at once when the screen has gone, so no sparkle or sound plays
 		// then.
 		if(!isShowing){ return; }
 		

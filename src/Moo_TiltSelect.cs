@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Moo_TiltSelect : MooMenu
 {
-	public static new void show()
+	public static void show()
 	{
 		MooManager.show("moo_tiltselect");
 	}

@@ -10,7 +10,7 @@ public class Moo_VSelect : MooMenu
 
 	public MooSubText txt_vehicles;
 
-	public static new void show()
+	public static void show()
 	{
 		MooManager.show("moo_vselect");
 	}

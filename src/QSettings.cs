@@ -3,10 +3,8 @@
 /// </summary>
 public class QSettings
 {
-	public static int qualityLevel = 1;
-	
 	public static int getQualityLevel()
 	{
-		return qualityLevel;
+		return 1;
 	}
 }

@@ -1,14 +1,9 @@
-using UnityEngine;
-
 /// <summary>
-/// The on-screen target indicator; nothing is marked once the level is cleared.
+/// The on-screen target indicator. No scene in the game shows one, so there is nothing to clear.
 /// </summary>
 public class TargetDisplay
 {
-	public static Motorcycle_Controller shownTarget;
-	
 	public static void cleanup()
 	{
-		shownTarget = null;
 	}
 }

@@ -17,9 +17,8 @@ public class UILabel : MonoBehaviour
 
 	public string text = "";
 	public Overflow overflowMethod = Overflow.ShrinkContent;
-	public Transform anchorTarget;   // what SetAnchor attached this widget to
-
-	public void SetAnchor(GameObject go) { anchorTarget = go != null ? go.transform : null; }
+	// Anchors place a widget on screen; nothing is drawn here.
+	public void SetAnchor(GameObject go) { }
 }
 
 public class EventDelegate

@@ -34,7 +34,7 @@ namespace UnityEngine
 			KeyCode[] k;
 			return defaultButtons.TryGetValue(buttonName, out k) && System.Array.Exists(k, GetKey);
 		}
-		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static float GetAxisRaw(string axisName)
 		{
 			float v;
@@ -47,15 +47,13 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
+		Return = 13, Escape = 27, Space = 32,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127,
+		A = 97, C = 99, D, E, F, K = 107, L, N = 110, Q = 113, R, S, V = 118, W, Y = 121,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
-		Mouse0 = 323, Mouse1, Mouse2,
-		JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4,
-		JoystickButton5, JoystickButton6, JoystickButton7, JoystickButton8, JoystickButton9
+		F6 = 287, F8 = 289, F9,
+		RightShift = 303, LeftShift = 304, LeftControl = 306, LeftAlt = 308,
+		Mouse0 = 323, Mouse1,
+		JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5
 	}
 }

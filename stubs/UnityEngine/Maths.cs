@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Vector3, quaternions, Mathf, Color and Bounds with real maths; Ray.
+// Stand-in for the Unity engine: Vector3, quaternions, Mathf and Bounds with real maths; Ray.
 using System;
 
 namespace UnityEngine
@@ -162,18 +162,6 @@ namespace UnityEngine
 		public static float Acos(float f) { return (float)Math.Acos(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-	}
-
-	public struct Color
-	{
-		public float r, g, b, a;
-		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
-		public static Color white { get { return new Color(1, 1, 1); } }
-		public static bool operator ==(Color c, Color d) { return c.r == d.r && c.g == d.g && c.b == d.b && c.a == d.a; }
-		public static bool operator !=(Color c, Color d) { return !(c == d); }
-		public override bool Equals(object o) { return o is Color c && this == c; }
-		public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
 	}
 
 	public struct Bounds

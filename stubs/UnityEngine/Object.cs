@@ -36,7 +36,6 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, true, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, false, Vector3.zero, Quaternion.identity); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (!Dead(obj)) EngineHost.pendingDestroys.Add(new KeyValuePair<Object, double>(obj, Time.scaledTime + t)); }
@@ -136,7 +135,7 @@ namespace UnityEngine
 		static bool Serialised(FieldInfo f)
 		{
 			if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
-			if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
+			if (!f.IsPublic) return false;
 			return SerialisableType(f.FieldType, true);
 		}
 
@@ -199,5 +198,4 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 	}
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 }

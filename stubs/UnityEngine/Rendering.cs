@@ -7,8 +7,8 @@ namespace UnityEngine
 	public class Texture : Object
 	{
 		internal int w, h;
-		public virtual int width { get { return w; } set { w = value; } }
-		public virtual int height { get { return h; } set { h = value; } }
+		public int width { get { return w; } }
+		public int height { get { return h; } }
 	}
 
 	public class Texture2D : Texture
@@ -63,10 +63,9 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { name = source.name; shader = source.shader; mainTexture = source.mainTexture; color = source.color; }
+		public Material(Material source) { name = source.name; shader = source.shader; mainTexture = source.mainTexture; }
 		public Shader shader { get; set; }
 		public Texture mainTexture { get; set; }
-		public Color color { get; set; } = Color.white;
 	}
 
 	public class Renderer : Component
