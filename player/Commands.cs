@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class Commands
 {
-	public const string Usage = "commands: tap STRING [FRAMES] | pick LIST ITEM | key KEYCODE [FRAMES] | axis NAME VALUE [FRAMES] | tilt X Y | frames N | touch NAME | show [NAME] | quit";
+	public const string Usage = "commands: tap STRING [FRAMES] | pick LIST ITEM | key KEYCODE [FRAMES] | axis NAME VALUE [FRAMES] | tilt X Y | frames N | touch NAME [carN] | show [NAME] | quit";
 
 	/// <summary>
 	/// Runs one command line; returns what the player prints after it (null for a blank or comment line).
@@ -50,7 +50,7 @@ public static class Commands
 					Frames(Count(w, 1));
 					break;
 				case "touch":
-					Touch(w[1]);
+					Touch(w[1], w.Length > 2 ? w[2] : null);
 					Frames(1);
 					break;
 				case "show":
@@ -163,27 +163,34 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// The player's vehicle meets the named object: each is told of the other's collider, as the engine
-	/// reports a trigger, and as a collision where the object is solid.
+	/// A vehicle (the player's, or competitor N for carN) meets the named object: each is told of the
+	/// other's collider, as the engine reports a trigger where either is one, and as a collision where
+	/// the object is solid. No physics moves a car here, so competitor N is first put where the object is.
 	/// </summary>
-	public static void Touch(string name)
+	public static void Touch(string name, string vehicle)
 	{
 		GameObject target = GameObject.Find(name);
 		Motorcycle_Controller car = Motorcycle_Controller.playerCar;
+		if (vehicle != null)
+			car = LevelDetails.self != null ? LevelDetails.self.spawnedCars.Find(c => c != null && "car" + c.myID == vehicle) : null;
 		if (target == null || car == null)
-			throw new ArgumentException(target == null ? "no object named " + name : "no vehicle");
+			throw new ArgumentException(target == null ? "no object named " + name : "no vehicle " + vehicle);
+		// A rival drives through in its own lane: the side copies of a waypoint are its children.
+		if (vehicle != null)
+			car.transform.position = car.nextWaypoint != null && car.nextWaypoint.transform.IsChildOf(target.transform)
+				? car.nextWaypoint.transform.position : target.transform.position;
 		Collider carCollider = null;
 		foreach (Collider c in car.GetComponentsInChildren<Collider>())
 			if (c.tag == "collider_InterCar")
 				carCollider = c;
 		Collider targetCollider = target.GetComponent<Collider>();
-		if (targetCollider == null || targetCollider.isTrigger)
+		if (targetCollider == null || targetCollider.isTrigger || carCollider.isTrigger)
 		{
 			EngineHost.Trigger(target, carCollider, "Enter");
 			if (targetCollider != null)
 				EngineHost.Trigger(car.gameObject, targetCollider, "Enter");
 		}
-		else
+		if (targetCollider != null && !targetCollider.isTrigger)
 		{
 			Collision hit = new Collision();
 			hit.gameObject = car.gameObject;

@@ -199,9 +199,9 @@ public static class SceneBuilder
 			Prefab(name, typeof(Rigidbody), typeof(Puff));
 		Prefab("sparkle_star");
 		MakeWeapon("weapon_missile", typeof(Missile));
-		MakeWeapon("weapon_cannon", typeof(Missile));
+		MakeWeapon("weapon_cannon", typeof(Missile)).GetComponent<Missile>().isCannon = true;
 		MakeWeapon("weapon_stopsign", typeof(Stopper));
-		MakeWeapon("weapon_oilslick", typeof(Stopper));
+		MakeWeapon("weapon_oilslick", typeof(Stopper)).GetComponent<Stopper>().isOilSlick = true;
 		MakeCoin("NosCan", "Coin1", 1);
 		MakeCoin("NosCan5", "Coin5", 5);
 
@@ -209,9 +209,11 @@ public static class SceneBuilder
 			MakeVehicle(VehicleResource(i));
 	}
 
-	static void MakeWeapon(string name, Type type)
+	static GameObject MakeWeapon(string name, Type type)
 	{
-		FillTree(Prefab(name, typeof(Rigidbody), typeof(SphereCollider), typeof(MeshRenderer), typeof(TrailRenderer), type));
+		GameObject weapon = Prefab(name, typeof(Rigidbody), typeof(SphereCollider), typeof(MeshRenderer), typeof(TrailRenderer), type);
+		FillTree(weapon);
+		return weapon;
 	}
 
 	static void MakeCoin(string name, string tag, int value)
@@ -281,7 +283,7 @@ public static class SceneBuilder
 
 	/// <summary>
 	/// A vehicle: its controller with four suspensions, gears, damage, a photon view and the sync that
-	/// observes it, and the collider tagged as a car's, a child of the car as CObject expects.
+	/// observes it, and the trigger collider tagged as a car's, a child of the car as CObject expects.
 	/// </summary>
 	static void MakeVehicle(string name)
 	{
@@ -290,6 +292,7 @@ public static class SceneBuilder
 		car.layer = LayerMask.NameToLayer("Motorcycle");
 		GameObject hull = Child(car, "collider_InterCar", typeof(BoxCollider));
 		hull.tag = "collider_InterCar";
+		hull.GetComponent<BoxCollider>().isTrigger = true;
 		Motorcycle_Controller mc = car.GetComponent<Motorcycle_Controller>();
 		mc.suspensionFL = Child(car, "suspensionFL", typeof(Suspension)).GetComponent<Suspension>();
 		mc.suspensionFR = Child(car, "suspensionFR", typeof(Suspension)).GetComponent<Suspension>();

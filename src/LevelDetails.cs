@@ -2,8 +2,9 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The level prefab's own component. It spawns the player's vehicle at startPoint, hands the
-/// level's waypoints to WaypointManager, and keeps, ticks and resets the registered CObjects.
+/// The level prefab's own component. It spawns the player's vehicle at startPoint (offline, the
+/// computer rivals beside it), hands the level's waypoints to WaypointManager, and keeps, ticks
+/// and resets the registered CObjects.
 /// </summary>
 public class LevelDetails : MonoBehaviour
 {
@@ -52,10 +53,16 @@ public class LevelDetails : MonoBehaviour
 		WaypointManager.setWaypoints(waypoints);
 		
 		self.spawnCar(0);
+		if (!NetplayManager.onlineMode && !RaceManager.aiHidden)
+		{
+			for (int i = 1; i < RaceManager.maxCompetitors; i++)
+				self.spawnCar(i);
+		}
 	}
 	
 	/// <summary>
-	/// Online, the car is made through Photon so this client owns its view.
+	/// Online, the car is made through Photon so this client owns its view. Each rival starts
+	/// its own car's width further right of the start and drives itself.
 	/// </summary>
 	private void spawnCar(int inCompetitor)
 	{
@@ -67,15 +74,17 @@ public class LevelDetails : MonoBehaviour
 		}
 		
 		Transform start = startPoint != null ? startPoint : transform;
+		Vector3 position = start.position + start.right * 3f * inCompetitor;
 		GameObject car;
 		if (NetplayManager.onlineMode && PhotonNetwork.inRoom)
-			car = PhotonNetwork.Instantiate(plane.resString, start.position, start.rotation, 0);
+			car = PhotonNetwork.Instantiate(plane.resString, position, start.rotation, 0);
 		else
-			car = (GameObject)Object.Instantiate(Resources.Load(plane.resString, typeof(GameObject)), start.position, start.rotation);
+			car = (GameObject)Object.Instantiate(Resources.Load(plane.resString, typeof(GameObject)), position, start.rotation);
 		
 		Motorcycle_Controller controller = car.GetComponent<Motorcycle_Controller>();
 		controller.myID = inCompetitor;
-		controller.start_position = start.position;
+		controller.m_AIEnabled = inCompetitor != 0;
+		controller.start_position = position;
 		spawnedCars.Add(controller);
 	}
 	

@@ -265,7 +265,7 @@ public class LevelManager : MonoBehaviour
 	public static void LevelCrash()
 	{
 		playing = false;
-		Debug.Log("TODO: LevelManager.LevelCrash()");
+		Persistent.self.totalCrashesWithoutVictory++;
 		
 		if (Persistent.crash_reason == Persistent.CRASH_REASON_TOOCLOSE)
 			Persistent.crash_reason = Persistent.CRASH_REASON_CRASH;

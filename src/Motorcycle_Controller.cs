@@ -653,8 +653,8 @@ public class Motorcycle_Controller : MonoBehaviour
             if (ControlHandler.upDown)
                 m_AIEnabled = false;
 
-			// Throttle or brake fires the held weapon for the player.
-			if(ControlHandler.throttleDown || ControlHandler.brakeDown) {
+			// The fire button, F, a shake, throttle or brake fires the held weapon for the player.
+			if(ControlHandler.launchButtonPushed() || ControlHandler.throttleDown || ControlHandler.brakeDown) {
 				if(currentWeapon != WeaponType.weapon_none) launchCurrentWeapon();
 			}
         }

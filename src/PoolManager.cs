@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Reuses objects made from Resources by name: unMake deactivates one and keeps it for the next
-/// make of the same name.
+/// make of the same name, which resets it before handing it out again.
 /// </summary>
 public class PoolManager
 {
@@ -27,6 +27,9 @@ public class PoolManager
 				free.RemoveAt(free.Count - 1);
 				if (pooled != null)
 				{
+					Poolable poolable = pooled.GetComponent<Poolable>();
+					if (poolable != null)
+						poolable.resetPoolable();
 					pooled.SetActive(true);
 					return pooled;
 				}
@@ -66,9 +69,6 @@ public class PoolManager
 		
 		inObject.transform.parent = null;
 		inObject.SetActive(false);
-		Poolable poolable = inObject.GetComponent<Poolable>();
-		if (poolable != null)
-			poolable.resetPoolable();
 		free.Add(inObject);
 	}
 }

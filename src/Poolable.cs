@@ -6,7 +6,7 @@ using UnityEngine;
 public class Poolable : MonoBehaviour
 {
 	/// <summary>
-	/// Called when the object goes back into the pool.
+	/// Called when the pool hands the object out again.
 	/// </summary>
 	public virtual void resetPoolable()
 	{

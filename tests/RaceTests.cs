@@ -15,18 +15,11 @@ public class RaceTests : GameTest
 		Assert.True(LevelManager.playing);
 	}
 
-	// One lap is waypoints 0..3 in order.
-	static void Laps(int laps)
+	// One lap is waypoints 0..3 in order, driven by the player or by a rival (car1..car5).
+	static void Laps(int laps, string car = "")
 	{
 		for (int i = 0; i < laps * 4; i++)
-			Run("touch waypointholder_" + i % 4);
-	}
-
-	// Rivals that reported being far ahead of the player.
-	static void RivalsAhead(int count)
-	{
-		for (int i = 1; i <= count; i++)
-			RaceManager.registerDistanceForCompetitor(i, 100000f);
+			Run("touch waypointholder_" + i % 4 + " " + car);
 	}
 
 	[Fact]
@@ -63,38 +56,47 @@ public class RaceTests : GameTest
 		Assert.False(car.goodToGo);
 	}
 
-	[Theory]
-	[InlineData(2, "moo_levelpassed")]
-	[InlineData(3, "moo_levelfailed")]
-	public void FinishingThirdOrWorseCrashes(int rivalsAhead, string shown)
-	{
-		Load(1);
-		RivalsAhead(rivalsAhead);
-		Laps(5);
-		Run("frames 125");
-		Assert.Equal(shown, Menu);
-	}
-
+	// Three rivals finish first, so the player comes 4th: a crash, counted; the fifth in a row
+	// offers the control screen, and "no" restarts the level with the rivals back at the start.
 	[Fact]
-	public void CrashShowsItsReasonAndRetryRestartsTheLevel()
+	public void ThreeRivalsFinishingFirstCrashTheRaceAndRetryPutsThemBackAtTheStart()
 	{
 		Load(1);
-		RivalsAhead(3);
+		Assert.Equal(6, LevelDetails.self.spawnedCars.Count);
+		Persistent.self.totalCrashesWithoutVictory = 4;
+		foreach (string rival in new[] { "car1", "car2", "car3" })
+			Laps(5, rival);
 		Laps(5);
 		Run("frames 125");
 		Assert.Equal("moo_levelfailed", Menu);
+		Assert.Equal(3, RaceManager.getPositionForCompetitor(0));
 		Assert.Equal(Moo_LevelFailed.reasonStringDefault, ((Moo_LevelFailed)MooManager.self.currentMenu).reasonText.text);
 		Assert.Equal(0, PlayerPrefs.GetInt("levelMax", 0));
+		Assert.Equal(5, Persistent.self.totalCrashesWithoutVictory);
 		Run("key R");
+		Assert.Equal("moo_messagebox", Menu);
+		Run("tap no");
 		Assert.Equal("moo_loading", Menu);
 		Run("frames 55");
 		Assert.True(LevelManager.playing);
 		Assert.Equal(1, LevelManager.currentLevelID);
-		Assert.Equal(0, Motorcycle_Controller.playerCar.currentLap);
+		Assert.Equal(0, Persistent.self.totalCrashesWithoutVictory);
+		foreach (Motorcycle_Controller car in LevelDetails.self.spawnedCars)
+		{
+			Assert.Equal(0, car.currentLap);
+			Assert.Equal(car.start_position, car.transform.position);
+		}
+	}
+
+	[Fact]
+	public void HiddenRivalsAreNotSpawned()
+	{
+		RaceManager.hideAI(true);
+		PlayLevel();
+		Assert.Single(LevelDetails.self.spawnedCars);
 	}
 
 	[Theory]
-	[InlineData(1, 1, 2)]
 	[InlineData(3, 1, 3)]
 	[InlineData(0, 0, 0)]
 	[InlineData(44, 44, 44)]
