@@ -100,8 +100,9 @@ public class DrivingTests : GameTest
 		Assert.Equal(Motorcycle_Controller.WeaponType.weapon_missile, car.currentWeapon);
 		Assert.Equal(CObject.PickupState.state_ready, Find<CPowerup>("pickup_cannon").m_state);
 
+		// A shake fires it, as the fire button does.
 		GameObject missile = GameObject.Find("weapon_missile");
-		Run("key Space");
+		Run("tilt 3 0", "tilt 0 0");
 		Assert.Equal(Motorcycle_Controller.WeaponType.weapon_none, car.currentWeapon);
 		Assert.False(MooHud.self.icon_missile.activeSelf);
 		Assert.Null(missile.transform.parent);
@@ -114,10 +115,9 @@ public class DrivingTests : GameTest
 		Assert.Same(missile, GameObject.Find("weapon_missile"));
 	}
 
+	// The cannon flies straight at its own speed; boost raises the torque.
 	[Theory]
 	[InlineData("cannon")]
-	[InlineData("stopsign")]
-	[InlineData("oilslick")]
 	[InlineData("boost")]
 	public void EachPickupGivesItsWeaponAndIconAndFiringDeploysIt(string weapon)
 	{
@@ -133,7 +133,32 @@ public class DrivingTests : GameTest
 		if (weapon == "boost")
 			Assert.Equal(torque + 100f, car.calculatedMaxTorque);
 		else
-			Assert.Null(GameObject.Find("weapon_" + weapon).transform.parent);
+			Assert.Equal(74f, GameObject.Find("weapon_cannon").rigidbody.velocity.magnitude, 3);
+	}
+
+	// A dropped stop sign stops the car that meets it, an oil slick makes it skid; then each goes
+	// back to the pool.
+	[Theory]
+	[InlineData("stopsign")]
+	[InlineData("oilslick")]
+	public void DroppedHazardStopsOrSkidsTheCarThatMeetsItThenGoesBackToThePool(string weapon)
+	{
+		Play();
+		Run("touch pickup_" + weapon, "key Space", "frames 15");
+		GameObject hazard = GameObject.Find("weapon_" + weapon);
+		Assert.Null(hazard.transform.parent);
+		car.rigidbody.velocity = new Vector3(0, 0, 20);
+		Run("touch weapon_" + weapon);
+		Assert.False(hazard.activeSelf);
+		if (weapon == "stopsign")
+			Assert.Equal(Vector3.zero, car.rigidbody.velocity);
+		else
+		{
+			Run("frames 200");
+			Assert.True(car.suspensionRL.getBrakeTorque() > 0f);
+			Run("frames 30");
+			Assert.Equal(0f, car.suspensionRL.getBrakeTorque());
+		}
 	}
 
 	[Fact]
