@@ -55,17 +55,8 @@ public static class SceneBuilder
 		Root(roots, "Main Camera", typeof(Camera), typeof(CameraFollow2D));
 		GameObject ui = Root(roots, "UI Root", typeof(UIRoot));
 		Child(ui, "UI Camera", typeof(Camera), typeof(MooCam));
-		GameObject scavenge = Root(roots, "Game_Scavenge", typeof(Game_Scavenge));
-		// The coins' spawn points, as the scene lists them.
-		GameObject spawnSource = Child(scavenge, "spawnSource");
-		for (int i = 0; i < 6; i++)
-		{
-			GameObject point = Child(spawnSource, "spawn_" + i);
-			point.transform.position = new Vector3(10 * i, 0, 20);
-			scavenge.GetComponent<Game_Scavenge>().spawnList.Add(point.transform);
-		}
-		scavenge.GetComponent<Game_Scavenge>().spawnSource = spawnSource;
-		Root(roots, "Game_Gather", typeof(Game_Gather));
+		CoinRound<Game_Scavenge>(roots);
+		CoinRound<Game_Gather>(roots);
 		GameObject chat = Root(roots, "NetplayChat", typeof(NetplayChat));
 
 		foreach (GameObject root in roots)
@@ -86,6 +77,21 @@ public static class SceneBuilder
 
 		foreach (GameObject root in roots)
 			root.SetActive(true);
+	}
+
+	/// <summary>
+	/// An online coin round's object with the coins' spawn points, as the scene lists them.
+	/// </summary>
+	static void CoinRound<T>(List<GameObject> roots) where T : CoinRound<T>
+	{
+		T round = Root(roots, typeof(T).Name, typeof(T)).GetComponent<T>();
+		round.spawnSource = Child(round.gameObject, "spawnSource");
+		for (int i = 0; i < 6; i++)
+		{
+			GameObject point = Child(round.spawnSource, "spawn_" + i);
+			point.transform.position = new Vector3(10 * i, 0, 20);
+			round.spawnList.Add(point.transform);
+		}
 	}
 
 	static GameObject Root(List<GameObject> roots, string name, params Type[] components)

@@ -1,7 +1,11 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class Game_Gather : MonoBehaviour
+/// <summary>
+/// Coin-gathering race for online rooms: the coins of a CoinRound are collected while racing, and
+/// the master's countdown ends the scoring; the race's finish shows the ranking.
+/// </summary>
+public class Game_Gather : CoinRound<Game_Gather>
 {
 	public static Game_Gather self = null; 
 
@@ -31,16 +35,13 @@ public class Game_Gather : MonoBehaviour
 	
 	/// <summary>
 	/// A room must define both isGather and isScavenger keys. Only the isGather value decides
-	/// whether this mode is active.
+	/// whether this mode is active. It stays active once the race is finished, so the win screen
+	/// ranks the round and every client's stream keeps the round's fields.
 	/// </summary>
 	public static bool active
 	{
 		get
 		{
-			if(!LevelManager.playing)
-			{
-				return false;
-			}
 			if(!NetplayManager.onlineMode)
 			{
 				return false;
@@ -122,77 +123,75 @@ public class Game_Gather : MonoBehaviour
 	
 	public static int collectedCoin(int inVal, int ownerID, bool local = false)
 	{
-		return 0;
+		if (self == null)
+			return 0;
+		
+		return self.collectCoin(inVal, ownerID, local, isFinished, timeLeft);
 	}
 	
+	/// <summary>
+	/// The first call of a round starts it: the master sets the time, and everyone spawns the coins
+	/// from the round's seed.
+	/// </summary>
 	public static void doInit()
 	{
-		
+		if(!isFinished && !hasInitialised)
+		{
+			hasInitialised = true;
+			if(PhotonNetwork.isMasterClient)
+			{
+				timeLeft = 120F;
+			}
+			spawnStuff();
+		}
 	}
 	
+	/// <summary>
+	/// A fresh session: the game number restarts at 1. resetLevel is the same for the next round.
+	/// </summary>
 	public static void resetValues()
 	{
-
+		resetLevel();
+		currentGame = 1;
 	}
 	
 	public static void resetLevel()
 	{
-
+		isFinished = false;
+		hasInitialised = false;
+		timeLeft = 0;
+		randomSeed = Random.Range(0, 1000);
+		currentGame ++;
+		resetPlayerScores();
+		gotSpawnList = false;
 	}
 	
 	public static void spawnStuff()
 	{
-
-	}
-
-	public static void resetPlayerScores()
-	{
-		
-	}
-	
-	public static void addPlayerScore(int inPlayer, int inScore)
-	{
-	}
-	
-	public static void resetPlayerScore(int inPlayer)
-	{
-	
-	}
-	
-	public static void dumpPlayerScores()
-	{
-	
-	}
-	
-	public static int getPlayerScore(int inID)
-	{
-		return 0;
+		self.spawnCoins(randomSeed);
 	}
 	
 	public static void setPlayerSocre(int inID, int inScore)
 	{
-		
+		setPlayerSocre(inID, inScore, isFinished, timeLeft);
+	}
+	
+	public static void addPlayerScore(int inPlayer, int inScore)
+	{
+		addPlayerScore(inPlayer, inScore, isFinished, timeLeft);
 	}
 	
 	public static void clearCollected()
 	{
-		
-	}
-	
-	public static float getPlayerTime(int inPlayer)
-	{
-		return 0;
-	}
-
-	public static List<KeyValuePair<int, int>> sortedScores()
-	{
-		return new List<KeyValuePair<int, int>>();
+		if(self != null)
+			self.clearCoins();
 	}
 	
 	public static byte[] getCollectedCoinList()
 	{
-		return new byte[]{};
+		if(self == null)
+			return new byte[0];
+		
+		return self.collectedCoinList();
 	}
-
-
 }

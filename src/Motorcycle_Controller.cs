@@ -2074,7 +2074,7 @@ public class Motorcycle_Controller : MonoBehaviour
 
             if ((obj.tag == "Coin1" || obj.tag == "Coin5"))
             {
-                if (Game_Scavenge.active && !Game_Scavenge.finished)
+                if ((Game_Scavenge.active && !Game_Scavenge.finished) || (Game_Gather.active && !Game_Gather.finished))
                 {
                     CNetworkCoin networkCoin = obj.gameObject.GetComponent<CNetworkCoin>();
                     if (networkCoin.m_isCollectable == true)
@@ -2083,18 +2083,22 @@ public class Motorcycle_Controller : MonoBehaviour
                         byte coinID = (byte)networkCoin.networkID;
                         pendingCoinID.Add(coinID);
                         SoundHandler.playClip(SoundHandler.self.clip_typewriter);
-                        if (Game_Scavenge.active)
+                        if (Game_Scavenge.active || Game_Gather.active)
                         {
-                            Game_Scavenge.collectedCoin(networkCoin.networkID, myPhotonView.ownerId, true);
+                            if (Game_Scavenge.active)
+                                Game_Scavenge.collectedCoin(networkCoin.networkID, myPhotonView.ownerId, true);
+                            else
+                                Game_Gather.collectedCoin(networkCoin.networkID, myPhotonView.ownerId, true);
+                            int total = Game_Scavenge.active ? Game_Scavenge.getPlayerScore(myPhotonView.ownerId) : Game_Gather.getPlayerScore(myPhotonView.ownerId);
                             if (networkCoin.networkValue == 5)
                             {
                                 NetplayChat.sendChatMessage("[LOCAL]Collected " + TT.green("+" + networkCoin.networkValue.ToString() + "!") + 
-                                    " Total: " + Game_Scavenge.getPlayerScore(myPhotonView.ownerId));
+                                    " Total: " + total);
                             }
                             else
                             {
                                 NetplayChat.sendChatMessage("[LOCAL]Collected " + TT.yellow("+" + networkCoin.networkValue.ToString() + "!") +
-                                    " Total: " + Game_Scavenge.getPlayerScore(myPhotonView.ownerId));
+                                    " Total: " + total);
                             }
                             float fTime = 2.0f;
                             boostTime = fTime;
@@ -2102,10 +2106,6 @@ public class Motorcycle_Controller : MonoBehaviour
                             Puff.makeManyPuffs(transform.position);
                         }
                     }
-                }
-                if (Game_Gather.active)
-                {
-                    Debug.Log("You haven't finished this bit yet. Just sayin'...");
                 }
             }
 

@@ -327,6 +327,45 @@ public class OnlineTests : GameTest
 		Assert.Matches(@"^Next game in: 9\.\d$", passed.nextLevelIn.text);
 	}
 
+	// A gather round: the master's time starts with a second player; coins score for their taker,
+	// here and through the taker's stream; the race's finish ranks the players by coins.
+	[Fact]
+	public void GatherRoundScoresCoinsThroughTheStreamAndTheFinishRanksByCoins()
+	{
+		Motorcycle_Controller car = PlayInNewRoom("btn_newroomgather");
+		Assert.True(Game_Gather.active);
+		PhotonPlayer other = PhotonCloud.AddPlayer("Rival__2");
+		Run("frames 7");
+		Assert.InRange(Game_Gather.timeLeft, 119.5f, 120f);
+		int me = PhotonNetwork.player.ID;
+		GameObject coin5 = Game_Gather.self.spawned.Find(c => c.name.StartsWith("NosCan5"));
+		int view = car.GetComponent<PhotonView>().viewID;
+		object[] before = PhotonCloud.lastSent[view];
+		Run("touch " + coin5.name);
+		Assert.Equal(5, Game_Gather.getPlayerScore(me));
+		for (int i = 0; i < 6 && PhotonCloud.lastSent[view] == before; i++)
+			Run("frames 1");
+
+		// After the chat string: the round's flag and its three values, Scavenge's flag, the score,
+		// then the coins taken. The rival's copy sends its own score and coin.
+		object[] theirs = (object[])PhotonCloud.lastSent[view].Clone();
+		Assert.Equal((object)5, theirs[19]);
+		GameObject coin1 = Game_Gather.self.spawned.Find(c => c.name.StartsWith("NosCan["));
+		theirs[19] = 1;
+		theirs[21] = (byte)coin1.GetComponent<CNetworkCoin>().networkID;
+		Serialize(RemoteCopy(other), theirs);
+		Assert.Equal(1, Game_Gather.getPlayerScore(other.ID));
+		Assert.EndsWith("[collected]", coin1.name);
+
+		for (int i = 0; i < 20; i++)
+			Run("touch waypointholder_" + i % 4);
+		Run("frames 125");
+		Assert.Equal("moo_levelpassed", Menu);
+		Moo_LevelPassed passed = (Moo_LevelPassed)MooManager.self.getMenu("moo_levelpassed");
+		Assert.StartsWith(TT.white("--> ") + TT.blue(NetplayNames.getExternalName()) + " \n5", passed.txt_name_1.text);
+		Assert.StartsWith("Rival \n 1", passed.txt_name_2.text);
+	}
+
 	[Fact]
 	public void ChatPhraseGoesOutOnTheNextWriteAndTooFastIsRefused()
 	{
