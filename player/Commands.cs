@@ -116,9 +116,9 @@ public static class Commands
 
 	/// <summary>
 	/// A finger on a button. A MooButton with that string or name on the shown menu (anywhere while no
-	/// menu is up) is clicked through its own code, unless the menu hides it; without one, a button with that string is clicked
-	/// there as the menu's. An on-screen control (a MooClick) of that name is clicked, or held for
-	/// FRAMES frames. roomN is the Nth row of the room list.
+	/// menu is up) is clicked through its own code; a string that no shown button carries is refused.
+	/// An on-screen control (a MooClick) of that name is clicked, or held for FRAMES frames. roomN is
+	/// the Nth shown row of the room list.
 	/// </summary>
 	public static void Tap(string what, int frames)
 	{
@@ -135,8 +135,8 @@ public static class Commands
 		int row;
 		if (what.StartsWith("room") && int.TryParse(what.Substring(4), out row))
 		{
-			if (row < 1 || row > NetplayButtons.currentButtonList.Count)
-				throw new ArgumentException("no " + what + " in the room list");
+			if (row < 1 || row > NetplayButtons.currentButtonList.Count || !NetplayButtons.currentButtonList[row - 1].gameObject.activeInHierarchy)
+				throw new ArgumentException("no " + what + " shown in the room list");
 			NetplayButtons.currentButtonList[row - 1].SendMessage("OnClick");
 			Frames(frames);
 			return;
@@ -144,21 +144,13 @@ public static class Commands
 		MooMenu menu = ShownMenu();
 		MooButton button = null;
 		foreach (MooButton b in (menu != null ? menu.GetComponentsInChildren<MooButton>(true) : UnityEngine.Object.FindObjectsOfType<MooButton>()))
-			if (b.myString == what || b.name == what)
+			if ((b.myString == what || b.name == what) && (button == null || b.gameObject.activeInHierarchy))
 				button = b;
-		if (button != null && !button.gameObject.activeInHierarchy)
-			throw new ArgumentException("the button " + what + " is hidden");
 		if (button == null)
-		{
-			GameObject holder = new GameObject(what);
-			holder.transform.parent = menu != null ? menu.transform : MooManager.self.transform;
-			button = holder.AddComponent<MooButton>();
-			button.myString = what;
-			button.performClick();
-			UnityEngine.Object.Destroy(holder);
-		}
-		else
-			button.performClick();
+			throw new ArgumentException("no shown button carries " + what);
+		if (!button.gameObject.activeInHierarchy)
+			throw new ArgumentException("the button " + what + " is hidden");
+		button.performClick();
 		Frames(frames);
 	}
 
@@ -214,7 +206,7 @@ public static class Commands
 		foreach (UILabel t in menu.GetComponentsInChildren<UILabel>())
 			s.Append("\n  " + t.name + ": " + t.text);
 		foreach (MooButton b in menu.GetComponentsInChildren<MooButton>())
-			s.Append("\n  button " + (b.myString != string.Empty ? b.myString : b.name));
+			s.Append("\n  button " + (b.myString != string.Empty ? b.myString : b.name) + (b is MooCheckBox ? (((MooCheckBox)b).myState ? " [on]" : " [off]") : ""));
 		foreach (UIPopupList l in menu.GetComponentsInChildren<UIPopupList>())
 			s.Append("\n  list " + l.name + ": " + l.value);
 		for (int i = 0; i < NetplayButtons.currentButtonList.Count; i++)
@@ -224,7 +216,7 @@ public static class Commands
 	}
 
 	/// <summary>
-	/// One object's components and their public fields.
+	/// One object's components and their public fields, and what an engine text shows.
 	/// </summary>
 	public static string ShowObject(string name)
 	{
@@ -237,6 +229,9 @@ public static class Commands
 			s.Append("\n  " + c.GetType().Name);
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 				s.Append("\n    " + f.Name + " = " + f.GetValue(c));
+			// An engine text (TextMesh, GUIText) keeps what it shows in a property.
+			if (c is TextMesh || c is GUIText)
+				s.Append("\n    text = " + c.GetType().GetProperty("text").GetValue(c));
 		}
 		return s.ToString();
 	}

@@ -16,6 +16,33 @@ public static class SceneBuilder
 		typeof(Moo_LevelFailed), typeof(Moo_Netplay), typeof(Moo_Shop), typeof(Moo_TiltSelect), typeof(Moo_VSelect), typeof(Moo_Purchase), typeof(Moo_PauseMenu),
 		typeof(Moo_MessageBox), typeof(Moo_InfoMenu), typeof(Moo_BackScreen) };
 
+	// The buttons that each panel's own code answers (its buttonPressed, or ControlHandler for global_*), by
+	// the panel's path; a leading * marks a button that only debug builds show. Vehicle select makes its
+	// global_carN buttons from the registered vehicles, the shop its items.
+	static readonly string[][] panelButtons = {
+		new[] { "MooManager/moo_intro", "play", "playdown", "playOnline", "playYay", "jeep", "sandbox", "options", "vs", "shop", "global_options" },
+		new[] { "MooManager/moo_levelselectsimple", "goright", "goleft", "jeep", "sandbox", "freeplay", "buy", "back", "reset", "*debug", "*noarrows" },
+		new[] { "MooManager/moo_brief", "play", "back" },
+		new[] { "MooManager/moo_levelpassed", "nextlevel", "shop", "global_retry", "global_exit" },
+		new[] { "MooManager/moo_levelpassed_last", "global_exit" },
+		new[] { "MooManager/moo_levelfailed", "retry", "exit", "shop" },
+		new[] { "MooManager/moo_shop", "back" },
+		new[] { "MooManager/moo_tiltselect", "touch", "tilt", "back" },
+		new[] { "MooManager/moo_vselect", "back", "global_options" },
+		new[] { "MooManager/moo_purchase", "buy", "back" },
+		new[] { "MooManager/moo_pause", "resume", "back", "restart", "exit", "shadows", "distance", "hideai", "tilt", "right" },
+		new[] { "MooManager/moo_messagebox", "ok", "yes", "no" },
+		new[] { "MooManager/moo_info", "buy", "purchase", "back" },
+		new[] { "MooManager/moo_backscreen", "yes", "no" },
+		new[] { "MooManager/moo_netplay/sub_connecting", "back_loading" },
+		new[] { "MooManager/moo_netplay/sub_login", "Connect!", "btn_randomname", "btn_newroom", "btn_newroomgather", "btn_newroomscavenge", "btn_refresh", "btn_exit", "*dbg_1", "*dbg_2" },
+		new[] { "MooManager/moo_netplay/sub_error", "back_error" },
+		new[] { "ControlHandler", "global_recover", "global_restart", "global_options", "global_exit", "global_radar", "global_interstitial", "global_moregames", "*global_finish", "*global_debug_3" },
+		new[] { "ControlHandler/controlDialogue", "global_touch", "global_tap", "global_tilt" } };
+
+	// Any short phrase: what the Arabic text objects hold.
+	const string arabicText = "مرحبا بالعالم";
+
 	static readonly string[] effectNames = {
 		"puff_air", "puff_ground", "puff_road", "puff_mud", "puff_water", "puff_wide", "puff_bus", "puff_car", "puff_cone" };
 
@@ -67,6 +94,10 @@ public static class SceneBuilder
 		scavenge.GetComponent<Game_Scavenge>().spawnSource = spawnSource;
 		Root(roots, "Game_Gather", typeof(Game_Gather));
 		GameObject chat = Root(roots, "NetplayChat", typeof(NetplayChat));
+		Root(roots, "Background", typeof(MeshRenderer), typeof(FixRatio), typeof(backGroundScript));
+		Child(ui, "Fix3dTextCS", typeof(TextMesh), typeof(Fix3dTextCS)).GetComponent<Fix3dTextCS>().text = arabicText;
+		Child(ui, "FixGUITextCS", typeof(GUIText), typeof(FixGUITextCS)).GetComponent<FixGUITextCS>().text = arabicText;
+		Child(ui, "SetArabicTextExample", typeof(GUIText), typeof(SetArabicTextExample)).GetComponent<SetArabicTextExample>().text = arabicText;
 
 		foreach (GameObject root in roots)
 			FillTree(root);
@@ -75,17 +106,56 @@ public static class SceneBuilder
 		box.btn_ok.myString = "ok";
 		box.btn_yes.myString = "yes";
 		box.btn_no.myString = "no";
-		manager.transform.Find("moo_info").GetComponent<Moo_InfoMenu>().btn_buy.myString = "buy";
+		Moo_InfoMenu info = manager.transform.Find("moo_info").GetComponent<Moo_InfoMenu>();
+		info.btn_buy.myString = "buy";
+		info.btn_back.myString = "back";
+		controls.GetComponent<ControlHandler>().btnRestart.myString = "global_restart";
+		controls.GetComponent<ControlHandler>().btnOptions.myString = "global_options";
+		// The room rows are copies of their template, on the login panel.
+		Moo_Netplay lobby = manager.transform.Find("moo_netplay").GetComponent<Moo_Netplay>();
+		lobby.sourceButton.transform.parent = lobby.sub_login.transform;
 		// ControlHandler swaps its controls between the hands through a UISwitchable on each.
 		foreach (Transform t in controls.transform)
 			if (t.GetComponent<UISwitchable>() == null)
 				t.gameObject.AddComponent<UISwitchable>();
+		AddButtons(roots);
 
 		// Picking a phrase from the chat list tells the chat, as the scene wires it.
 		chat.GetComponent<UIPopupList>().onChange.Add(new EventDelegate(chat.GetComponent<NetplayChat>().listUpdated));
 
 		foreach (GameObject root in roots)
 			root.SetActive(true);
+
+		// The vehicles, under the resource names that UpgradeManager registered them with as Persistent woke.
+		foreach (Airplane plane in AirportManager.airplanes)
+			MakeVehicle(plane.resString);
+	}
+
+	/// <summary>
+	/// Gives each panel of panelButtons its buttons: one already there with that string or name carries
+	/// it, else a new child does.
+	/// </summary>
+	static void AddButtons(List<GameObject> roots)
+	{
+		foreach (string[] row in panelButtons)
+		{
+			string[] path = row[0].Split('/', 2);
+			Transform panel = roots.Find(r => r.name == path[0]).transform;
+			if (path.Length > 1)
+				panel = panel.Find(path[1]);
+			for (int i = 1; i < row.Length; i++)
+			{
+				string s = row[i].TrimStart('*');
+				MooButton button = null;
+				foreach (MooButton b in panel.GetComponentsInChildren<MooButton>(true))
+					if (b.myString == s || b.name == s)
+						button = b;
+				if (button == null)
+					button = Child(panel.gameObject, s, typeof(MooButton)).GetComponent<MooButton>();
+				button.myString = s;
+				button.isDebug = row[i] != s;
+			}
+		}
 	}
 
 	static GameObject Root(List<GameObject> roots, string name, params Type[] components)
@@ -204,9 +274,6 @@ public static class SceneBuilder
 		MakeWeapon("weapon_oilslick", typeof(Stopper));
 		MakeCoin("NosCan", "Coin1", 1);
 		MakeCoin("NosCan5", "Coin5", 5);
-
-		for (int i = 0; i < 7; i++)
-			MakeVehicle(VehicleResource(i));
 	}
 
 	static void MakeWeapon(string name, Type type)
@@ -222,15 +289,6 @@ public static class SceneBuilder
 		coin.GetComponent<CNetworkCoin>().networkValue = value;
 		coin.GetComponent<CNetworkCoin>().m_isCollectable = true;
 		FillTree(coin);
-	}
-
-	/// <summary>
-	/// The resource name of vehicle id, as UpgradeManager.init registers it.
-	/// </summary>
-	static string VehicleResource(int id)
-	{
-		string[] names = { "snubby_p", "todd_p", "single_p", "nancy_p", "prudence_p", "larry_p", "rusty_p" };
-		return "okMainBOOTY_" + names[id];
 	}
 
 	/// <summary>
@@ -295,6 +353,12 @@ public static class SceneBuilder
 		mc.suspensionFR = Child(car, "suspensionFR", typeof(Suspension)).GetComponent<Suspension>();
 		mc.suspensionRL = Child(car, "suspensionRL", typeof(Suspension)).GetComponent<Suspension>();
 		mc.suspensionRR = Child(car, "suspensionRR", typeof(Suspension)).GetComponent<Suspension>();
+		// Each suspension moves one wheel, the player's and the AI's alike; the body's wheel mesh copies it.
+		foreach (Suspension s in new[] { mc.suspensionFL, mc.suspensionFR, mc.suspensionRL, mc.suspensionRR })
+		{
+			s.wheelMeshSourcePlayer = s.wheelMeshSourceAI = Child(s.gameObject, "wheel");
+			Child(car, s.name.Replace("suspension", "wheel"), typeof(MeshRenderer), typeof(CopyWheels)).GetComponent<CopyWheels>().targetObject = s.wheelMeshSourcePlayer;
+		}
 		car.GetComponent<PhotonView>().observed = car.GetComponent<CarSync>();
 		FillTree(car);
 		// The name tag over another player's car is a label.

@@ -2,13 +2,19 @@ using UnityEngine;
 
 /// <summary>
 /// Options/pause screen. Shown over a menu it returns there; shown in a level it pauses the game
-/// until it goes down. "exit" and "restart" leave the level; its check boxes send name_on/name_off
-/// for the saved settings.
+/// until it goes down. "exit" and "restart" leave the level; its check boxes show the saved settings
+/// and send name_on/name_off.
 /// </summary>
 public class Moo_PauseMenu : MooMenu
 {
 	static string returnMenu = string.Empty;
 	static bool pausedGame = false;
+
+	public MooCheckBox shadows;
+	public MooCheckBox distance;
+	public MooCheckBox hideai;
+	public MooCheckBox tilt;
+	public MooCheckBox right;
 
 	public static void show(bool fromMenu)
 	{
@@ -23,6 +29,16 @@ public class Moo_PauseMenu : MooMenu
 			Motorcycle_Controller.pause();
 		}
 		MooManager.show("moo_pause");
+	}
+
+	public override void popUp()
+	{
+		base.popUp();
+		shadows.setState(Persistent.shadowsEnabled);
+		distance.setState(Persistent.drawDistanceLong);
+		hideai.setState(RaceManager.aiHidden);
+		tilt.setState(ControlHandler.tilt_enabled);
+		right.setState(ControlHandler.right_enabled);
 	}
 
 	public override void popDown(bool forced)
@@ -63,7 +79,13 @@ public class Moo_PauseMenu : MooMenu
 		if (inString.StartsWith("shadows_")) Persistent.setShadowsEnabled(inString == "shadows_on");
 		if (inString.StartsWith("distance_")) Persistent.setDrawDistance(inString == "distance_on");
 		if (inString.StartsWith("hideai_")) RaceManager.hideAI(inString == "hideai_on");
-		if (inString.StartsWith("tilt_")) ControlHandler.setTilt(inString == "tilt_on");
+		if (inString.StartsWith("tilt_"))
+		{
+			ControlHandler.setTilt(inString == "tilt_on");
+			// The steering buttons show or hide at once, as global_touch and global_tilt do.
+			if (LevelManager.playing)
+				ControlHandler.showControls(false);
+		}
 		if (inString.StartsWith("right_")) ControlHandler.setLeftie(inString == "right_on");
 	}
 }

@@ -24,7 +24,7 @@ public class Moo_Shop : MooMenu
 			if (i == buttons.Count)
 				buttons.Add(makeButton(i));
 			Upgradeable u = items[i];
-			buttons[i].setAvailable(u.isPreviousUnlocked(), u.cost <= UpgradeManager.totalCash, u.unlocked, u.hike, u.cost);
+			buttons[i].setAvailable(u.isPreviousUnlocked(), u.cost != -1 && u.cost <= UpgradeManager.totalCash, u.unlocked, u.hike, u.cost);
 			titles[i].text = u.title;
 		}
 	}

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Vehicle select. Its vehicle buttons send ControlHandler's global_car1..8 directly; this menu
+/// Vehicle select. It holds a button per registered vehicle, global_car1 for ID 0 and so on, which
+/// sends that string to ControlHandler directly and is hidden while the vehicle is locked; this menu
 /// lists the vehicles with their lock state and handles "back".
 /// </summary>
 public class Moo_VSelect : MooMenu
@@ -30,8 +31,24 @@ public class Moo_VSelect : MooMenu
 		{
 			s += "car" + (plane.ID + 1) + ": " + plane.title;
 			s += UpgradeManager.isAirplaneUnlocked(plane.ID) ? "\n" : " " + TT.grey("Locked") + "\n";
+			carButton(plane.ID).SetActive(UpgradeManager.isAirplaneUnlocked(plane.ID));
 		}
 		txt_vehicles.text = s;
+	}
+
+	/// <summary>
+	/// The button of vehicle inID, made the first time the menu shows it.
+	/// </summary>
+	GameObject carButton(int inID)
+	{
+		string carString = "global_car" + (inID + 1);
+		Transform t = transform.Find(carString);
+		if (t != null)
+			return t.gameObject;
+		GameObject go = new GameObject(carString);
+		go.transform.parent = transform;
+		go.AddComponent<MooButton>().myString = carString;
+		return go;
 	}
 
 	public override void popDown(bool forced)

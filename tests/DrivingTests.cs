@@ -64,6 +64,17 @@ public class DrivingTests : GameTest
 		Assert.Equal(steers, Motorcycle_Controller.playerCar.suspensionFL.getSteerAngle() > 0f);
 	}
 
+	// Switching tilt from the pause menu in a level hides or shows the steering buttons at once.
+	[Fact]
+	public void TiltFromThePauseMenuRefreshesTheSteeringButtons()
+	{
+		PlayLevel();
+		Run("tap global_options", "tap tilt");
+		Assert.False(ControlHandler.self.btnLeft.gameObject.activeSelf);
+		Run("tap tilt");
+		Assert.True(ControlHandler.self.btnLeft.gameObject.activeSelf);
+	}
+
 	[Fact]
 	public void OnScreenButtonsDriveSwitchCabinViewSirenAndRecover()
 	{

@@ -58,7 +58,7 @@ public class MenuFlowTests : GameTest
 		try
 		{
 			Start(prefs);
-			Run("tap global_car3", "frames 55");
+			Run("tap vs", "tap global_car3", "frames 55");
 			Assert.Equal("okMainBOOTY_single_p(Clone)", LevelDetails.self.spawnedCars[0].name);
 			Start(prefs);
 			PlayLevel();
@@ -113,13 +113,15 @@ public class MenuFlowTests : GameTest
 		Assert.Equal(from, Menu);
 	}
 
+	// Debug buttons are off, so the debug button is gone and its string is refused like any unknown one.
 	[Fact]
-	public void DebugUnlocksTheJeepAndResetWipesThePrefsAndQuits()
+	public void DebugIsRefusedWithoutDebugButtonsAndResetWipesThePrefsAndQuits()
 	{
 		ShowLevelSelect();
-		Run("tap debug", "tap jeep");
-		Assert.Equal("moo_brief", Menu);
-		Run("tap back", "tap reset");
+		Assert.StartsWith("command failed: no shown button carries debug", Commands.Run("tap debug"));
+		Run("tap jeep");
+		Assert.Equal("moo_messagebox", Menu);
+		Run("tap ok", "tap reset");
 		Assert.True(EngineHost.quitRequested);
 		Assert.Equal(0, PlayerPrefs.GetInt("settings_exist", 0));
 	}

@@ -68,7 +68,8 @@ public class OnlineTests : GameTest
 		Assert.True(Motorcycle_Controller.playerCar.GetComponent<PhotonView>().isMine);
 		Run("tap global_exit");
 		Assert.Equal("moo_netplay", Menu);
-		Run("frames 30", "tap btn_exit");
+		// The lobby asks to connect while the disconnect is still under way: the error panel first.
+		Run("frames 30", "tap back_error", "frames 30", "tap btn_exit");
 		Assert.Equal("moo_intro", Menu);
 	}
 
@@ -154,6 +155,7 @@ public class OnlineTests : GameTest
 		Run("tap room2", "frames 10");
 		Assert.True(Lobby.sub_error.activeSelf);
 		Assert.Equal("Couldn't Join Room!", Lobby.errorTitleLabel.text);
+		Assert.StartsWith("command failed: the button btn_newroom is hidden", Commands.Run("tap btn_newroom"));
 		Assert.Equal(1, PhotonCloud.Find("Packed__2").playerCount);
 
 		Run("tap back_error", "frames 5");

@@ -62,12 +62,10 @@ public class SceneScriptTests : GameTest
 	[Fact]
 	public void SecondBackgroundDestroysItself()
 	{
-		GameObject first = new GameObject("bg1");
-		first.AddComponent<backGroundScript>();
 		GameObject second = new GameObject("bg2");
 		second.AddComponent<backGroundScript>();
 		Run("frames 1");
-		Assert.NotNull(GameObject.Find("bg1"));
+		Assert.NotNull(GameObject.Find("Background"));
 		Assert.Null(GameObject.Find("bg2"));
 	}
 
@@ -76,12 +74,7 @@ public class SceneScriptTests : GameTest
 	public void CheckBoxSendsOnThenOffToItsMenu()
 	{
 		Run("tap global_options");
-		GameObject box = new GameObject("box");
-		box.transform.parent = MooManager.self.getMenu("moo_pause").transform;
-		MooCheckBox check = box.AddComponent<MooCheckBox>();
-		check.myString = "shadows";
-		check.mesh_on = new GameObject("on");
-		check.mesh_off = new GameObject("off");
+		MooCheckBox check = ((Moo_PauseMenu)MooManager.self.currentMenu).shadows;
 		Run("tap shadows");
 		Assert.True(Persistent.shadowsEnabled);
 		Assert.True(check.mesh_on.activeSelf && !check.mesh_off.activeSelf);

@@ -149,11 +149,15 @@ public class ServiceTests : GameTest
 			AssertSettings(false, false, false, false, true);
 			Run("tap global_options");
 			Assert.Equal("moo_pause", Menu);
-			Run("tap shadows_on", "tap distance_on", "tap hideai_on", "tap tilt_on", "tap right_off");
+			Run("tap shadows", "tap distance", "tap hideai", "tap tilt", "tap right");
 			AssertSettings(true, true, true, true, false);
 			Start(prefs);
 			AssertSettings(true, true, true, true, false);
-			Run("tap global_options", "tap shadows_off", "tap distance_off", "tap hideai_off", "tap right_on", "tap tilt_off");
+			// The boxes show the saved settings, so a tap turns each back.
+			Run("tap global_options");
+			Moo_PauseMenu pause = (Moo_PauseMenu)MooManager.self.currentMenu;
+			Assert.True(pause.shadows.myState && pause.distance.myState && pause.hideai.myState && pause.tilt.myState && !pause.right.myState);
+			Run("tap shadows", "tap distance", "tap hideai", "tap right", "tap tilt");
 			Start(prefs);
 			AssertSettings(false, false, false, false, true);
 		}
@@ -165,27 +169,18 @@ public class ServiceTests : GameTest
 
 	// ###################### ARABIC ######################
 
+	// The scene's Arabic texts show their phrase shaped from the start.
 	[Fact]
-	public void ArabicScriptsPutTheFixedTextOnTheirTextAtStart()
+	public void ArabicObjectsShowTheirTextShaped()
 	{
-		string text = "سَلام 12";
-		GameObject mesh = new GameObject("mesh");
-		mesh.AddComponent<TextMesh>();
-		Fix3dTextCS fix3d = mesh.AddComponent<Fix3dTextCS>();
-		fix3d.text = text;
-		fix3d.tashkeel = false;
-		GameObject gui = new GameObject("gui");
-		gui.AddComponent<GUIText>();
-		gui.AddComponent<FixGUITextCS>().text = text;
-		GameObject example = new GameObject("example");
-		example.AddComponent<GUIText>();
-		SetArabicTextExample ex = example.AddComponent<SetArabicTextExample>();
-		ex.text = text;
-		Run("frames 1");
-		Assert.Equal(ArabicFixer.Fix(text, false, true), mesh.GetComponent<TextMesh>().text);
-		Assert.Equal(ArabicFixer.Fix(text, true, true), gui.guiText.text);
-		Assert.Equal(ArabicFixer.Fix(text, true, true), example.guiText.text);
-		Assert.NotEqual(text, example.guiText.text);
-		Assert.NotEqual(gui.guiText.text, mesh.GetComponent<TextMesh>().text);
+		Fix3dTextCS mesh = GameObject.Find("Fix3dTextCS").GetComponent<Fix3dTextCS>();
+		FixGUITextCS gui = GameObject.Find("FixGUITextCS").GetComponent<FixGUITextCS>();
+		SetArabicTextExample example = GameObject.Find("SetArabicTextExample").GetComponent<SetArabicTextExample>();
+		Assert.Equal(ArabicFixer.Fix(mesh.text, mesh.tashkeel, mesh.hinduNumbers), mesh.GetComponent<TextMesh>().text);
+		Assert.Equal(ArabicFixer.Fix(gui.text, gui.tashkeel, gui.hinduNumbers), gui.gameObject.guiText.text);
+		Assert.Equal(ArabicFixer.Fix(example.text, true, true), example.gameObject.guiText.text);
+		Assert.NotEqual(mesh.text, mesh.GetComponent<TextMesh>().text);
+		Assert.NotEqual(gui.text, gui.gameObject.guiText.text);
+		Assert.NotEqual(example.text, example.gameObject.guiText.text);
 	}
 }

@@ -43,7 +43,7 @@ public class ShopTests : GameTest
 		Assert.True(UpgradeManager.totalCash >= 0);
 		Assert.Equal(unlocked, UpgradeManager.isAirplaneUnlocked(id));
 		Run("tap vs");
-		Assert.Equal(!unlocked, Text("moo_vselect", "txt_vehicles").Contains(AirportManager.airplaneFromId(id).title + " " + TT.grey("Locked")));
+		Assert.Equal(unlocked, MooManager.self.getMenu("moo_vselect").transform.Find("global_car" + (id + 1)).gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -60,13 +60,14 @@ public class ShopTests : GameTest
 		Assert.Equal(120, UpgradeManager.totalCash);
 	}
 
+	// The game registers no upgrades; one made as UpgradeManager.init makes its vehicles is item_0.
 	[Fact]
-	public void ShopInfoPageBuyShowsNewPricesButPurchaseStaysInForce()
+	public void ShopInfoPageBuyUnlocksAnUpgradeAndShowsNewPrices()
 	{
-		AirportManager.airplaneFromId(1).setCost(-1);
+		new Upgrade(1, "Turbo", 0, 0, "Goes faster");
 		Run("tap shop");
 		Assert.Equal("moo_shop", Menu);
-		Run("tap item_1");
+		Run("tap item_0");
 		Assert.Equal("moo_info", Menu);
 		Assert.Contains("can</color> afford this!", Text("moo_info", "txt_instruction"));
 		Run("tap buy");
@@ -74,16 +75,15 @@ public class ShopTests : GameTest
 		Assert.Equal("New Prices!", Text("moo_messagebox", "titleMesh"));
 		Run("tap ok");
 		Assert.Equal("moo_shop", Menu);
-		Assert.False(UpgradeManager.isAirplaneUnlocked(1));
-		foreach (MooUpgradeButton b in Object.FindObjectsOfType<MooUpgradeButton>())
-			Assert.Equal(b.myString != "item_1", b.isBought);
+		Assert.True(UpgradeManager.isUpgradeUnlocked(1));
 	}
 
-	// The info page: owned, previous one locked, not enough stars; no buy button in each.
+	// The info page: owned, previous one locked, not enough stars, sold only by purchase; no buy button in each.
 	[Theory]
 	[InlineData(0, 0, "You already own this!")]
 	[InlineData(2, -1, "Purchase previous upgrades first!")]
 	[InlineData(1, 4, "can't</color> afford this!")]
+	[InlineData(1, -1, "can't</color> afford this!")]
 	public void ShopInfoPageTellsWhyAVehicleCannotBeBought(int id, int cost, string instruction)
 	{
 		AirportManager.airplaneFromId(1).setCost(cost == 0 ? 0 : -1);
