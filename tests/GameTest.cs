@@ -11,10 +11,19 @@ using Xunit;
 /// </summary>
 public abstract class GameTest
 {
-	// The game's advert feed asks a fixed address; tests point it at a closed port of this machine.
+	// The game's advert feed asks a fixed address; tests point it at a free, so closed, port of this machine.
 	static GameTest()
 	{
-		System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy("http://127.0.0.1:9");
+		System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy("http://127.0.0.1:" + FreeLoopbackPort());
+	}
+
+	protected static int FreeLoopbackPort()
+	{
+		using (System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0))
+		{
+			probe.Start();
+			return ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		}
 	}
 
 	protected GameTest()

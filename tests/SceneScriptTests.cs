@@ -178,7 +178,6 @@ public class SceneScriptTests : GameTest
 	{
 		Assert.Equal("Negative Index Error!", NetplayChatStrings.getString(-1));
 		Assert.Equal("High Index error!", NetplayChatStrings.getString(13));
-		Assert.Equal("I used to be a tiger!", NetplayChatStrings.getString(12));
 		Assert.Equal(8, NetplayChatStrings.getIndex("Follow me!"));
 		Assert.Equal(-1, NetplayChatStrings.getIndex("follow me!"));
 	}

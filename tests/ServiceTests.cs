@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Threading;
 using ArabicSupport;
 using UnityEngine;
@@ -19,12 +20,11 @@ public class ServiceTests : GameTest
 	const AdmobAd.BannerAdType Wide = AdmobAd.BannerAdType.Tablets_IAB_LeaderBoard_728x90;
 
 	// Reserved height is scaled to a 480-high screen; too little room falls back to the smart banner.
+	// One row a branch.
 	[Theory]
 	[InlineData(1024, 768, 0, 0, true, Smart)]
 	[InlineData(1024, 768, 0, 40, true, Mid)]
 	[InlineData(1024, 768, 0, 0, false, Wide)]
-	[InlineData(1024, 768, 0, 60, false, Wide)]
-	[InlineData(1024, 768, 0, 40, false, Mid)]
 	[InlineData(1024, 768, 0, 32, false, Small)]
 	[InlineData(1024, 768, 0, 20, false, Smart)]
 	[InlineData(800, 480, 100, 0, false, Mid)]
@@ -46,28 +46,26 @@ public class ServiceTests : GameTest
 		byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 0, 3, 0, 0, 0, 2, 8, 6, 0, 0, 0, 0, 0, 0, 0 };
 		string feed = "{\"slots\":[{\"slotid\":\"slot1\",\"adurl\":\"http://ads.example/go\",\"imgurl\":\"http://ads.example/img.png?x=1\"}]}";
 		List<string> asked = new List<string>();
-		int port;
-		using (System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0))
-		{
-			probe.Start();
-			port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-		}
-		HttpListener server = new HttpListener();
-		server.Prefixes.Add("http://*:" + port + "/");
+		// A proxy is asked for the whole address, whatever the host; it answers on loopback only.
+		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
 		server.Start();
+		int port = ((IPEndPoint)server.LocalEndpoint).Port;
 		Thread serve = new Thread(() =>
 		{
 			try
 			{
 				while (true)
-				{
-					HttpListenerContext c = server.GetContext();
-					lock (asked) asked.Add(c.Request.Url.PathAndQuery);
-					byte[] body = c.Request.Url.AbsolutePath == "/ad/23.json" ? System.Text.Encoding.UTF8.GetBytes(feed) : png;
-					c.Response.OutputStream.Write(body, 0, body.Length);
-					c.Response.Close();
-				}
+					using (TcpClient c = server.AcceptTcpClient())
+					{
+						StreamReader request = new StreamReader(c.GetStream());
+						Uri url = new Uri(request.ReadLine().Split(' ')[1]);
+						while (request.ReadLine() != string.Empty) { }
+						lock (asked) asked.Add(url.PathAndQuery);
+						byte[] body = url.AbsolutePath == "/ad/23.json" ? System.Text.Encoding.UTF8.GetBytes(feed) : png;
+						byte[] head = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+						c.GetStream().Write(head, 0, head.Length);
+						c.GetStream().Write(body, 0, body.Length);
+					}
 			}
 			catch (Exception) { }
 		});

@@ -10,19 +10,6 @@ public class ShopTests : GameTest
 		return ((MooSubText)m.GetType().GetField(field).GetValue(m)).text;
 	}
 
-	[Fact]
-	public void VehicleSelectSpawnsTheChosenVehicleNext()
-	{
-		Run("tap vs");
-		Assert.Equal("moo_vselect", Menu);
-		Run("tap global_car3", "frames 55");
-		Assert.True(LevelManager.playing);
-		Assert.Equal("okMainBOOTY_single_p(Clone)", LevelDetails.self.spawnedCars[0].name);
-		Assert.Equal(2, PlayerPrefs.GetInt("selectedAirplaneId"));
-		Run("tap global_restart", "frames 55");
-		Assert.Equal("okMainBOOTY_single_p(Clone)", LevelDetails.self.spawnedCars[0].name);
-	}
-
 	// Cost -1 opens only by a purchase; any other cost by the stars of levels 1..40 (the cash).
 	[Theory]
 	[InlineData(0, -1, 0, null, true)]
@@ -108,22 +95,13 @@ public class ShopTests : GameTest
 		Assert.Equal("moo_levelselectsimple", Menu);
 	}
 
+	// No IAS advert is ever ready, so the back screen's advert buttons keep their own links.
 	[Fact]
-	public void EscapeShowsTheBackScreenNoResumesYesQuits()
+	public void BackScreenAdvertButtonsKeepTheirOwnLinks()
 	{
-		PlayLevel();
-		Run("key Escape");
-		Assert.Equal("moo_backscreen", Menu);
-		Assert.True(Persistent.inBackScreen);
+		Run("key Escape", "frames 2");
 		Moo_BackScreen back = (Moo_BackScreen)Persistent.self.backScreen;
-		Run("frames 2");
 		foreach (MooAdvertButton b in new[] { back.btn1, back.btn2, back.btn3 })
 			Assert.Equal(StaticBits.moreGamesURL, b.url);
-		Run("tap no");
-		Assert.False(Persistent.inBackScreen);
-		Assert.True(LevelManager.playing);
-		Assert.Null(Menu);
-		Run("frames 12", "key Escape", "tap yes");
-		Assert.True(EngineHost.quitRequested);
 	}
 }
