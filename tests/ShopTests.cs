@@ -23,7 +23,7 @@ public class ShopTests : GameTest
 	{
 		AirportManager.airplaneFromId(id).setCost(cost);
 		for (int level = 1; stars > 0; level++, stars -= 3)
-			PlayerPrefs.SetInt("starsForLevel_" + level, Mathf.Min(stars, 3));
+			PlayerPrefs.SetInt("starsForLevel_" + level, System.Math.Min(stars, 3));
 		if (purchase != null)
 			PurchaseManager.SetPurchasedForTest(purchase);
 		UpgradeManager.setCacheDirty();
