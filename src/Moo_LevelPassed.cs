@@ -329,15 +329,6 @@ public class Moo_LevelPassed : MooMenu {
 				nextLevelIn.text = "Loading game...";
 				
 				
-				// reset game
-				if(Game_Scavenge.active){
-					Game_Scavenge.resetLevel();
-				}else if(Game_Gather.active){
-					Game_Gather.resetLevel();
-				}else{
-					Moo_Netplay.show();
-				}
-				
 				// show interstitial
 				if(AdHandler.interstitialReady){
 					// The pause caused by showing the advert is skipped once.
@@ -347,7 +338,6 @@ public class Moo_LevelPassed : MooMenu {
 					AdHandler.showInterstitial(true);
 				}
 				
-				// The level reset runs here and again inside the "nextlevel" handler.
 				buttonPressed("nextlevel");
 			}else{
 				float seconds = Time.time - reloadPopupTime;
