@@ -296,6 +296,10 @@ public static class SceneBuilder
 		mc.suspensionRL = Child(car, "suspensionRL", typeof(Suspension)).GetComponent<Suspension>();
 		mc.suspensionRR = Child(car, "suspensionRR", typeof(Suspension)).GetComponent<Suspension>();
 		car.GetComponent<PhotonView>().observed = car.GetComponent<CarSync>();
+		// The controller waits for CarSync.Start, which enables it on a car this client drives and leaves another's copy
+		// to follow: a copy smooths toward the state it is sent on each physics step.
+		mc.enabled = false;
+		car.GetComponent<CarSync>().smoothingOnFixedUpdate = true;
 		FillTree(car);
 		// The name tag over another player's car is a label.
 		car.GetComponent<CarSync>().nameLabel.gameObject.AddComponent<UILabel>();

@@ -40,12 +40,8 @@ public class OnlineTests : GameTest
 	{
 		GameObject go = (GameObject)Object.Instantiate(Resources.Load("okMainBOOTY_todd_p"), Vector3.zero, Quaternion.identity);
 		go.GetComponent<PhotonView>().viewID = owner.ID * PhotonNetwork.MAX_VIEW_IDS + 1;
-		Motorcycle_Controller mc = go.GetComponent<Motorcycle_Controller>();
-		// Not competitor 0, and remote before its controller's Start (CarSync.Start sets it too).
-		mc.myID = 1;
-		mc.isNetworkVehicle = true;
 		Run("frames 1");
-		return mc;
+		return go.GetComponent<Motorcycle_Controller>();
 	}
 
 	static string Instruction { get { return Instructor.self.mainText.text; } }
@@ -188,7 +184,6 @@ public class OnlineTests : GameTest
 		Motorcycle_Controller copy = RemoteCopy(other);
 		Assert.False(copy.GetComponent<PhotonView>().isMine);
 		Assert.Equal("Rival Racer", copy.GetComponent<CarSync>().nameLabel.GetComponent<UILabel>().text);
-		copy.GetComponent<CarSync>().smoothingOnFixedUpdate = true;
 		Serialize(copy, sent);
 		Assert.Equal(127 / 255f, copy.source_engine.pitch, 4);
 		Assert.Equal(51 / 255f, copy.source_wind.volume, 4);
@@ -325,6 +320,19 @@ public class OnlineTests : GameTest
 		Assert.Equal("No player!", passed.txt_name_3.text);
 		Run("frames 50");
 		Assert.Matches(@"^Next game in: 9\.\d$", passed.nextLevelIn.text);
+	}
+
+	// The win screen's countdown starts the next round once: round 1 is followed by round 2.
+	[Fact]
+	public void TheRoundAfterTheWinScreenIsTheNextOne()
+	{
+		PlayInNewRoom("btn_newroomscavenge");
+		PhotonCloud.AddPlayer("Rival__2");
+		Run("frames 7");
+		Game_Scavenge.timeLeft = 0.01f;
+		Run("frames 2", "frames 500");
+		Assert.NotEqual("moo_levelpassed", Menu);
+		Assert.Equal(2, Game_Scavenge.currentGame);
 	}
 
 	[Fact]

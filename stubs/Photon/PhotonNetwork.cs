@@ -1,4 +1,5 @@
-// Stand-in for Photon PUN's PhotonNetwork: the client, talking to a cloud kept in this process (PhotonCloud); replies arrive over frames.
+// Stand-in for Photon PUN's PhotonNetwork: the client, talking to a cloud kept in this process (PhotonCloud) or, when
+// PHOTON_CLOUD_DIR names a folder, shared by the player processes of this machine (PhotonSharedCloud); replies arrive over frames.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -63,9 +64,14 @@ public static class PhotonNetwork
 		get { return Array.FindAll(inRoom ? playerList : new PhotonPlayer[0], p => p != player); }
 	}
 
-	public static int GetPing() { return connected ? 30 : 0; }
+	// Replies take stepFrames frames; through the folder, the last look at it adds its time.
+	public static int GetPing() { return connected ? (int)(stepFrames * Time.FrameSeconds * 1000) + PhotonSharedCloud.pollMilliseconds : 0; }
 
-	public static RoomInfo[] GetRoomList() { return insideLobby ? PhotonCloud.rooms.ConvertAll<RoomInfo>(r => r).ToArray() : new RoomInfo[0]; }
+	public static RoomInfo[] GetRoomList() { return insideLobby ? Rooms().ConvertAll<RoomInfo>(r => r).ToArray() : new RoomInfo[0]; }
+
+	static List<Room> Rooms() { return PhotonSharedCloud.on ? PhotonSharedCloud.Rooms() : PhotonCloud.rooms; }
+
+	static Room FindRoom(string name) { return Rooms().Find(r => r.name == name); }
 
 	public static bool ConnectToBestCloudServer(string gameVersion)
 	{
@@ -97,7 +103,6 @@ public static class PhotonNetwork
 		initialConnect = false;
 		state = PeerState.ConnectedToMaster;
 		if (first) Send(PhotonNetworkingMessage.OnConnectedToPhoton);
-		if (!autoJoinLobby) { Send(PhotonNetworkingMessage.OnConnectedToMaster); return; }
 		Later(1, () => { state = PeerState.JoinedLobby; Send(PhotonNetworkingMessage.OnJoinedLobby); });
 	}
 
@@ -105,14 +110,15 @@ public static class PhotonNetwork
 	{
 		if (!ReadyForRoomOp("CreateRoom")) return false;
 		if (string.IsNullOrEmpty(roomName)) roomName = Guid.NewGuid().ToString();
-		if (PhotonCloud.Find(roomName) != null)
+		if (FindRoom(roomName) != null)
 		{
 			Later(stepFrames, () => Send(PhotonNetworkingMessage.OnPhotonCreateRoomFailed, (short)32766, "A game with the specified id already exist."));
 			return true;
 		}
 		RoomOptions o = roomOptions ?? new RoomOptions();
 		Room r = new Room(roomName, o.maxPlayers, o.customRoomProperties);
-		PhotonCloud.rooms.Add(r);
+		if (PhotonSharedCloud.on) PhotonSharedCloud.Create(r);
+		else PhotonCloud.rooms.Add(r);
 		Enter(r, true);
 		return true;
 	}
@@ -120,7 +126,7 @@ public static class PhotonNetwork
 	public static bool JoinRoom(string roomName)
 	{
 		if (!ReadyForRoomOp("JoinRoom")) return false;
-		Room r = PhotonCloud.Find(roomName);
+		Room r = FindRoom(roomName);
 		string error = r == null ? "Game does not exist" : !r.open ? "Game closed" : r.maxPlayers > 0 && r.playerCount >= r.maxPlayers ? "Game full" : null;
 		if (error != null)
 		{
@@ -150,7 +156,8 @@ public static class PhotonNetwork
 			if (wasLobby) Send(PhotonNetworkingMessage.OnLeftLobby);
 			Later(stepFrames, () => Walk(() =>
 			{
-				target.Join(player);
+				if (PhotonSharedCloud.on) PhotonSharedCloud.Join(target, player);
+				else target.Join(player);
 				state = PeerState.Joined;
 				if (targetCreated) Send(PhotonNetworkingMessage.OnCreatedRoom);
 				Send(PhotonNetworkingMessage.OnJoinedRoom);
@@ -170,16 +177,16 @@ public static class PhotonNetwork
 		return true;
 	}
 
-	// Takes this client out of its room (a room left empty closes) and destroys what it instantiated over the network.
+	// Takes this client out of its room (a room left empty closes) and destroys what was instantiated in it over the network.
 	static void LeftRoomCleanup()
 	{
 		if (target == null) return;
 		bool wasIn = target.players.Remove(player);
-		if (target.playerCount == 0) PhotonCloud.rooms.Remove(target);
+		if (PhotonSharedCloud.on) PhotonSharedCloud.Leave();
+		else if (target.playerCount == 0) PhotonCloud.rooms.Remove(target);
 		target = null;
 		player.ID = -1;
-		foreach (GameObject go in instantiated) if (go != null) UnityEngine.Object.Destroy(go);
-		instantiated.Clear();
+		DestroyAll(instantiated);
 		if (wasIn) Send(PhotonNetworkingMessage.OnLeftRoom);
 	}
 
@@ -213,11 +220,26 @@ public static class PhotonNetwork
 			Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder (and not in a subfolder)");
 			return null;
 		}
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
-		foreach (PhotonView v in go.transform.GetComponentsInChildren<PhotonView>())
-			v.viewID = player.ID * MAX_VIEW_IDS + (++lastViewSubId);
+		int[] viewIDs = Array.ConvertAll(prefab.transform.GetComponentsInChildren<PhotonView>(), v => player.ID * MAX_VIEW_IDS + (++lastViewSubId));
+		GameObject go = Spawn(prefab, position, rotation, viewIDs);
 		instantiated.Add(go);
+		if (PhotonSharedCloud.on) PhotonSharedCloud.Instantiated(prefabName, position, rotation, viewIDs);
 		return go;
+	}
+
+	// The prefab's instance, its views given these IDs in order.
+	internal static GameObject Spawn(GameObject prefab, Vector3 position, Quaternion rotation, int[] viewIDs)
+	{
+		GameObject go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+		PhotonView[] views = go.transform.GetComponentsInChildren<PhotonView>();
+		for (int i = 0; i < views.Length; i++) views[i].viewID = viewIDs[i];
+		return go;
+	}
+
+	internal static void DestroyAll(List<GameObject> objects)
+	{
+		foreach (GameObject go in objects) if (go != null) UnityEngine.Object.Destroy(go);
+		objects.Clear();
 	}
 
 	public static void Destroy(PhotonView targetView)
@@ -258,6 +280,7 @@ public static class PhotonNetwork
 	{
 		if (!isMessageQueueRunning) return;
 		frame++;
+		if (PhotonSharedCloud.on && inRoom) PhotonSharedCloud.Poll(target);
 		while (steps.Count > 0 && steps[0].Key <= frame)
 		{
 			Action a = steps[0].Value;
@@ -274,9 +297,17 @@ public static class PhotonNetwork
 		{
 			if (v == null || v.viewID == 0 || v.observed == null || !v.isMine) continue;
 			PhotonStream s = new PhotonStream(true, null);
-			Call(v.observed, PhotonNetworkingMessage.OnPhotonSerializeView.ToString(), new object[] { s, new PhotonMessageInfo(player, Time.time, v) });
-			if (s.Count > 0) PhotonCloud.lastSent[v.viewID] = s.ToArray();
+			Serialize(v, s, player);
+			if (s.Count == 0) continue;
+			if (PhotonSharedCloud.on) PhotonSharedCloud.Sent(v.viewID, s.ToArray());
+			else PhotonCloud.lastSent[v.viewID] = s.ToArray();
 		}
+	}
+
+	// The view's observed component writes its values to the stream, or reads those that the sender wrote.
+	internal static void Serialize(PhotonView v, PhotonStream s, PhotonPlayer sender)
+	{
+		Call(v.observed, PhotonNetworkingMessage.OnPhotonSerializeView.ToString(), new object[] { s, new PhotonMessageInfo(sender, Time.time, v) });
 	}
 
 	// Like PUN's SendMonoMessage: every active MonoBehaviour that has the method gets it (one argument is passed as is, more as object[]);

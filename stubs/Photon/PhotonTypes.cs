@@ -24,7 +24,7 @@ public enum PhotonNetworkingMessage
 {
 	OnConnectedToPhoton, OnLeftRoom, OnPhotonCreateRoomFailed, OnPhotonJoinRoomFailed, OnCreatedRoom,
 	OnJoinedLobby, OnLeftLobby, OnDisconnectedFromPhoton, OnConnectionFail, OnFailedToConnectToPhoton, OnJoinedRoom,
-	OnPhotonPlayerConnected, OnPhotonRandomJoinFailed, OnConnectedToMaster, OnPhotonSerializeView
+	OnPhotonPlayerConnected, OnPhotonPlayerDisconnected, OnPhotonRandomJoinFailed, OnPhotonSerializeView
 }
 
 public class PhotonPlayer
