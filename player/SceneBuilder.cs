@@ -369,6 +369,10 @@ public static class SceneBuilder
 			Child(car, s.name.Replace("suspension", "wheel"), typeof(MeshRenderer), typeof(CopyWheels)).GetComponent<CopyWheels>().targetObject = s.wheelMeshSourcePlayer;
 		}
 		car.GetComponent<PhotonView>().observed = car.GetComponent<CarSync>();
+		// The controller waits for CarSync.Start, which enables it on a car this client drives and leaves another's copy
+		// to follow: a copy smooths toward the state it is sent on each physics step.
+		mc.enabled = false;
+		car.GetComponent<CarSync>().smoothingOnFixedUpdate = true;
 		FillTree(car);
 		// The name tag over another player's car is a label.
 		car.GetComponent<CarSync>().nameLabel.gameObject.AddComponent<UILabel>();

@@ -40,12 +40,8 @@ public class OnlineTests : GameTest
 	{
 		GameObject go = (GameObject)Object.Instantiate(Resources.Load("okMainBOOTY_todd_p"), Vector3.zero, Quaternion.identity);
 		go.GetComponent<PhotonView>().viewID = owner.ID * PhotonNetwork.MAX_VIEW_IDS + 1;
-		Motorcycle_Controller mc = go.GetComponent<Motorcycle_Controller>();
-		// Not competitor 0, and remote before its controller's Start (CarSync.Start sets it too).
-		mc.myID = 1;
-		mc.isNetworkVehicle = true;
 		Run("frames 1");
-		return mc;
+		return go.GetComponent<Motorcycle_Controller>();
 	}
 
 	static string Instruction { get { return Instructor.self.mainText.text; } }
@@ -187,7 +183,6 @@ public class OnlineTests : GameTest
 		Motorcycle_Controller copy = RemoteCopy(other);
 		Assert.False(copy.GetComponent<PhotonView>().isMine);
 		Assert.Equal("Rival Racer", copy.GetComponent<CarSync>().nameLabel.GetComponent<UILabel>().text);
-		copy.GetComponent<CarSync>().smoothingOnFixedUpdate = true;
 		Serialize(copy, sent);
 		Assert.Equal(127 / 255f, copy.source_engine.pitch, 4);
 		Assert.Equal(51 / 255f, copy.source_wind.volume, 4);
@@ -363,6 +358,10 @@ public class OnlineTests : GameTest
 		Moo_LevelPassed passed = (Moo_LevelPassed)MooManager.self.getMenu("moo_levelpassed");
 		Assert.StartsWith(TT.white("--> ") + TT.blue(NetplayNames.getExternalName()) + " \n5", passed.txt_name_1.text);
 		Assert.StartsWith("Rival \n 1", passed.txt_name_2.text);
+		// Its countdown starts the next round, once.
+		Run("frames 500");
+		Assert.NotEqual("moo_levelpassed", Menu);
+		Assert.Equal(2, Game_Gather.currentGame);
 	}
 
 	[Fact]
