@@ -217,7 +217,7 @@ public static class Commands
 		foreach (UIPopupList l in menu.GetComponentsInChildren<UIPopupList>())
 			s.Append("\n  list " + l.name + ": " + l.value);
 		for (int i = 0; i < NetplayButtons.currentButtonList.Count; i++)
-			if (NetplayButtons.currentButtonList[i] != null && NetplayButtons.currentButtonList[i].transform.IsChildOf(menu.transform))
+			if (NetplayButtons.currentButtonList[i] != null && NetplayButtons.currentButtonList[i].gameObject.activeInHierarchy && NetplayButtons.currentButtonList[i].transform.IsChildOf(menu.transform))
 				s.Append("\n  room" + (i + 1) + ": " + NetplayButtons.currentButtonList[i].topLabel + " | " + NetplayButtons.currentButtonList[i].bottomlabel);
 		return s.ToString();
 	}

@@ -102,9 +102,11 @@ public static class SceneBuilder
 		info.btn_back.myString = "back";
 		controls.GetComponent<ControlHandler>().btnRestart.myString = "global_restart";
 		controls.GetComponent<ControlHandler>().btnOptions.myString = "global_options";
-		// The room rows are copies of their template, on the login panel.
+		// The room rows are copies of their template, on the login panel; the error's texts are on its panel.
 		Moo_Netplay lobby = manager.transform.Find("moo_netplay").GetComponent<Moo_Netplay>();
 		lobby.sourceButton.transform.parent = lobby.sub_login.transform;
+		lobby.errorTitleLabel.transform.parent = lobby.sub_error.transform;
+		lobby.errorBodyLabel.transform.parent = lobby.sub_error.transform;
 		// ControlHandler swaps its controls between the hands through a UISwitchable on each.
 		foreach (Transform t in controls.transform)
 			if (t.GetComponent<UISwitchable>() == null)

@@ -147,21 +147,33 @@ public class Game_Gather : CoinRound<Game_Gather>
 	}
 	
 	/// <summary>
-	/// A fresh session: the game number restarts at 1. resetLevel is the same for the next round.
+	/// A fresh session: the game number restarts at 1.
 	/// </summary>
 	public static void resetValues()
 	{
-		resetLevel();
+		resetRound();
 		currentGame = 1;
 	}
 	
+	/// <summary>
+	/// The next round: the race ended with the last one, so the level loads again, keeping the
+	/// round's values online. Messages wait for the new car, as on joining, so the round starts
+	/// in the loaded level.
+	/// </summary>
 	public static void resetLevel()
+	{
+		resetRound();
+		currentGame ++;
+		PhotonNetwork.isMessageQueueRunning = false;
+		LevelManager.LoadLevel(LevelManager.currentLevelID);
+	}
+	
+	static void resetRound()
 	{
 		isFinished = false;
 		hasInitialised = false;
 		timeLeft = 0;
 		randomSeed = Random.Range(0, 1000);
-		currentGame ++;
 		resetPlayerScores();
 		gotSpawnList = false;
 	}

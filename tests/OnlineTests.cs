@@ -358,10 +358,23 @@ public class OnlineTests : GameTest
 		Moo_LevelPassed passed = (Moo_LevelPassed)MooManager.self.getMenu("moo_levelpassed");
 		Assert.StartsWith(TT.white("--> ") + TT.blue(NetplayNames.getExternalName()) + " \n5", passed.txt_name_1.text);
 		Assert.StartsWith("Rival \n 1", passed.txt_name_2.text);
-		// Its countdown starts the next round, once.
-		Run("frames 500");
+		// Its countdown starts the next round, once: the race again from the start, with the round's
+		// own coins and empty scores, and its finish ranks that round.
+		Run("frames 560");
 		Assert.NotEqual("moo_levelpassed", Menu);
 		Assert.Equal(2, Game_Gather.currentGame);
+		Assert.True(LevelManager.playing);
+		Assert.Equal(0, Motorcycle_Controller.playerCar.currentLap);
+		Assert.Empty(Game_Gather.playerScores);
+		GameObject coin = Game_Gather.self.spawned.Find(c => c.name.StartsWith("NosCan["));
+		Assert.NotNull(coin);
+		Run("touch " + coin.name);
+		for (int i = 0; i < 20; i++)
+			Run("touch waypointholder_" + i % 4);
+		Run("frames 125");
+		Assert.Equal("moo_levelpassed", Menu);
+		Assert.StartsWith(TT.white("--> ") + TT.blue(NetplayNames.getExternalName()) + " \n1", passed.txt_name_1.text);
+		Assert.Equal("No player!", passed.txt_name_2.text);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
-// Stand-in for Photon PUN's PhotonHandler: the hidden object whose Update delivers the cloud's replies and runs serialization.
+// Stand-in for Photon PUN's PhotonHandler: the hidden object whose Update delivers the cloud's replies and runs serialization, while the
+// message queue runs.
 using UnityEngine;
 
 public class PhotonHandler : MonoBehaviour
@@ -12,6 +13,7 @@ public class PhotonHandler : MonoBehaviour
 
 	public void Update()
 	{
+		if (!PhotonNetwork.isMessageQueueRunning) return;
 		PhotonNetwork.Tick();
 		if (++frames % serializeEveryFrames == 0) PhotonNetwork.RunViewUpdate();
 	}

@@ -278,7 +278,6 @@ public static class PhotonNetwork
 
 	internal static void Tick()
 	{
-		if (!isMessageQueueRunning) return;
 		frame++;
 		if (PhotonSharedCloud.on && inRoom) PhotonSharedCloud.Poll(target);
 		while (steps.Count > 0 && steps[0].Key <= frame)
