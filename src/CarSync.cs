@@ -246,8 +246,7 @@ public class CarSync : NetplaySync
 	}
 
 	/// <summary>
-	/// Only buffers the launch. The flag is read by the next write, and nothing shown here resets
-	/// it.
+	/// Only buffers the launch. The next write sends it once and clears the flag.
 	/// </summary>
 	public void localWeaponSpawned(int inType, Vector3 inPosition, Quaternion inRotation, float inTimeout, int weaponsTargetID, int weaponsOwnerID, int weaponsOwnID)
 	{
@@ -522,6 +521,7 @@ public class CarSync : NetplaySync
 				
 				if(pendingOutgoingWeaponPacket)
 				{
+					pendingOutgoingWeaponPacket = false;
 					stream.SendNext((byte)1);
 					stream.SendNext(pendingOutgoingWeaponPosition);
 					stream.SendNext(pendingOutgoingWeaponRotation);
@@ -536,6 +536,7 @@ public class CarSync : NetplaySync
 				}
 				if(pendingOutgoingWeaponPayload)
 				{
+					pendingOutgoingWeaponPayload = false;
 					stream.SendNext((byte)1);
 					stream.SendNext(pendingOutgoingWeapongPayloadID);
 				}

@@ -81,8 +81,6 @@ public class Missile : Weapon
             timeoutTime = defaultTimeoutTime + 2; // remote objects last 2 seconds longer than local objects.
         }
 
-        performSpawnNotify();
-
         GetComponent<TrailRenderer>().enabled = true;
 
         if (inTarget != null)
@@ -104,7 +102,6 @@ public class Missile : Weapon
             }
         }
 
-        // Called twice in launch, so an online local launch sends the spawn message twice.
         performSpawnNotify();
     }
 
@@ -286,6 +283,7 @@ public class Missile : Weapon
                 // Ignoring the launcher stops the missile exploding at spawn.
                 if (target != null && target != _launchedBy)
                 {
+                    _currentTarget = target;
                     asplode(false);
                 }
             }

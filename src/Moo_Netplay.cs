@@ -151,11 +151,11 @@ public class Moo_Netplay : MooMenu
 
     public static void reconnectToRoom ()
     {
-        // Saves the current room's name, disconnects, and reopens the lobby. setPanel then rejoins
-        // that room once the login panel is reached.
+        // Saves the current room's name (none in the lobby), disconnects, and reopens the lobby.
+        // setPanel then rejoins that room once the login panel is reached.
         if (PhotonNetwork.inRoom || PhotonNetwork.insideLobby)
         {
-            cachedNameString = PhotonNetwork.room.name;
+            cachedNameString = PhotonNetwork.inRoom ? PhotonNetwork.room.name : string.Empty;
             NetplayManager.disconnect();
             show();
         }

@@ -7,7 +7,7 @@ public class NetplayLogger : MonoBehaviour
 {
     public delegate void LogDelegate(string inValue); // Google Analytics style delegate
 
-    public LogDelegate logFunc; 
+    public static LogDelegate logFunc; 
 
     public static bool initialised = false;
 
@@ -20,8 +20,8 @@ public class NetplayLogger : MonoBehaviour
 
     void Awake()
     {
-        // The flag is static, so only the first logger instance gets a logFunc. Any later instance
-        // would throw on its first callback.
+        // The flag and logFunc are static, so the first logger instance sets logFunc for every
+        // later one.
         if (initialised == false)
         {
             initialised = true;
@@ -219,8 +219,7 @@ public class NetplayLogger : MonoBehaviour
 
         int currentCount = PlayerPrefs.GetInt("NET failedToConnect", 0);
 
-        // This reuses the disconnect message text while counting under its own key.
-        string currentString = "NET disconnected: " + currentCount;
+        string currentString = "NET failedToConnect: " + currentCount;
 
         logFunc(currentString);
 

@@ -114,8 +114,7 @@ public class Stopper : Weapon
             if (_currentState == stateType.placed)
             {
                 float deltaTime = Time.time - _startTime;
-				// Lifetime check uses a fixed 244 seconds, not timeoutTime.
-				if (deltaTime > 244.0f)
+				if (deltaTime > timeoutTime)
                 {
                     Puff.makePuff(transform.position, Suspension.state.air, 1);
                     removeThreat();
@@ -211,16 +210,13 @@ public class Stopper : Weapon
     {
         if (NetplayManager.onlineMode && isLocalObject && _launchedBy != null && _launchedBy.myPhotonView != null)
         {
-            if (_currentTarget != null && _currentTarget.myPhotonView != null)
-            {
-                CarSync carSync = _launchedBy.myCarSync;
+            CarSync carSync = _launchedBy.myCarSync;
 
-                int owner = _launchedBy.GetComponent<PhotonView>().viewID;
-                // Hazards have no target, so 0 is sent as the target id.
-                int target = 0;
+            int owner = _launchedBy.GetComponent<PhotonView>().viewID;
+            // Hazards have no target, so 0 is sent as the target id.
+            int target = 0;
 
-                carSync.localWeaponSpawned(getTypeID(), transform.position, transform.rotation, defaultTimeoutTime, target, owner, getID()); ;
-            }
+            carSync.localWeaponSpawned(getTypeID(), transform.position, transform.rotation, defaultTimeoutTime, target, owner, getID()); ;
         }
     }
 

@@ -124,6 +124,14 @@ public class DrivingTests : GameTest
 		// The pickup is back after 5 s and the next missile is the pooled one.
 		Run("frames 30", "touch pickup_missile");
 		Assert.Same(missile, GameObject.Find("weapon_missile"));
+
+		// Aimed at the rival ahead, it spins out the rival it strikes on the way.
+		Motorcycle_Controller ahead = LevelDetails.self.spawnedCars[1], struck = LevelDetails.self.spawnedCars[2];
+		ahead.transform.position = car.transform.position + car.transform.forward * 10;
+		Run("key Space", "touch weapon_missile car" + struck.myID);
+		Assert.False(missile.activeSelf);
+		Assert.True(struck.weaponSpinoutTime > Time.time);
+		Assert.True(ahead.weaponSpinoutTime < Time.time);
 	}
 
 	// The cannon flies straight at its own speed; boost raises the torque.

@@ -56,6 +56,11 @@ public class OnlineTests : GameTest
 		Assert.True(Lobby.sub_connecting.activeSelf);
 		Run("frames 30");
 		Assert.True(Lobby.sub_login.activeSelf);
+		// Reconnecting from the lobby, with no room to rejoin, disconnects and asks again (the
+		// error panel first, as after leaving below).
+		Moo_Netplay.reconnectToRoom();
+		Run("frames 30", "tap back_error", "frames 30");
+		Assert.True(Lobby.sub_login.activeSelf);
 		Run("tap btn_newroom", "frames 80");
 		Assert.True(PhotonNetwork.inRoom);
 		Assert.StartsWith(NetplayNames.getExternalName() + "'s Room__", PhotonNetwork.room.name);
@@ -200,6 +205,9 @@ public class OnlineTests : GameTest
 		Motorcycle_Controller car = PlayInNewRoom("btn_newroom");
 		Assert.Equal(1, PlayerPrefs.GetInt("NET lobbies joined", 0));
 		Assert.Equal(1, PlayerPrefs.GetInt("NET rooms joined", 0));
+		// A logger made later, as a reloaded scene makes one, logs and counts too.
+		new GameObject("later").AddComponent<NetplayLogger>().OnJoinedRoom();
+		Assert.Equal(2, PlayerPrefs.GetInt("NET rooms joined", 0));
 		PhotonCloud.AddPlayer("Other");
 		Run("frames 8");
 		UILabel stats = GameObject.Find("ServerStats").GetComponent<NetplayServerStats>().myFont;
@@ -210,7 +218,8 @@ public class OnlineTests : GameTest
 		Assert.Equal(new object[] { "bob", view.viewID, view.ownerId }, PhotonCloud.lastSent[1]);
 	}
 
-	// A buffered weapon launch and a payload follow the flags; the reader must take them all.
+	// A buffered weapon launch and a payload follow the flags, on the next write only; the reader
+	// must take them all. A dropped hazard, which has no target, goes out with target 0.
 	[Fact]
 	public void StreamWithABufferedWeaponLaunchAndPayloadIsReadWhole()
 	{
@@ -224,7 +233,16 @@ public class OnlineTests : GameTest
 		object[] sent = PhotonCloud.lastSent[view];
 		Assert.Equal((byte)1, sent[sent.Length - 9]);
 		Assert.Equal((byte)1, sent[sent.Length - 2]);
-		Serialize(RemoteCopy(other), sent);
+		Motorcycle_Controller copy = RemoteCopy(other);
+		Serialize(copy, sent);
+		Run("frames 6");
+		sent = PhotonCloud.lastSent[view];
+		Assert.Equal(new object[] { (byte)0, (byte)0 }, sent[^2..]);
+		Serialize(copy, sent);
+
+		Run("touch pickup_stopsign", "key Space", "frames 6");
+		sent = PhotonCloud.lastSent[view];
+		Assert.Equal(new object[] { (byte)1, 0, view }, new[] { sent[^8], sent[^4], sent[^3] });
 	}
 
 	static int Rotl(int seed)
