@@ -75,7 +75,7 @@ public class Moo_NGUITest : MooMenu
         
         if (inString == "play")
         {
-            Moo_LevelPassed.show();
+            gogogo();
         }
         if (inString == "shop")
         {
