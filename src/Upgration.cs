@@ -417,6 +417,8 @@ public class UpgradeManager : MonoBehaviour {
 	{
 
 		selectedAirplane = 0;
+		airports_unlocked = new int[255];
+		upgrades_unlocked = new int[255];
 
 		PlayerPrefs.SetInt("has_filled_arrays_0",0);
 
