@@ -65,13 +65,13 @@ public class MooAdvertButton : MooButton
 
 	public void FixedUpdate()
 	{
-		// When IAS is disabled, the pending ad is dropped once. Later ticks still carry on below.
-		if (Persistent.disableIAS && !shownIgnoringIASAds)
+		// When IAS is disabled, every pending ad is dropped; the editor says so once.
+		if (Persistent.disableIAS)
 		{
-			shownIgnoringIASAds = true;
 			adPending = false;
-			if (Persistent.inEditor)
+			if (Persistent.inEditor && !shownIgnoringIASAds)
 				Debug.Log("Ignoring IAS ads");
+			shownIgnoringIASAds = true;
 			return;
 		}
 
