@@ -128,7 +128,7 @@ public class MooAdvertButton : MooButton
 			}
 
 			UITexture uiText = GetComponent <UITexture>();
-			if (uiText != null) { // Apply Image to the actual advert
+			if (meshRenderer != null || uiText != null) { // Apply Image to the actual advert
 				if (meshRenderer != null) {
 					meshRenderer.material.mainTexture = adTexture;
 				} else if (uiText != null) {
