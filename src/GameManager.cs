@@ -65,6 +65,7 @@ public class GameManager : MonoBehaviour {
 			
 			if (rootNode == null || rootNode["slots"] == null) 
 			{
+				wwwJSON.Dispose ();
 				yield break;
 			}
 			
@@ -91,6 +92,8 @@ public class GameManager : MonoBehaviour {
 			// Only slots 1 to 3 get images; slot 0 keeps a URL but never a texture.
 			for (int i = 1; i <= 3; i++)
 			{
+				if (preBannerImageURL[i] == string.Empty)
+					continue;
 				WWW wwwImage = new WWW (preBannerImageURL[i]);
 				yield return wwwImage;
 				
