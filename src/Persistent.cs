@@ -368,9 +368,9 @@ public class Persistent : MonoBehaviour
 				GoogleAnalytics.LogError("Height too small for banner ads! (" + AnalyticsScreenName + ")", false);
 			}
 		}
-		else if (screenWidth >= 320 + ReservedWidth || ReservedHeight <= 0)
+		else if (screenWidth >= 320 + ReservedWidth)
 		{
-			if (ReservedHeight * (screenHeight/480) >= 50)
+			if (ReservedHeight * (screenHeight/480) >= 50 || ReservedHeight <= 0)
 			{
 				AdType = AdmobAd.BannerAdType.Universal_Banner_320x50;
 			}
