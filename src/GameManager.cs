@@ -93,7 +93,9 @@ public class GameManager : MonoBehaviour {
 			for (int i = 1; i <= 3; i++)
 			{
 				if (preBannerImageURL[i] == string.Empty)
+				{
 					continue;
+				}
 				WWW wwwImage = new WWW (preBannerImageURL[i]);
 				yield return wwwImage;
 				
