@@ -131,6 +131,9 @@ public class ControlHandler : MonoBehaviour
 
                 self.btnOtherBrake.gameObject.SetActive(false);
                 self.btnOtherOver.gameObject.SetActive(false);
+
+                subSet(self.joystick, !tilt_enabled);
+                subSet(self.throttleStick, true);
             }
             else
             {

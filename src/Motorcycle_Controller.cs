@@ -1342,11 +1342,9 @@ public class Motorcycle_Controller : MonoBehaviour
         if (_isUnsticking && Time.time > _unstickDropTime)
         {
             int nearbyVehicles = 0;
-            // Release waits while any car that is not hanging is within 34.4 units. It compares
-            // against the static player reference, not this car, so a computer car counts itself
-            // unless it is the player.
+            // Release waits while any other car that is not hanging is within 34.4 units.
             foreach (Motorcycle_Controller car in LevelDetails.self.spawnedCars) {
-				if(car != self) {
+				if(car != this) {
 					if(car.isWaitingForRestore == false) {
 						float dist = (car.transform.position - body.transform.position).magnitude;
 						if(dist < 34.4f) {
@@ -1925,7 +1923,7 @@ public class Motorcycle_Controller : MonoBehaviour
 					
 					if(currentWeapon == WeaponType.weapon_boost && !m_finishedRace) {
 						if(isPlayerVehicle) {
-							CameraFollow2D.shake(_boostTime, 0.5f, false);
+							CameraFollow2D.shake(1.4f, 0.5f, false);
 							CameraFollow2D.veins(2.0f);
 							SoundHandler.playClip(SoundHandler.self.clip_Rocket);
 						}

@@ -217,6 +217,7 @@ public class Suspension : MonoBehaviour
                         shortestTravelIndex = i;
                         slipValue = thisHit.sidewaysSlip;
                     }
+                    lastHitPoint = thisHit.point;
 				}
                 if (i < travelValues.Count)
                 {
@@ -241,8 +242,6 @@ public class Suspension : MonoBehaviour
                         myState = state.road;
                     }
                 }
-
-                lastHitPoint = thisHit.point;
             }
 
             if (!b)
@@ -530,7 +529,7 @@ public class Suspension : MonoBehaviour
                 }
             }
 
-            skidz.enabled = _skiddingOn;
+            skidz.enabled &= _skiddingOn;
         }
     }
 

@@ -75,6 +75,28 @@ public class DrivingTests : GameTest
 		Assert.True(ControlHandler.self.btnLeft.gameObject.activeSelf);
 	}
 
+	// In analogue mode the sticks come back with the other controls after a restart hid them.
+	[Fact]
+	public void AnalogueSticksComeBackAfterARestart()
+	{
+		Persistent.analogue = true;
+		Play();
+		Run("tap global_restart", "frames 55");
+		Assert.True(ControlHandler.self.joystick.enabled);
+		Assert.True(ControlHandler.self.throttleStick.enabled);
+	}
+
+	// A slipping wheel off the ground draws no skid mark.
+	[Fact]
+	public void WheelInTheAirDrawsNoSkidMark()
+	{
+		Play();
+		car.suspensionRL.slipValue = 10f;
+		Run("frames 2");
+		Assert.True(car.suspensionRL.isSkidding());
+		Assert.False(car.suspensionRL.skidz.enabled);
+	}
+
 	[Fact]
 	public void OnScreenButtonsDriveSwitchCabinViewSirenAndRecover()
 	{
@@ -209,6 +231,17 @@ public class DrivingTests : GameTest
 		Run("frames 10");
 		Assert.Equal(CObject.PickupState.state_ready, Find<CGroundBoost>("cone").m_state);
 		Assert.True(Find<Renderer>("billboard").enabled);
+	}
+
+	// A boost fired after a boost pad shakes the camera only while it lasts.
+	[Fact]
+	public void FiredBoostShakesTheCameraOnlyWhileItLasts()
+	{
+		Play();
+		Run("touch boost_pad", "touch pickup_boost", "key Space", "frames 100");
+		Vector3 cam = CameraFollow2D.self.transform.position;
+		Run("frames 1");
+		Assert.True((CameraFollow2D.self.transform.position - cam).magnitude < 0.01f);
 	}
 
 	[Fact]

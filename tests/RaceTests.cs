@@ -88,6 +88,29 @@ public class RaceTests : GameTest
 		}
 	}
 
+	// A rival hanging for its restore waits while the player is near, and drops once it has gone.
+	[Fact]
+	public void HangingRivalWaitsWhileThePlayerIsNear()
+	{
+		PlayLevel();
+		Motorcycle_Controller rival = LevelDetails.self.spawnedCars.Find(c => c.myID == 1);
+		foreach (Motorcycle_Controller c in LevelDetails.self.spawnedCars)
+			if (c != rival && c != Motorcycle_Controller.playerCar)
+			{
+				c.enabled = false;
+				c.transform.position = new Vector3(0, 0, 1000);
+			}
+		// The scene's Persistent turns restores off; this race has them on.
+		Persistent.self.mDisableUnstick = false;
+		rival.doUnstick(true);
+		Motorcycle_Controller.playerCar.transform.position = rival.transform.position;
+		Run("frames 60");
+		Assert.True(rival.isWaitingForRestore);
+		Motorcycle_Controller.playerCar.transform.position = new Vector3(0, 0, -1000);
+		Run("frames 2");
+		Assert.False(rival.isWaitingForRestore);
+	}
+
 	[Fact]
 	public void HiddenRivalsAreNotSpawned()
 	{
