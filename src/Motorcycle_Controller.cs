@@ -901,7 +901,7 @@ public class Motorcycle_Controller : MonoBehaviour
             // The previous target only moves into _lastWaypoint when the index has actually
             // changed. Reassigning the same index, such as a left/right lane swap, keeps the old
             // segment start.
-            if (_lastWaypoint != null && _nextWaypoint != null && _lastWaypoint.m_Index != _nextWaypoint.m_Index) {
+            if (_lastWaypoint != null && _nextWaypoint != null && (value == null || _nextWaypoint.m_Index != value.m_Index)) {
                 _lastWaypoint = _nextWaypoint;
             }
             _nextWaypoint = value;
@@ -1223,9 +1223,9 @@ public class Motorcycle_Controller : MonoBehaviour
             Debug.Log("error getting waypoint with id " + startIndex);
         }
 
-        // A waypoint claimed by another restoring car is skipped by stepping one index back,
-        // recursively. If every waypoint is claimed, this never ends.
-        if (found.m_isClaimed) {
+        // A missing waypoint, or one claimed by another restoring car, is skipped by stepping one
+        // index back, recursively. If every waypoint is claimed, this never ends.
+        if (found == null || found.m_isClaimed) {
             return findUnclaimedWaypoint(wrapWaypoint(startIndex - 1));
         }
 
@@ -1281,6 +1281,7 @@ public class Motorcycle_Controller : MonoBehaviour
                     Debug.LogError("Vehicle " + myID + " could not find a directionpoint for unsticking. Not cool man");
 
                     WaypointManager.debug();
+                    waypointIndexAfterNextForRestore = _nextWaypoint;
                 }
 
                 // the next waypoint we use will be the next one along the loop, after this new nextWaypoint is restored to
@@ -1784,7 +1785,7 @@ public class Motorcycle_Controller : MonoBehaviour
                             MooHud.showWeaponIcon(WeaponType.weapon_oilslick);
                         }
 
-                        Puff.makeManyPuffs(weapon_detail_stopsign.transform.position);
+                        Puff.makeManyPuffs(weapon_detail_oilslick.transform.position);
                     }
 
 					if (_currentWeapon == WeaponType.weapon_boost) {
@@ -2696,9 +2697,8 @@ public class Motorcycle_Controller : MonoBehaviour
         // trigger it.
         if (isPlayerVehicle && isGrounded && !lastGrounded && Time.time > _startTime + 1.24f)
         {
-            // _boostTime holds an absolute time, so once any boost has happened this branch is
-            // taken on every landing.
-            if(_boostTime > 0f) {
+            // A landing while boosting shakes harder.
+            if(_boostTime > Time.time) {
                 CameraFollow2D.shake(1.24f, 1.4f);
                 CameraFollow2D.veins(1.4f);
             }
@@ -3084,9 +3084,10 @@ public class Motorcycle_Controller : MonoBehaviour
 			// slots, bodyMatIndex picks which one.
 			if(inTransform.renderer.GetType() == typeof(MeshRenderer) && inTransform.name.ToLower().IndexOf("body") > -1) {
 				if(inTransform.renderer.sharedMaterials.Length > 1) {
-					// sharedMaterials returns a copy, so this assignment does not reach the
-					// renderer.
-					inTransform.renderer.sharedMaterials[inIndex] = inMaterial;
+					// sharedMaterials returns a copy, so the changed copy is set back.
+					Material[] mats = inTransform.renderer.sharedMaterials;
+					mats[inIndex] = inMaterial;
+					inTransform.renderer.sharedMaterials = mats;
 				}
 				else {
 					inTransform.renderer.sharedMaterial = inMaterial;

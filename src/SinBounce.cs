@@ -27,13 +27,13 @@ public class SinBounce : MonoBehaviour {
 		if(doPos)
 		{
 			// positionPerdiod acts as radians per second, so 1.0 gives a cycle of about 6.28 s.
-			// absPos and flipPos both fold t into 0..1.
+			// absPos folds t into 0..1; flipPos turns it the other way.
 			float t = Mathf.Sin(Time.time * positionPerdiod);
 			
 			if(absPos)
 				t = Mathf.Abs(t);
 			if(flipPos)
-				t = Mathf.Abs(t);
+				t = -t;
 			
 			transform.position = initialPosition + t * initialAxis;
 		}
@@ -45,7 +45,7 @@ public class SinBounce : MonoBehaviour {
 			if(absPos)
 				t = Mathf.Abs(t);
 			if(flipPos)
-				t = Mathf.Abs(t);
+				t = -t;
 			
 			// The scale offset also uses initialAxis; with Vector3.up only Y scale changes, by up
 			// to ±1.
