@@ -901,7 +901,7 @@ public class Motorcycle_Controller : MonoBehaviour
             // The previous target only moves into _lastWaypoint when the index has actually
             // changed. Reassigning the same index, such as a left/right lane swap, keeps the old
             // segment start.
-            if (_lastWaypoint != null && _nextWaypoint != null && _lastWaypoint.m_Index != _nextWaypoint.m_Index) {
+            if (_lastWaypoint != null && _nextWaypoint != null && (value == null || _nextWaypoint.m_Index != value.m_Index)) {
                 _lastWaypoint = _nextWaypoint;
             }
             _nextWaypoint = value;
@@ -1223,9 +1223,9 @@ public class Motorcycle_Controller : MonoBehaviour
             Debug.Log("error getting waypoint with id " + startIndex);
         }
 
-        // A waypoint claimed by another restoring car is skipped by stepping one index back,
-        // recursively. If every waypoint is claimed, this never ends.
-        if (found.m_isClaimed) {
+        // A missing waypoint, or one claimed by another restoring car, is skipped by stepping one
+        // index back, recursively. If every waypoint is claimed, this never ends.
+        if (found == null || found.m_isClaimed) {
             return findUnclaimedWaypoint(wrapWaypoint(startIndex - 1));
         }
 
@@ -1281,6 +1281,7 @@ public class Motorcycle_Controller : MonoBehaviour
                     Debug.LogError("Vehicle " + myID + " could not find a directionpoint for unsticking. Not cool man");
 
                     WaypointManager.debug();
+                    waypointIndexAfterNextForRestore = _nextWaypoint;
                 }
 
                 // the next waypoint we use will be the next one along the loop, after this new nextWaypoint is restored to
@@ -1342,11 +1343,9 @@ public class Motorcycle_Controller : MonoBehaviour
         if (_isUnsticking && Time.time > _unstickDropTime)
         {
             int nearbyVehicles = 0;
-            // Release waits while any car that is not hanging is within 34.4 units. It compares
-            // against the static player reference, not this car, so a computer car counts itself
-            // unless it is the player.
+            // Release waits while any other car that is not hanging is within 34.4 units.
             foreach (Motorcycle_Controller car in LevelDetails.self.spawnedCars) {
-				if(car != self) {
+				if(car != this) {
 					if(car.isWaitingForRestore == false) {
 						float dist = (car.transform.position - body.transform.position).magnitude;
 						if(dist < 34.4f) {
@@ -1786,7 +1785,7 @@ public class Motorcycle_Controller : MonoBehaviour
                             MooHud.showWeaponIcon(WeaponType.weapon_oilslick);
                         }
 
-                        Puff.makeManyPuffs(weapon_detail_stopsign.transform.position);
+                        Puff.makeManyPuffs(weapon_detail_oilslick.transform.position);
                     }
 
 					if (_currentWeapon == WeaponType.weapon_boost) {
@@ -1925,7 +1924,7 @@ public class Motorcycle_Controller : MonoBehaviour
 					
 					if(currentWeapon == WeaponType.weapon_boost && !m_finishedRace) {
 						if(isPlayerVehicle) {
-							CameraFollow2D.shake(_boostTime, 0.5f, false);
+							CameraFollow2D.shake(1.4f, 0.5f, false);
 							CameraFollow2D.veins(2.0f);
 							SoundHandler.playClip(SoundHandler.self.clip_Rocket);
 						}
@@ -2698,9 +2697,8 @@ public class Motorcycle_Controller : MonoBehaviour
         // trigger it.
         if (isPlayerVehicle && isGrounded && !lastGrounded && Time.time > _startTime + 1.24f)
         {
-            // _boostTime holds an absolute time, so once any boost has happened this branch is
-            // taken on every landing.
-            if(_boostTime > 0f) {
+            // A landing while boosting shakes harder.
+            if(_boostTime > Time.time) {
                 CameraFollow2D.shake(1.24f, 1.4f);
                 CameraFollow2D.veins(1.4f);
             }
@@ -3086,9 +3084,10 @@ public class Motorcycle_Controller : MonoBehaviour
 			// slots, bodyMatIndex picks which one.
 			if(inTransform.renderer.GetType() == typeof(MeshRenderer) && inTransform.name.ToLower().IndexOf("body") > -1) {
 				if(inTransform.renderer.sharedMaterials.Length > 1) {
-					// sharedMaterials returns a copy, so this assignment does not reach the
-					// renderer.
-					inTransform.renderer.sharedMaterials[inIndex] = inMaterial;
+					// sharedMaterials returns a copy, so the changed copy is set back.
+					Material[] mats = inTransform.renderer.sharedMaterials;
+					mats[inIndex] = inMaterial;
+					inTransform.renderer.sharedMaterials = mats;
 				}
 				else {
 					inTransform.renderer.sharedMaterial = inMaterial;
