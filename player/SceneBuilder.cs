@@ -364,11 +364,13 @@ public static class SceneBuilder
 		mc.suspensionFR = Child(car, "suspensionFR", typeof(Suspension)).GetComponent<Suspension>();
 		mc.suspensionRL = Child(car, "suspensionRL", typeof(Suspension)).GetComponent<Suspension>();
 		mc.suspensionRR = Child(car, "suspensionRR", typeof(Suspension)).GetComponent<Suspension>();
-		// Each suspension moves one wheel, the player's and the AI's alike; the body's wheel mesh copies it.
+		// Each suspension moves one wheel, the player's and the AI's alike; the body's wheel mesh copies its height and turn.
 		foreach (Suspension s in new[] { mc.suspensionFL, mc.suspensionFR, mc.suspensionRL, mc.suspensionRR })
 		{
 			s.wheelMeshSourcePlayer = s.wheelMeshSourceAI = Child(s.gameObject, "wheel");
-			Child(car, s.name.Replace("suspension", "wheel"), typeof(MeshRenderer), typeof(CopyWheels)).GetComponent<CopyWheels>().targetObject = s.wheelMeshSourcePlayer;
+			CopyWheels copy = Child(car, s.name.Replace("suspension", "wheel"), typeof(MeshRenderer), typeof(CopyWheels)).GetComponent<CopyWheels>();
+			copy.targetObject = s.wheelMeshSourcePlayer;
+			copy.doRotation = true;
 		}
 		car.GetComponent<PhotonView>().observed = car.GetComponent<CarSync>();
 		// The controller waits for CarSync.Start, which enables it on a car this client drives and leaves another's copy

@@ -9,7 +9,8 @@ public class CopyWheels : MonoBehaviour {
 		if(targetObject != null)
 		{
 			transform.localPosition = new Vector3(transform.localPosition.x, targetObject.transform.localPosition.y, transform.localPosition.z);
-			transform.localEulerAngles = targetObject.transform.localEulerAngles;
+			if(doRotation)
+				transform.localEulerAngles = targetObject.transform.localEulerAngles;
 		}
 	}
 }

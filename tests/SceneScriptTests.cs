@@ -35,7 +35,9 @@ public class SceneScriptTests : GameTest
 		target.transform.localEulerAngles = new Vector3(30, 0, 0);
 		GameObject copy = new GameObject("copy");
 		copy.transform.localPosition = new Vector3(1, 0, 2);
-		copy.AddComponent<CopyWheels>().targetObject = target;
+		CopyWheels wheels = copy.AddComponent<CopyWheels>();
+		wheels.targetObject = target;
+		wheels.doRotation = true;
 		Run("frames 1");
 		Assert.Equal(new Vector3(1, 0.3f, 2), copy.transform.localPosition);
 		Assert.Equal(30f, copy.transform.localEulerAngles.x, 3);
