@@ -150,7 +150,7 @@ public class NetplayManager : MonoBehaviour
         foreach (RoomInfo room in roomList)
         {
             // nonFullRooms is counted but not returned; the result is the total room count, full
-            // rooms included.
+            // rooms included, as callers index getRoomList() by it and show a full room's row disabled.
             if (room.open == true)
             {
                 nonFullRooms++;

@@ -430,6 +430,8 @@ public class UpgradeManager : MonoBehaviour {
 		{
 			if(!has_initialised)
 			{
+				// The flag stays false: resetEverything calls init again to save the defaults and
+				// register the vehicles anew.
 				has_initialised = false;
 				AirportManager.reset();
 				
