@@ -57,7 +57,7 @@ public class Motorcycle_Controller : MonoBehaviour
     public bool isDoubleDecker;
 
     // 
-    // (note) animation positions for weapons and stuff
+    // animation positions for weapons and stuff
     // 
     public GameObject weapon_spawn_point;
     public GameObject weapon_spawn_point_rear;
@@ -354,7 +354,7 @@ public class Motorcycle_Controller : MonoBehaviour
         }
     }
 
-    #region gamefrl
+    #region pause
 
     static public void pause()
     {
@@ -704,21 +704,21 @@ public class Motorcycle_Controller : MonoBehaviour
         {
 
             
-            Vector3 wheelgarp = (suspensionRL.wheelMesh.transform.position + suspensionRR.wheelMesh.transform.position) * 0.5f;
-            forkRear.transform.position = wheelgarp;
+            Vector3 rearWheelMid = (suspensionRL.wheelMesh.transform.position + suspensionRR.wheelMesh.transform.position) * 0.5f;
+            forkRear.transform.position = rearWheelMid;
             float angle = Mathf.Atan2(cabin.transform.localPosition.y - forkRear.transform.localPosition.y, cabin.transform.localPosition.z - forkRear.transform.localPosition.z);
 
-            float esc = 0;
+            float forkRoll = 0;
 
-            forkRear.transform.localEulerAngles = new Vector3(-angle * Mathf.Rad2Deg, 0, esc * Mathf.Rad2Deg);
+            forkRear.transform.localEulerAngles = new Vector3(-angle * Mathf.Rad2Deg, 0, forkRoll * Mathf.Rad2Deg);
 
             if (forkFront != null)
             {
-                Vector3 wheelgarp2 = (suspensionFL.wheelMesh.transform.position + suspensionFR.wheelMesh.transform.position) * 0.5f;
-                forkFront.transform.position = wheelgarp2;
+                Vector3 frontWheelMid = (suspensionFL.wheelMesh.transform.position + suspensionFR.wheelMesh.transform.position) * 0.5f;
+                forkFront.transform.position = frontWheelMid;
                 angle = Mathf.Atan2(forkFront.transform.localPosition.y - cabin.transform.localPosition.y, forkFront.transform.localPosition.z - cabin.transform.localPosition.z);
 
-                forkFront.transform.localEulerAngles = new Vector3(-angle * Mathf.Rad2Deg, 0, esc * Mathf.Rad2Deg);
+                forkFront.transform.localEulerAngles = new Vector3(-angle * Mathf.Rad2Deg, 0, forkRoll * Mathf.Rad2Deg);
             }
 
             if (_fixedFrameCount % 2 == 0) {
@@ -1274,19 +1274,19 @@ public class Motorcycle_Controller : MonoBehaviour
                 // the same time therefore land on different waypoints.
                 _unstickRestorationPoint.m_isClaimed = true;
                 
-                Waypoint waypointIndexAfterNextForRestore = WaypointManager.getClosestWaypoint(body.position,
+                Waypoint waypointAfterRestore = WaypointManager.getClosestWaypoint(body.position,
                     wrapWaypoint(_unstickRestorationPoint.m_Index + 1), 0f, Waypoint.WaypointLocation.None);
-                if (waypointIndexAfterNextForRestore == null) {
+                if (waypointAfterRestore == null) {
                     Debug.Log(" Vehicle " + myID + " has claimed restoration point " +  _unstickRestorationPoint + " (" + _unstickRestorationPoint.m_Index);
                     Debug.LogError("Vehicle " + myID + " could not find a directionpoint for unsticking. Not cool man");
 
                     WaypointManager.debug();
-                    waypointIndexAfterNextForRestore = _nextWaypoint;
+                    waypointAfterRestore = _nextWaypoint;
                 }
 
                 // the next waypoint we use will be the next one along the loop, after this new nextWaypoint is restored to
-                m_nextWaypointIndex = waypointIndexAfterNextForRestore.m_Index;
-                _nextWaypoint = waypointIndexAfterNextForRestore;
+                m_nextWaypointIndex = waypointAfterRestore.m_Index;
+                _nextWaypoint = waypointAfterRestore;
 
                 // make sure the last waypoint is set to the actual claimed restore point
                 _lastWaypoint = _unstickRestorationPoint;
@@ -1299,9 +1299,9 @@ public class Motorcycle_Controller : MonoBehaviour
                 
                body.transform.position = _unstickRestorationPoint.transform.position + Vector3.up * m_UnstickHeight;
                 
-               Vector3 lookTargetInArea = new Vector3(waypointIndexAfterNextForRestore.transform.position.x,
+               Vector3 lookTargetInArea = new Vector3(waypointAfterRestore.transform.position.x,
                             _unstickRestorationPoint.transform.position.y,
-                            waypointIndexAfterNextForRestore.transform.position.z);
+                            waypointAfterRestore.transform.position.z);
                _thisTransform.LookAt(lookTargetInArea);
 
                 _angles_placed_for_chain = body.transform.eulerAngles;
@@ -1322,13 +1322,13 @@ public class Motorcycle_Controller : MonoBehaviour
             else {
                 // Without a warp, the car is just turned to face along the last-to-next waypoint
                 // direction, at its own height. Its position is left alone.
-                Vector3 fromLastToKeepVelocity = new Vector3(_nextWaypoint.transform.position.x, _thisTransform.position.y,
+                Vector3 nextPoint = new Vector3(_nextWaypoint.transform.position.x, _thisTransform.position.y,
                     _nextWaypoint.transform.position.z);
-                Vector3 desiredVelocity = new Vector3(_lastWaypoint.transform.position.x, _thisTransform.position.y,
+                Vector3 lastPoint = new Vector3(_lastWaypoint.transform.position.x, _thisTransform.position.y,
                     _lastWaypoint.transform.position.z);
-                Vector3 diff = (fromLastToKeepVelocity - desiredVelocity).normalized;
+                Vector3 diff = (nextPoint - lastPoint).normalized;
 
-                _thisTransform.LookAt(fromLastToKeepVelocity + diff);
+                _thisTransform.LookAt(nextPoint + diff);
                 Puff.makePuff(_thisTransform.position, Suspension.state.air);
             }
         }
@@ -1397,10 +1397,9 @@ public class Motorcycle_Controller : MonoBehaviour
         if (!m_finishedRace)
         {
             m_finishedRace = true;
-            // Finished cars get a bonus of (6 - position) × 100 laps. The frozen standings then
-            // keep their order once positions stop being recalculated. This assumes no more than 6
-            // competitors.
-            currentLap += (6 - RaceManager.getPositionForCompetitor(myID)) * 100; // add a few laps so after we finish (and the race manager stops updating the positions!) we remain listed in our position.
+            // Finished cars get a bonus of (maxCompetitors - position) × 100 laps. The frozen
+            // standings then keep their order once positions stop being recalculated.
+            currentLap += (RaceManager.maxCompetitors - RaceManager.getPositionForCompetitor(myID)) * 100; // add a few laps so after we finish (and the race manager stops updating the positions!) we remain listed in our position.
 
             if (isPlayerVehicle)
             {
@@ -1478,11 +1477,11 @@ public class Motorcycle_Controller : MonoBehaviour
         {
             // placed
             Vector3 targLengthVec = _nextWaypoint.transform.position - _lastWaypoint.transform.position;
-            float distance = targLengthVec.sqrMagnitude;
-            float dist = (_nextWaypoint.transform.position - gameObject.transform.position).sqrMagnitude;
+            float segmentSqrLength = targLengthVec.sqrMagnitude;
+            float sqrDistToNext = (_nextWaypoint.transform.position - gameObject.transform.position).sqrMagnitude;
             // Squared lengths are compared, so the fraction is not linear in distance. It is
             // clamped so a car behind the segment start reads 0, not a negative value.
-            return (1f - Mathf.Clamp01(dist / distance));
+            return (1f - Mathf.Clamp01(sqrDistToNext / segmentSqrLength));
         }
 
         return 0f;
@@ -2079,8 +2078,7 @@ public class Motorcycle_Controller : MonoBehaviour
                     if (networkCoin.m_isCollectable == true)
                     {
                         networkCoin.m_isCollectable = false;
-                        byte coinID = (byte)networkCoin.networkID;
-                        pendingCoinID.Add(coinID);
+                        pendingCoinID.Add((byte)networkCoin.networkID);
                         SoundHandler.playClip(SoundHandler.self.clip_typewriter);
                         if (Game_Scavenge.active || Game_Gather.active)
                         {
@@ -2112,8 +2110,8 @@ public class Motorcycle_Controller : MonoBehaviour
             {
                 // These trigger types read their force or speed from the collider's GameObject
                 // name. A name that is not a number throws.
-                float ind = float.Parse(obj.name);
-                body.AddForce(obj.transform.forward * ind);
+                float nameValue = float.Parse(obj.name);
+                body.AddForce(obj.transform.forward * nameValue);
                 Debug.Log("AM STICKING!");
             }
             if ((obj.tag == "FlyTriggerRight") && isAllUnGrounded)
@@ -2126,11 +2124,11 @@ public class Motorcycle_Controller : MonoBehaviour
             }
             if (obj.tag == "MinVeloTrigger")
             {
-                float ind = float.Parse(obj.name);
+                float nameValue = float.Parse(obj.name);
                 float veloMag = body.velocity.magnitude;
-                if (veloMag < ind)
+                if (veloMag < nameValue)
                 {
-                    body.velocity = body.velocity.normalized * (ind);
+                    body.velocity = body.velocity.normalized * (nameValue);
                 }
 
 
@@ -2142,18 +2140,18 @@ public class Motorcycle_Controller : MonoBehaviour
                 body.velocity *= -1;
 
 
-                float ind = float.Parse(obj.name);
+                float nameValue = float.Parse(obj.name);
                 float veloMag = body.velocity.magnitude;
-                if (veloMag < ind)
+                if (veloMag < nameValue)
                 {
-                    Vector3 newVelocity = body.velocity.normalized * (ind);
+                    Vector3 newVelocity = body.velocity.normalized * (nameValue);
                     body.velocity = new Vector3(newVelocity.x, 0, newVelocity.z);
                 }
             }
             if (obj.tag == "CannonTrigger" && !stay)
             {
-                float ind = float.Parse(obj.name);
-                body.velocity = obj.transform.forward * ind;
+                float nameValue = float.Parse(obj.name);
+                body.velocity = obj.transform.forward * nameValue;
                 body.angularVelocity = Vector3.zero;
             }
             if (obj.tag == "RedirectTrigger" && !stay)
@@ -2280,14 +2278,14 @@ public class Motorcycle_Controller : MonoBehaviour
     void stickSuspension(Suspension inSuspensionOver)
     {
         if(inSuspensionOver != null) {
-            float someFormOfSteroid = 1f;
+            float stickMultiplier = 1f;
             if(_in_gravity) {
-                someFormOfSteroid = 50;
+                stickMultiplier = 50;
             }
             if (inSuspensionOver.getGrounded()) {
                 // Grounded wheels are pressed along their own down axis. In gravity zones the push
                 // is 50 times stronger, which holds the car on walls and ceilings.
-                body.AddForceAtPosition((inSuspensionOver.transform.up * -1f * m_stickFactorGround * 9.8f) * someFormOfSteroid,
+                body.AddForceAtPosition((inSuspensionOver.transform.up * -1f * m_stickFactorGround * 9.8f) * stickMultiplier,
                     inSuspensionOver.getLastHitPoint());
             }
             else {
@@ -2378,8 +2376,8 @@ public class Motorcycle_Controller : MonoBehaviour
         {
             if (playerCar != null)
             {
-                float distance = (playerCar.transform.position - _thisTransform.position).sqrMagnitude;
-                m_AI_near_player = distance < m_AI_player_distance_threshold * m_AI_player_distance_threshold;
+                float sqrDistance = (playerCar.transform.position - _thisTransform.position).sqrMagnitude;
+                m_AI_near_player = sqrDistance < m_AI_player_distance_threshold * m_AI_player_distance_threshold;
             }
         }
         else
@@ -2536,13 +2534,13 @@ public class Motorcycle_Controller : MonoBehaviour
         if (accelDown)
         {
             // Pushing against the current direction of travel doubles the torque.
-            float anagle = speedDot < 0? 2: 1;
-            targSpeed = calculatedMaxTorque * anagle;
+            float torqueMultiplier = speedDot < 0? 2: 1;
+            targSpeed = calculatedMaxTorque * torqueMultiplier;
         }
         else if (revDown)
         {
-            float anagle = speedDot > 0? 2: 1;
-            targSpeed = -calculatedMaxTorque * anagle;
+            float torqueMultiplier = speedDot > 0? 2: 1;
+            targSpeed = -calculatedMaxTorque * torqueMultiplier;
         }
         else
         {
@@ -2590,10 +2588,10 @@ public class Motorcycle_Controller : MonoBehaviour
 			Vector3 velocity = _thisTransform.InverseTransformDirection(body.velocity);
 			_skidTarg = 0f;
 			if (velocity.z > m_SkidSpeedCuttof) {
-				float avel = vels.x;
-				if (Mathf.Abs(avel) > m_SkidSidewaysCutoff) {
-					if ((avel > 0f && rotRightDown) ||
-						 (avel < 0f && rotLeftDown)) {
+				float sideVel = vels.x;
+				if (Mathf.Abs(sideVel) > m_SkidSidewaysCutoff) {
+					if ((sideVel > 0f && rotRightDown) ||
+						 (sideVel < 0f && rotLeftDown)) {
 						_skidTarg = Mathf.Clamp01(Mathf.Abs(vels.x) / 0.1f);
 					}
 				}
@@ -2823,24 +2821,23 @@ public class Motorcycle_Controller : MonoBehaviour
 
         // Skid puffs appear on every sixth call. Their size is the square of the current skid
         // volume.
-        int ffcd6 = ffc % 6;
-        bool show12Percent = ffcd6 == 0;
+        bool isPuffCall = skidCallCount % 6 == 0;
 
         float skidPuffSize = skidVolumeActual * skidVolumeActual;
-        if (suspensionFL.isSkiddingWithSound() && show12Percent) {
+        if (suspensionFL.isSkiddingWithSound() && isPuffCall) {
             puffWheels(true, false, false, false, suspensionFL.myState, true, skidPuffSize);
         }
-        if (suspensionFR.isSkiddingWithSound() && show12Percent) {
+        if (suspensionFR.isSkiddingWithSound() && isPuffCall) {
             puffWheels(false, true, false, false, suspensionFR.myState, true, skidPuffSize);
         }
-        if (suspensionRL.isSkiddingWithSound() && show12Percent) {
+        if (suspensionRL.isSkiddingWithSound() && isPuffCall) {
             puffWheels(false, false, true, false, suspensionRL.myState, true, skidPuffSize);
         }
-        if (suspensionRR.isSkiddingWithSound() && show12Percent) {
+        if (suspensionRR.isSkiddingWithSound() && isPuffCall) {
             puffWheels(false, false, false, true, suspensionRR.myState, true, skidPuffSize);
         }
 
-        ffc++;
+        skidCallCount++;
 
         // Skid volume eases toward the target at skidVolumeSpeed per second.
         skidVolumeActual += (skidVolumeTarg - skidVolumeActual) * Time.fixedDeltaTime * skidVolumeSpeed;
@@ -2913,7 +2910,7 @@ public class Motorcycle_Controller : MonoBehaviour
     private bool _lastFRgrounded;
     private bool _lastRLgrounded;
     private bool _lastRRgrounded;
-    private int ffc;
+    private int skidCallCount;
     private Suspension.state lastState;
     private bool lastSkidding;
 
@@ -3019,30 +3016,29 @@ public class Motorcycle_Controller : MonoBehaviour
     }
 
     public Vector3 getLocalRotationSpeed() {
-        Vector3 localVelo = rigidbody.transform.InverseTransformDirection(rigidbody.angularVelocity);
-        return localVelo;
+        return rigidbody.transform.InverseTransformDirection(rigidbody.angularVelocity);
     }
 
     /// <summary>
     /// Roll and pitch are given as -180..180, so the air correction can push against the sign.
     /// </summary>
     public float getRollDegrees() {
-        float diff = rigidbody.transform.localEulerAngles.z;
-        while (diff < 0) { diff += 360; }
-        while (diff >= 360) { diff -= 360; }
-        if (diff > 180)
+        float degrees = rigidbody.transform.localEulerAngles.z;
+        while (degrees < 0) { degrees += 360; }
+        while (degrees >= 360) { degrees -= 360; }
+        if (degrees > 180)
         {
-            diff -= 360;
+            degrees -= 360;
         }
-        return diff;
+        return degrees;
     }
 
     public float getPitchDegrees() {
-        float diff = rigidbody.transform.localEulerAngles.x;
-        while (diff < 0) { diff += 360; }
-        while (diff >= 360) { diff -= 360; }
-        if (diff > 180) { diff -= 360; }
-        return diff;
+        float degrees = rigidbody.transform.localEulerAngles.x;
+        while (degrees < 0) { degrees += 360; }
+        while (degrees >= 360) { degrees -= 360; }
+        if (degrees > 180) { degrees -= 360; }
+        return degrees;
     }
 
     public void setRollDegrees(float inDegrees) {
