@@ -509,10 +509,10 @@ public class ControlHandler : MonoBehaviour
                 btnOtherBrake.gameObject.SetActive(btnOtherBrakeActive);
             }
 
-            bool btnBackActive = btnOtherBrakeActive && specialBrake;
-            if (btnOtherOver.activeSelf != btnBackActive)
+            bool btnOtherOverActive = btnOtherBrakeActive && specialBrake;
+            if (btnOtherOver.activeSelf != btnOtherOverActive)
             {
-                btnOtherOver.SetActive(btnBackActive);
+                btnOtherOver.SetActive(btnOtherOverActive);
             }
 
 
@@ -567,25 +567,25 @@ public class ControlHandler : MonoBehaviour
 
             if (!Persistent.analogue)
             {
-                float tm = 0.04f;
+                float tiltH = 0.04f;
                 if (tilt_enabled)
                 {
-                    if (TiltQuat.self.xPos < -tm)
+                    if (TiltQuat.self.xPos < -tiltH)
                     {
                         leftDown = true;
                     }
 
-                    if (TiltQuat.self.xPos > tm)
+                    if (TiltQuat.self.xPos > tiltH)
                     {
                         rightDown = true;
                     }
 
-                    if (TiltQuat.self.xPos < -tm)
+                    if (TiltQuat.self.xPos < -tiltH)
                     {
                         horzAmount = Mathf.Abs(TiltQuat.self.xPos);
                     }
 
-                    if (TiltQuat.self.xPos > tm)
+                    if (TiltQuat.self.xPos > tiltH)
                     {
                         horzAmount = Mathf.Abs(TiltQuat.self.xPos);
                     }
@@ -783,7 +783,7 @@ public class ControlHandler : MonoBehaviour
         // set default forward
         if (LevelManager.currentLevelID > 0 && Motorcycle_Controller.self != null && Motorcycle_Controller.self.goodToGo)
         {
-            if (!(bool)Motorcycle_Controller.self && !Motorcycle_Controller.self.goodToGo)
+            if (!Motorcycle_Controller.self && !Motorcycle_Controller.self.goodToGo)
             {
                 setForward(true);
             }
@@ -1180,7 +1180,7 @@ public class ControlHandler : MonoBehaviour
                 subSet(self.joystick, !( isTilt));
             }
 
-            Screen.sleepTimeout = -1;
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
             iPhoneSettings.screenCanDarken = false;
 
         }
@@ -1199,11 +1199,11 @@ public class ControlHandler : MonoBehaviour
 
     public static bool launchButtonPushed()
     {
-        bool flag = false;
+        bool launchPressed = false;
         bool bLaunch = Input.GetKey(KeyCode.F);
         if (bLaunch && !last_fDown)
         {
-            flag = true;
+            launchPressed = true;
         }
         last_fDown = bLaunch;
 
@@ -1216,7 +1216,7 @@ public class ControlHandler : MonoBehaviour
         {
             return true;
         }
-        return flag;
+        return launchPressed;
     }
 
     public static bool controlSchemeWasChosen = false;

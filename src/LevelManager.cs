@@ -322,8 +322,8 @@ public class LevelManager : MonoBehaviour
 		// reset the text we set on the fail screen
 		Moo_LevelFailed.reasonString = Moo_LevelFailed.reasonStringDefault;
 		
-		// -2 is Unity's SleepTimeout.SystemSetting, which hands screen dimming back to the OS.
-		Screen.sleepTimeout = -2;
+		// SleepTimeout.SystemSetting hands screen dimming back to the OS.
+		Screen.sleepTimeout = SleepTimeout.SystemSetting;
 		iPhoneSettings.screenCanDarken = true;
 		
 		// destroy any Bezier Quads we made

@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class Persistent : MonoBehaviour
 {
-	// ###################### SINGLETON/STATICS ######################	/* singleton */
+	// ###################### SINGLETON/STATICS ######################
 	public static bool drawDistanceLong = true;
 	public static bool waypointsSafe = true;
 
@@ -66,25 +66,25 @@ public class Persistent : MonoBehaviour
 			
 			// Unity takes one cull distance per layer, 32 in all; with a long draw distance all
 			// stay 0.
-			float[] v = new float[32];
+			float[] cullDistances = new float[32];
 			
 			if(!inVal)
 			{
 				
-				v[LayerMask.NameToLayer("ground_terrain")] = targ;
-				v[LayerMask.NameToLayer("Default")] = targ;
+				cullDistances[LayerMask.NameToLayer("ground_terrain")] = targ;
+				cullDistances[LayerMask.NameToLayer("Default")] = targ;
 				
-				v[LayerMask.NameToLayer("bases")] = targ;
-				v[LayerMask.NameToLayer("bases_mid")] = targ;
-				v[LayerMask.NameToLayer("bases_Lower")] = targ;
-				v[LayerMask.NameToLayer("car_only")] = targ;
-				v[LayerMask.NameToLayer("Motorcycle")] = targ * .5f;
+				cullDistances[LayerMask.NameToLayer("bases")] = targ;
+				cullDistances[LayerMask.NameToLayer("bases_mid")] = targ;
+				cullDistances[LayerMask.NameToLayer("bases_Lower")] = targ;
+				cullDistances[LayerMask.NameToLayer("car_only")] = targ;
+				cullDistances[LayerMask.NameToLayer("Motorcycle")] = targ * .5f;
 				
-				v[LayerMask.NameToLayer("MUUUUUD")] = targ * .5f;
+				cullDistances[LayerMask.NameToLayer("MUUUUUD")] = targ * .5f;
 				
 			}
 					
-			CameraFollow2D.self.camera.layerCullDistances = v;
+			CameraFollow2D.self.camera.layerCullDistances = cullDistances;
 			
 			PlayerPrefs.SetInt("draw_distance", inVal ? 1 : 0);
 		}
@@ -265,14 +265,14 @@ public class Persistent : MonoBehaviour
 		{
 			// Keyed marker so this wipe runs once per device; it is set after DeleteAll, otherwise
 			// the wipe would erase it too.
-			string k = "force_reset_27_07_2015_04";
-			if(PlayerPrefs.GetInt(k, 0) == 0)
+			string resetKey = "force_reset_27_07_2015_04";
+			if(PlayerPrefs.GetInt(resetKey, 0) == 0)
 			{
 				Debug.Log("Forced reset!");
 				Moo_Intro.showWiped = true;
 				PlayerPrefs.DeleteAll();
 				PlayerPrefs.Save();
-				PlayerPrefs.SetInt(k, 1);
+				PlayerPrefs.SetInt(resetKey, 1);
 			}
 		}
 		

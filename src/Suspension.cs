@@ -155,14 +155,14 @@ public class Suspension : MonoBehaviour
             colliderArray = new List<WheelCollider>();
 		}
 
-        GameObject subize = new GameObject("sub" + index);
-        subize.transform.parent = _thisTransform;
-        subize.transform.localPosition = Vector3.zero + new Vector3(0, yShift, xShift);
-        subize.transform.localEulerAngles = new Vector3(0, 0, 0);
+        GameObject subObject = new GameObject("sub" + index);
+        subObject.transform.parent = _thisTransform;
+        subObject.transform.localPosition = Vector3.zero + new Vector3(0, yShift, xShift);
+        subObject.transform.localEulerAngles = new Vector3(0, 0, 0);
 
-        WheelCollider thisCollider = subize.AddComponent<WheelCollider>();
+        WheelCollider thisCollider = subObject.AddComponent<WheelCollider>();
 
-        subize.gameObject.layer = LayerMask.NameToLayer("Wheelsies");
+        subObject.gameObject.layer = LayerMask.NameToLayer("Wheelsies");
 
 		thisCollider.suspensionSpring = new JointSpring() { spring = springVal, damper = dampVal };
         thisCollider.radius = fakeRadius;
@@ -194,7 +194,7 @@ public class Suspension : MonoBehaviour
 
             WheelHit thisHit = new WheelHit();
 
-            bool b = false;
+            bool anyGroundHit = false;
             isOnWater = false;
 
             myState = state.ground;
@@ -205,7 +205,7 @@ public class Suspension : MonoBehaviour
                 
             	if (colliderArray[i].GetGroundHit(out thisHit))
             	{
-                    b = true;
+                    anyGroundHit = true;
                     
                     thisCast = (colliderArray[i].transform.position - thisHit.point).magnitude;
 
@@ -244,7 +244,7 @@ public class Suspension : MonoBehaviour
                 }
             }
 
-            if (!b)
+            if (!anyGroundHit)
             {
                 // there was no ground, wheel is in the air
                 shortestTravelIndex = Mathf.FloorToInt((float) colliderArray.Count / 2);
@@ -255,7 +255,7 @@ public class Suspension : MonoBehaviour
             }
 
             adjustedTravel = shortestTravel - wheelRadius;
-            mGrounded = b;
+            mGrounded = anyGroundHit;
            
         }
     }
@@ -434,8 +434,8 @@ public class Suspension : MonoBehaviour
         if (wheelMesh != null && !broken)
         {
             float t_rpm = colliderArray[shortestTravelIndex].rpm;
-            float rps = (t_rpm * 6.0f * Time.deltaTime);
-            totalRotation += rps;
+            float degreesThisFrame = (t_rpm * 6.0f * Time.deltaTime);
+            totalRotation += degreesThisFrame;
             setWheeRotation(totalRotation);
         }
     }
@@ -459,9 +459,9 @@ public class Suspension : MonoBehaviour
         if (skidz != null && enableSkidding)
         {
 
-            float gs = Mathf.Abs(getSidewaysSlip());
+            float slipAmount = Mathf.Abs(getSidewaysSlip());
 
-            if (gs > myCar.skidThresh)
+            if (slipAmount > myCar.skidThresh)
             {
                 _skiddingOn = true;
 
@@ -575,10 +575,10 @@ public class Suspension : MonoBehaviour
 
                     suspensionShaft.transform.localPosition = new Vector3(x, y, z);
 
-                    float mScale = (suspensionShaftTargetPoint + _cachedWheelPosition) / (_worldSpaceScaleFactor);
-                    mScale *= suspensionShaftScale;
+                    float shaftScale = (suspensionShaftTargetPoint + _cachedWheelPosition) / (_worldSpaceScaleFactor);
+                    shaftScale *= suspensionShaftScale;
 
-                    suspensionShaft.transform.localScale = new Vector3(mScale, mScale, mScale);
+                    suspensionShaft.transform.localScale = new Vector3(shaftScale, shaftScale, shaftScale);
                 }
             }
         }

@@ -35,7 +35,7 @@ namespace UnityEngine
 		public static int height { get { return h; } }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 	}
-	public static class SleepTimeout { public const int SystemSetting = -2; }
+	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 	public static class iPhoneSettings { public static bool screenCanDarken = true; }
 
 	public struct LayerMask
