@@ -115,8 +115,7 @@ public class CarSync : NetplaySync
 		
 		val *= 255;
 		val = (int)val&0xff; //try to cap to 255
-		byte valByte = (byte)val;
-		return valByte;
+		return (byte)val;
 	}
 	float intbyteToFloat(int inByte)
 	{
@@ -285,10 +284,10 @@ public class CarSync : NetplaySync
 	/// </summary>
 	public void handleServerWeaponSpawned(int inType, Vector3 inPosition, Quaternion inRotation, float inTimeout, int weaponsTargetID, int weaponsOwnerID, int weaponsOwnID)
 	{
-		PhotonView myView = PhotonView.Find(weaponsTargetID);
-		if(myView != null)
+		PhotonView targetView = PhotonView.Find(weaponsTargetID);
+		if(targetView != null)
 		{
-			Motorcycle_Controller moto = (Motorcycle_Controller)myView.GetComponent(typeof(Motorcycle_Controller));
+			Motorcycle_Controller moto = (Motorcycle_Controller)targetView.GetComponent(typeof(Motorcycle_Controller));
 			if(moto != null)
 			{
 				
@@ -479,10 +478,10 @@ public class CarSync : NetplaySync
 				{
 					// The count is cast to a byte, so more than 255 pending coins in one tick
 					// would wrap the count while the list is still cleared.
-					byte attached = (byte) motorcycleController.pendingCoinID.Count;
-					stream.SendNext(attached);
+					byte coinCount = (byte) motorcycleController.pendingCoinID.Count;
+					stream.SendNext(coinCount);
 					
-					for(int i=0; i<attached; i++)
+					for(int i=0; i<coinCount; i++)
 					{
 						stream.SendNext(motorcycleController.pendingCoinID[i]);
 					}
@@ -681,18 +680,18 @@ public class CarSync : NetplaySync
 			}
 				
 				
-			Vector3 posInfo = (Vector3)stream.ReceiveNext();
-			float FLZ = posInfo.x;
-			float FRZ = posInfo.y;
-			float RLZ = posInfo.z;
+			Vector3 skidHeights = (Vector3)stream.ReceiveNext();
+			float FLZ = skidHeights.x;
+			float FRZ = skidHeights.y;
+			float RLZ = skidHeights.z;
 			
 			float RRZ = (float)stream.ReceiveNext();
 			
 			
-			Vector3 posInfoW = (Vector3)stream.ReceiveNext();
-			float FLW = posInfoW.x;
-			float FRW = posInfoW.y;
-			float RLW = posInfoW.z;
+			Vector3 wheelHeights = (Vector3)stream.ReceiveNext();
+			float FLW = wheelHeights.x;
+			float FRW = wheelHeights.y;
+			float RLW = wheelHeights.z;
 			
 			float RRW = (float)stream.ReceiveNext();
 			
@@ -784,10 +783,10 @@ public class CarSync : NetplaySync
 				Game_Scavenge.setPlayerSocre(photonView.ownerId, ourGame_ScavengeScore);
 			}
 			
-			byte coinPickedUp = (byte)stream.ReceiveNext();
-			if(coinPickedUp != 0)
+			byte coinCount = (byte)stream.ReceiveNext();
+			if(coinCount != 0)
 			{
-				for(int i=0; i<coinPickedUp; i++)
+				for(int i=0; i<coinCount; i++)
 				{
 					byte coinID = (byte)stream.ReceiveNext();
 					

@@ -23,7 +23,7 @@ public class Moo_Netplay : MooMenu
     /// Room name saved by reconnectToRoom. It is rejoined automatically the next time the login
     /// panel opens.
     /// </summary>
-    private static string cachedNameString = string.Empty;
+    private static string cachedRoomName = string.Empty;
 
     public UILabel errorTitleLabel;
     public UILabel errorBodyLabel;
@@ -155,13 +155,13 @@ public class Moo_Netplay : MooMenu
         // setPanel then rejoins that room once the login panel is reached.
         if (PhotonNetwork.inRoom || PhotonNetwork.insideLobby)
         {
-            cachedNameString = PhotonNetwork.inRoom ? PhotonNetwork.room.name : string.Empty;
+            cachedRoomName = PhotonNetwork.inRoom ? PhotonNetwork.room.name : string.Empty;
             NetplayManager.disconnect();
             show();
         }
         else
         {
-            cachedNameString = string.Empty;
+            cachedRoomName = string.Empty;
         }
     }
 
@@ -194,11 +194,11 @@ public class Moo_Netplay : MooMenu
         {
             updateRooms();
             // The cache is cleared before roomButton runs, so the rejoin is tried only once.
-            if (cachedNameString != string.Empty)
+            if (cachedRoomName != string.Empty)
             {
-                string temp = cachedNameString;
-                cachedNameString = string.Empty;
-                roomButton(temp);
+                string roomName = cachedRoomName;
+                cachedRoomName = string.Empty;
+                roomButton(roomName);
             }
         }
     }

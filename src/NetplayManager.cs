@@ -54,11 +54,7 @@ public class NetplayManager : MonoBehaviour
     {
         get
         {
-            bool tempBool = onlineMode && (Game_Scavenge.active || Game_Gather.active);
-
-            
-
-            return tempBool;
+            return onlineMode && (Game_Scavenge.active || Game_Gather.active);
         }
     }
 
@@ -145,15 +141,15 @@ public class NetplayManager : MonoBehaviour
     {
         RoomInfo[] roomList = PhotonNetwork.GetRoomList();
 
-        int nonFullRooms = 0;
+        int openRooms = 0;
         
         foreach (RoomInfo room in roomList)
         {
-            // nonFullRooms is counted but not returned; the result is the total room count, full
+            // openRooms is counted but not returned; the result is the total room count, full
             // rooms included, as callers index getRoomList() by it and show a full room's row disabled.
             if (room.open == true)
             {
-                nonFullRooms++;
+                openRooms++;
             }
         }
 

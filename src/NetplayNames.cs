@@ -147,26 +147,26 @@ public class NetplayNames : MonoBehaviour
             loadedName = true;
         }
 
-        string returnCode =
+        string fullName =
             getFirstName(currentFirstNameIndex) + " " +
             getMiddleName(currentMiddleNameIndex) + " " +
             getLastName(currentLastNameIndex);
 
         // The display part is cached before the suffix is added; getExternalName returns only that
         // part.
-        _externalName = returnCode;
+        _externalName = fullName;
         
         // The "__" marker separates the shown name from the player ID and timestamp, which keep
         // the full string unique. getExternalName(string) strips everything from the marker on.
-        returnCode += "__"; // Escape char
+        fullName += "__"; // Escape char
 
         if (PhotonNetwork.connected)
         {
-            returnCode += PhotonNetwork.player.ID;
+            fullName += PhotonNetwork.player.ID;
         }
 
-        returnCode += DateTime.Now.ToString();
+        fullName += DateTime.Now.ToString();
 
-        return returnCode;
+        return fullName;
     }
 }

@@ -10,7 +10,7 @@ public class NetplayRestorator : Photon.MonoBehaviour
 	
 	public static NetplayRestorator self;
 	int cachedID;
-	int cachedSenderID;
+	int cachedOwnerID;
 	
 	bool shouldSendUpdate = false;
 	
@@ -25,9 +25,9 @@ public class NetplayRestorator : Photon.MonoBehaviour
 	{
 		if( Motorcycle_Controller.self != null )
 		{
-			PhotonView photonView = Motorcycle_Controller.self.gameObject.GetPhotonView();
-			cachedID = photonView.viewID;
-			cachedSenderID = photonView.ownerId;
+			PhotonView carView = Motorcycle_Controller.self.gameObject.GetPhotonView();
+			cachedID = carView.viewID;
+			cachedOwnerID = carView.ownerId;
 			cachedItem = "bob";
 			shouldSendUpdate = true;
 		}
@@ -93,7 +93,7 @@ public class NetplayRestorator : Photon.MonoBehaviour
 				
 				
 				stream.SendNext(cachedID);
-				stream.SendNext(cachedSenderID);
+				stream.SendNext(cachedOwnerID);
 				
 				shouldSendUpdate = false;
 			}
@@ -103,7 +103,7 @@ public class NetplayRestorator : Photon.MonoBehaviour
 			string newCarString = (string)stream.ReceiveNext();
 			Debug.Log("NetplayRestorator: recieved name: "+newCarString);
 			Debug.Log(" Got View ID "+stream.PeekNext());
-			int iD = (int)stream.ReceiveNext();
+			int viewID = (int)stream.ReceiveNext();
 			Debug.Log(" Got Owner ID "+stream.PeekNext());
 			int ownerID = (int)stream.ReceiveNext();
 			
@@ -112,9 +112,9 @@ public class NetplayRestorator : Photon.MonoBehaviour
 			// A match needs both the view id and the owner id to be equal.
 			foreach(PhotonView pView in instantiatedViews)
 			{
-				if( pView.viewID == iD && pView.ownerId == ownerID )
+				if( pView.viewID == viewID && pView.ownerId == ownerID )
 				{
-					Debug.Log("NetplayRestorator: This thing is already instantiated! "+iD);
+					Debug.Log("NetplayRestorator: This thing is already instantiated! "+viewID);
 					alreadyInstantiated = true;
 				}
 			}
@@ -124,17 +124,17 @@ public class NetplayRestorator : Photon.MonoBehaviour
 			bool disableDupeCars = false;
 			if( !alreadyInstantiated && disableDupeCars )
 			{
-				GameObject prefab = PhotonNetwork.Instantiate(newCarString, new Vector3(-20,8,26), Quaternion.identity,0);
-				prefab.name += typeof(NetplayRestorator).Name;
+				GameObject newCar = PhotonNetwork.Instantiate(newCarString, new Vector3(-20,8,26), Quaternion.identity,0);
+				newCar.name += typeof(NetplayRestorator).Name;
 				
-				Debug.Log("NetplayRestorator Created: "+prefab);
+				Debug.Log("NetplayRestorator Created: "+newCar);
 				
-				PhotonView pView = prefab.GetComponent<PhotonView>();
-				pView.viewID = iD;
+				PhotonView pView = newCar.GetComponent<PhotonView>();
+				pView.viewID = viewID;
 				pView.ownerId = ownerID;
 				instantiatedViews.Add(pView);
 				
-				prefab.SetActive(true);
+				newCar.SetActive(true);
 			}
 			else
 			{

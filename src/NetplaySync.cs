@@ -232,17 +232,17 @@ public abstract class NetplaySync : Photon.MonoBehaviour
         }
         
         //Remove erroneous velocities
-        Vector3 predictedTimeVelocity = syncVelocity * (timeSinceLastPacket) +
+        Vector3 predictedOffset = syncVelocity * (timeSinceLastPacket) +
             syncVelocity * totalPingS;
 
         // Drops any extrapolation step longer than 1000 units (squared length 1e6) rather than
         // letting a bad velocity teleport the body.
-        if (predictedTimeVelocity.sqrMagnitude > 1000000f)
+        if (predictedOffset.sqrMagnitude > 1000000f)
         {
-            predictedTimeVelocity = Vector3.zero;
+            predictedOffset = Vector3.zero;
         }
 
-        Vector3 predictedPosition = syncSource + predictedTimeVelocity;
+        Vector3 predictedPosition = syncSource + predictedOffset;
 
         Vector3 lerpedLocation = syncSource;
 
