@@ -203,9 +203,9 @@ public class CObject : MonoBehaviour
 			{
 				if(Motorcycle_Controller.playerCar != null)
 				{
-					float d = (inTransform.position - Motorcycle_Controller.playerCar.transform.position).sqrMagnitude;
+					float sqrDistance = (inTransform.position - Motorcycle_Controller.playerCar.transform.position).sqrMagnitude;
 					
-					if(d < _nearPlayerCutoff)
+					if(sqrDistance < _nearPlayerCutoff)
 						return true;
 				}
 			}

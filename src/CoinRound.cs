@@ -167,12 +167,12 @@ public class CoinRound<T> : MonoBehaviour where T : CoinRound<T>
 		// again.
 		coin.name += "[collected]";
 
-		int inval = coin.GetComponent<CNetworkCoin>().networkValue;
+		int coinValue = coin.GetComponent<CNetworkCoin>().networkValue;
 		// The score is added here only for local pickups. Remote callers use the returned value.
 		if (local)
-			addPlayerScore(ownerID, inval, isFinished, timeLeft);
+			addPlayerScore(ownerID, coinValue, isFinished, timeLeft);
 		
-		return inval;
+		return coinValue;
 	}
 	
 	/// <summary>
@@ -248,13 +248,13 @@ public class CoinRound<T> : MonoBehaviour where T : CoinRound<T>
 		foreach (int playerID in playerScores.Keys)
 		{
 			int score     = playerScores[playerID];
-			float imeTek = getPlayerTime(playerID);
+			float playerTime = getPlayerTime(playerID);
 			
 			Debug.Log(" I  " + playerID + " score " + score);
 			
 			Debug.Log("Name " + NetplayManager.getExternalName(playerID));
 			Debug.Log("Score: " + score);
-			Debug.Log("Time: " + imeTek);
+			Debug.Log("Time: " + playerTime);
 		}
 	}
 	

@@ -65,9 +65,7 @@ public class Game_Gather : CoinRound<Game_Gather>
 			}
 			
 			
-			bool isg = (bool)PhotonNetwork.room.customProperties["isGather"];
-			
-			return isg;
+			return (bool)PhotonNetwork.room.customProperties["isGather"];
 		}
 	}
 		
@@ -102,14 +100,12 @@ public class Game_Gather : CoinRound<Game_Gather>
 			{
 				if(hasInitialised)
 				{
-					// The name is reversed: this is true while time still remained before the
-					// tick.
-					bool atEnd = (timeLeft > 0);
+					bool hadTimeLeft = (timeLeft > 0);
 					timeLeft -= Time.fixedDeltaTime;
 					if(timeLeft < 0)
 					{
 						timeLeft = 0;
-						if(atEnd)
+						if(hadTimeLeft)
 						{
 							isFinished = true;
 							Debug.Log ("Game_Gather finished");
@@ -121,12 +117,12 @@ public class Game_Gather : CoinRound<Game_Gather>
 			
 	}
 	
-	public static int collectedCoin(int inVal, int ownerID, bool local = false)
+	public static int collectedCoin(int objectID, int ownerID, bool local = false)
 	{
 		if (self == null)
 			return 0;
 		
-		return self.collectCoin(inVal, ownerID, local, isFinished, timeLeft);
+		return self.collectCoin(objectID, ownerID, local, isFinished, timeLeft);
 	}
 	
 	/// <summary>

@@ -20,8 +20,7 @@ public class Game_Scavenge : CoinRound<Game_Scavenge>
 			if (PhotonNetwork.room == null) return false;
 			if (!PhotonNetwork.room.customProperties.ContainsKey("isGather")) return false;
 			if (!PhotonNetwork.room.customProperties.ContainsKey("isScavenger")) return false;
-			bool wasGather = (bool)PhotonNetwork.room.customProperties["isScavenger"];
-			return wasGather;
+			return (bool)PhotonNetwork.room.customProperties["isScavenger"];
 		}
 	}
 	

@@ -185,10 +185,10 @@ public class LevelDetails : MonoBehaviour
 		{
 			if (o == null || !(o is CPowerup) || !o.m_active || o.m_state != CObject.PickupState.state_ready)
 				continue;
-			float d = (o.transform.position - inObject.transform.position).sqrMagnitude;
-			if (d < best)
+			float sqrDistance = (o.transform.position - inObject.transform.position).sqrMagnitude;
+			if (sqrDistance < best)
 			{
-				best = d;
+				best = sqrDistance;
 				nearest = o;
 			}
 		}

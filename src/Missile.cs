@@ -111,14 +111,14 @@ public class Missile : Weapon
         {
             if (_currentState == stateType.flying)
             {
-                float deltaTime = Time.time - _startTime;
+                float elapsed = Time.time - _startTime;
 
                 // Homing only begins after 0.5 seconds so the missile clears the launcher first.
-                bool startLock = deltaTime > 0.5f;
+                bool startLock = elapsed > 0.5f;
 
                 if (isCannon)
                 {
-                    if (deltaTime < 0.2f)
+                    if (elapsed < 0.2f)
                     {
                         // Cannon velocity is forced only during the first 0.2 seconds; after that
                         // the shot flies ballistically.
@@ -137,7 +137,7 @@ public class Missile : Weapon
                             3.4f*Time.deltaTime);
                     }
 
-                    if (deltaTime < 0.1f)
+                    if (elapsed < 0.1f)
                     {
                         // For the first 0.1 seconds the missile matches the launcher's speed, then
                         // holds 44 units per second.
@@ -153,7 +153,7 @@ public class Missile : Weapon
                 }
 
                 // A timed-out missile explodes with ignoreTarget so it neither hits nor notifies.
-                if (deltaTime > timeoutTime)
+                if (elapsed > timeoutTime)
                 {
                     asplode(true);
                     Puff.makePuff(transform.position, Suspension.state.air, 1);
@@ -177,7 +177,6 @@ public class Missile : Weapon
         {
             if (!ignoreTarget)
             {
-                bool isLocalTarget = isLocalObject;
                 bool targetIsPlayer = _currentTarget.isPlayerVehicle;
 
                 // Offline only the player's bike takes hit effects here; online only non-player
@@ -185,7 +184,7 @@ public class Missile : Weapon
                 bool localHit = (!NetplayManager.onlineMode && _currentTarget.isPlayerVehicle) || NetplayManager.onlineMode && !targetIsPlayer;
                 bool sameDevice = !NetplayManager.onlineMode;
                 // Online, the owner of the missile reports hits on other racers to the network.
-                bool cProcessor = NetplayManager.onlineMode && isLocalTarget && !targetIsPlayer;
+                bool notifyPayload = NetplayManager.onlineMode && isLocalObject && !targetIsPlayer;
 
                 if (localHit)
                 {
@@ -195,7 +194,7 @@ public class Missile : Weapon
                 {
                     performLocalEffects();
                 }
-                if (cProcessor)
+                if (notifyPayload)
                 {
                     performPayloadNotify();
                 }

@@ -393,16 +393,16 @@ public class Moo_LevelPassed : MooMenu {
 		MooManager.self.showMenu("moo_shop", false, "moo_vselect");
 	}
 	
-	string b(string inString){
+	string blue(string inString){
 		return TT.blue(inString);
 	}
 	
-	string c(string inString){
+	string grey(string inString){
 		return TT.grey(inString);	
 	}
 	
-	string bp(int inVal){
-		return b("$" + TT.price(inVal));
+	string bluePrice(int inVal){
+		return blue("$" + TT.price(inVal));
 	}
 	
 }

@@ -113,8 +113,8 @@ public class Stopper : Weapon
         {
             if (_currentState == stateType.placed)
             {
-                float deltaTime = Time.time - _startTime;
-				if (deltaTime > timeoutTime)
+                float elapsed = Time.time - _startTime;
+				if (elapsed > timeoutTime)
                 {
                     Puff.makePuff(transform.position, Suspension.state.air, 1);
                     removeThreat();
@@ -132,7 +132,7 @@ public class Stopper : Weapon
             // _currentTarget must be set before this call; OnTriggerEnter assigns it.
             bool localHit = (!NetplayManager.onlineMode && _currentTarget.isPlayerVehicle) || NetplayManager.onlineMode && !_currentTarget.isPlayerVehicle;
             bool sameDevice = !NetplayManager.onlineMode;
-            bool cProcessor = false; // no longer used.
+            bool notifyPayload = false; // no longer used.
 
             if (localHit)
             {
@@ -142,7 +142,7 @@ public class Stopper : Weapon
             {
                 performLocalEffects();
             }
-            if (cProcessor)
+            if (notifyPayload)
             {
                 performPayloadNotify();
             }

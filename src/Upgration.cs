@@ -296,8 +296,7 @@ public class UpgradeManager : MonoBehaviour {
 		/// </summary>
 		public static bool bought_everything{
 			get{
-				bool _totale = false;
-				return _totale;
+				return false;
 			}
 			set {
 				unlockEverything();
@@ -454,16 +453,16 @@ public class UpgradeManager : MonoBehaviour {
 				reloadStats();
 				
 			
-				// The locals are unused; the constructors register each plane. IDs 0-6 must stay
-				// consecutive for isPreviousUnlocked and unlockEverything.
-				Airplane cessna = new Airplane(0,"Snubby P", 0, 0, "No Description","fixed", "okMainBOOTY_snubby_p");
-				Airplane aerothalia = new Airplane(1,"Todd P", 0, 0, "No Description","fixed", "okMainBOOTY_todd_p");
-				Airplane boeing = new Airplane(2,"Single P", 0, 0, "No Description","fixed", "okMainBOOTY_single_p");
+				// The constructors register each plane. IDs 0-6 must stay consecutive for
+				// isPreviousUnlocked and unlockEverything.
+				new Airplane(0,"Snubby P", 0, 0, "No Description","fixed", "okMainBOOTY_snubby_p");
+				new Airplane(1,"Todd P", 0, 0, "No Description","fixed", "okMainBOOTY_todd_p");
+				new Airplane(2,"Single P", 0, 0, "No Description","fixed", "okMainBOOTY_single_p");
 				
-				Airplane airliner729 = new Airplane(3,"Nancy P", 0, 0, "No Description","fixed", "okMainBOOTY_nancy_p");
-				Airplane bigberth = new Airplane(4,"Prudence P", 0, 0, "No Description","fixed", "okMainBOOTY_prudence_p");
-				Airplane airbus1200 = new Airplane(5,"Larry P", 0, 0, "No Description","fixed", "okMainBOOTY_larry_p");
-				Airplane boeing777 = new Airplane(6,"Rusty P", 0, 0, "No Description","fixed", "okMainBOOTY_rusty_p");
+				new Airplane(3,"Nancy P", 0, 0, "No Description","fixed", "okMainBOOTY_nancy_p");
+				new Airplane(4,"Prudence P", 0, 0, "No Description","fixed", "okMainBOOTY_prudence_p");
+				new Airplane(5,"Larry P", 0, 0, "No Description","fixed", "okMainBOOTY_larry_p");
+				new Airplane(6,"Rusty P", 0, 0, "No Description","fixed", "okMainBOOTY_rusty_p");
 
 				saveStats();
 
