@@ -10,11 +10,11 @@ public class CGroundBoost : CObject
 	
 	public AudioSource mySource;
 	
-	float rv()
+	float centredRandom()
 	{
 		return 0.5f - Random.value;
 	}
-	float hrv()
+	float upperHalfRandom()
 	{
 		return 0.5f + Random.value * 0.5f;
 	}
@@ -36,25 +36,25 @@ public class CGroundBoost : CObject
 				
 				// Cone position in the car's local space; negative x means it is on the car's
 				// left, so it is pushed left.
-				Vector3 left = _lastCar.transform.InverseTransformPoint(transform.position);
+				Vector3 localPos = _lastCar.transform.InverseTransformPoint(transform.position);
 				
 
                 
 				
 				Vector3 pushDirection = _lastCar.transform.right*0.5f;
 				
-				bool isLeft = left.x < 0;
+				bool isLeft = localPos.x < 0;
 				
 				if(isLeft)
 					pushDirection *= -1;
 				
 				// Keeps 0.21 to 0.42 of the sideways push on x and z and removes vertical, before
 				// adding a small lift.
-				pushDirection.Scale(new Vector3(0.42f * hrv(), 0, 0.42f * hrv()));
+				pushDirection.Scale(new Vector3(0.42f * upperHalfRandom(), 0, 0.42f * upperHalfRandom()));
 				
 				pushDirection += Vector3.up * 0.1f;
 				
-				Vector3 spin = new Vector3(rv(), rv(), rv()) * 40;
+				Vector3 spin = new Vector3(centredRandom(), centredRandom(), centredRandom()) * 40;
 				
 				Puff.makeCone(transform.position, pushDirection, spin);
 				

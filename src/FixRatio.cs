@@ -8,7 +8,7 @@ public class FixRatio : MonoBehaviour
 	void Start()
 	{
 		// Stores the starting height-to-width scale ratio, e.g. 2 for a scale of (1, 2).
-		originalRatio = ((float)transform.localScale.y)/((float)transform.localScale.x);
+		originalRatio = transform.localScale.y/transform.localScale.x;
 		originalY = transform.localScale.y;
 	}
 	

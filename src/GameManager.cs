@@ -76,8 +76,8 @@ public class GameManager : MonoBehaviour {
 				// non-digit throws, and a digit above 3 overflows the four-entry arrays.
 				int bannerID =  int.Parse(new string(slotid[slotid.Length - 1], 1));
 
-				preBannerURL[bannerID] = (string)(node["adurl"]);
-				preBannerImageURL[bannerID] =  (string)(node["imgurl"]);
+				preBannerURL[bannerID] = node["adurl"];
+				preBannerImageURL[bannerID] =  node["imgurl"];
 				// Any query string is stripped from the image URL before it is downloaded.
 				int queryIndex = preBannerImageURL[bannerID].IndexOf("?");
 				if (queryIndex >= 0)

@@ -100,8 +100,7 @@ public class MooAdvertButton : MooButton
 				if (adPending) {
 					if (IAS_Manager.Instance.GetAdTexture (adID, isBackScreen) != null) {
 						url = IAS_Manager.Instance.GetAdURL (adID, isBackScreen);
-						Texture adTexture = IAS_Manager.Instance.GetAdTexture (adID, isBackScreen);
-						setTexture (adTexture);
+						setTexture (IAS_Manager.Instance.GetAdTexture (adID, isBackScreen));
 					}
 				}
 			}
@@ -127,12 +126,12 @@ public class MooAdvertButton : MooButton
 				secondMaterialApplied = true;
 			}
 
-			UITexture uiText = GetComponent <UITexture>();
-			if (meshRenderer != null || uiText != null) { // Apply Image to the actual advert
+			UITexture uiTexture = GetComponent <UITexture>();
+			if (meshRenderer != null || uiTexture != null) { // Apply Image to the actual advert
 				if (meshRenderer != null) {
 					meshRenderer.material.mainTexture = adTexture;
-				} else if (uiText != null) {
-					uiText.mainTexture = adTexture;
+				} else if (uiTexture != null) {
+					uiTexture.mainTexture = adTexture;
 				}
 				
 				// change the size of the button (billboard?) based on the image ratio
@@ -146,8 +145,8 @@ public class MooAdvertButton : MooButton
 				
 				if (meshRenderer != null)
 					meshRenderer.enabled = true; // Show
-				else if (uiText != null)
-					uiText.enabled = true; // Show
+				else if (uiTexture != null)
+					uiTexture.enabled = true; // Show
 			}
 		} else {
 			Debug.LogWarning ("MooAdvertButton: Could not get ad texture on updateAdvert()");

@@ -14,17 +14,17 @@ public class MooCheckBox : MooButton
 		
 		// The state flips first, so the suffix names the new state. For example, "global_sound"
 		// turned on sends "global_sound_on".
-		string curSuffix = myString + (myState ? "_on" : "_off");
+		string sentString = myString + (myState ? "_on" : "_off");
 		
 		if (myString.IndexOf("global_")==0)
 		{
 			SoundHandler.playClip(SoundHandler.self.clip_Cone, true);
-			ControlHandler.buttonPressed(curSuffix);
+			ControlHandler.buttonPressed(sentString);
 		}
 		else
 		{
 			SoundHandler.playClip(SoundHandler.self.clip_Cone, true);
-			sendUpwards(this.gameObject, curSuffix, -666);
+			sendUpwards(this.gameObject, sentString, -666);
 		}
 	}
 	

@@ -62,14 +62,14 @@ public class MooSubText : MonoBehaviour {
 			return text;
 		}
 		set{
-			text = ResolveTextSize(value, overrideWrapSize);
+			text = wrapWords(value, overrideWrapSize);
 		}
 	}
 	/// <summary>
 	/// Greedy word wrap: a word goes onto a new line once the current line plus a space and the
 	/// word would pass lineLength.
 	/// </summary>
-	string ResolveTextSize(string input, int lineLength) {
+	string wrapWords(string input, int lineLength) {
     
 		// Split string by " " 
 	    string[] words = input.Split(" "[0]);

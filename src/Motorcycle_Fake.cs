@@ -9,15 +9,15 @@ public class Motorcycle_Fake : MonoBehaviour
     {
     }
 
-    public void setTexture(int inTexture)
+    public void setTexture(int inID)
     {
-        Material texture = TextureCache.getTexture(AirportManager.airplaneFromId(inTexture).myTextureString);
-        setTexture(texture);
+        Material material = TextureCache.getTexture(AirportManager.airplaneFromId(inID).myTextureString);
+        setTexture(material);
     }
 
-    public void setTexture(Material inTexture)
+    public void setTexture(Material inMaterial)
     {
-        Motorcycle_Fake.setMaterialsOnSubTransforms(transform, inTexture);
+        Motorcycle_Fake.setMaterialsOnSubTransforms(transform, inMaterial);
     }
 
     private static void setMaterialsOnSubTransforms(Transform inTransform, Material inMaterial)
@@ -28,9 +28,9 @@ public class Motorcycle_Fake : MonoBehaviour
         {
             inTransform.renderer.sharedMaterial = inMaterial;
         }
-        foreach (Transform transform in inTransform)
+        foreach (Transform child in inTransform)
         {
-            Motorcycle_Fake.setMaterialsOnSubTransforms(transform, inMaterial);
+            Motorcycle_Fake.setMaterialsOnSubTransforms(child, inMaterial);
         }
     }
 }

@@ -8,12 +8,12 @@ public class SidePortal : MonoBehaviour {
 	public bool matchY = false;
 	public bool matchZ = false;
 
-	private Vector3 pv = Vector3.zero;
+	private Vector3 playerPos = Vector3.zero;
 	
 	private bool doUpdate = false;
 	
-	Transform pt = null;
-	Transform mt = null;
+	Transform playerTransform = null;
+	Transform myTransform = null;
 	
 	/// <summary>
 	/// When not playing, doUpdate keeps its last value, so Update may still move the object.
@@ -21,16 +21,16 @@ public class SidePortal : MonoBehaviour {
 	void FixedUpdate () {
 		if(LevelManager.playing && Motorcycle_Controller.playerCar != null)
 		{
-			if(mt == null)
-				mt = transform;
+			if(myTransform == null)
+				myTransform = transform;
 
-			pt = Motorcycle_Controller.playerCar.transform;
-			pv = pt.position;
+			playerTransform = Motorcycle_Controller.playerCar.transform;
+			playerPos = playerTransform.position;
 			
 			// matchX is gated on X distance but copies the player's Z in Update, and matchZ the
 			// reverse; the 50-unit limit applies per axis.
-			float distX = Mathf.Abs(pv.x - mt.position.x);
-			float distZ = Mathf.Abs(pv.z - mt.position.z);
+			float distX = Mathf.Abs(playerPos.x - myTransform.position.x);
+			float distZ = Mathf.Abs(playerPos.z - myTransform.position.z);
 
 			doUpdate = false;
 			
@@ -46,13 +46,13 @@ public class SidePortal : MonoBehaviour {
 		if(!doUpdate)
 			return;
 		
-		Vector3 pos = mt.position;
+		Vector3 pos = myTransform.position;
 		if(matchX)
-			pos.z = pt.position.z + offsetVector.z;
+			pos.z = playerTransform.position.z + offsetVector.z;
 		if(matchY)
-			pos.y = pt.position.y + offsetVector.y;
+			pos.y = playerTransform.position.y + offsetVector.y;
 		if(matchZ)
-			pos.x = pt.position.x + offsetVector.x;
+			pos.x = playerTransform.position.x + offsetVector.x;
 			
 		transform.position = pos;
 

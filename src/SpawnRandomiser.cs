@@ -55,7 +55,7 @@ public class SpawnRandomiser :MonoBehaviour {
 		int x = randCell % cellDivisionsX;
 		int y = Mathf.FloorToInt(randCell / cellDivisionsX);
 
-		Vector3 returnPos = new Vector3((float)x * (float)cellSizeX,0, (float)y * (float)cellSizeY);
+		Vector3 returnPos = new Vector3((float)x * cellSizeX,0, (float)y * cellSizeY);
 		returnPos += new Vector3(offsetX,0,offsetY);
 		
 		return returnPos;
@@ -68,18 +68,18 @@ public class SpawnRandomiser :MonoBehaviour {
 	/// </summary>
 	private int checkEmpty(int inVal, int maxVal)
 	{
-		int _return = inVal;
+		int cell = inVal;
 		//keep looping cells untill we find an empty one
-		while(cellsTaken[_return])
+		while(cellsTaken[cell])
 		{
 			//go to next row/col index
-			_return += 13;
+			cell += 13;
 			//wrap back to the start of the grid
-			if(_return >= maxVal)
-				_return -= maxVal;
+			if(cell >= maxVal)
+				cell -= maxVal;
 		}
 		
-		return _return;
+		return cell;
 	}
 	
 }
