@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 5-7: driving controls, weapons and level objects.
+// Driving controls, weapons and level objects.
 public class DrivingTests : GameTest
 {
 	Motorcycle_Controller car;

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-4 and 17: title, first play, level select, brief, pause, toast and the back screen.
+// Title, first play, level select, brief, pause, toast and the back screen.
 public class MenuFlowTests : GameTest
 {
 	// Level select with levelMax low is met only after a crash, which the player can't cause; the

@@ -4,7 +4,7 @@ using ExitGames.Client.Photon;
 using UnityEngine;
 using Xunit;
 
-// Jobs 12 (online lobby) and 13 (online round).
+// The online lobby and the online round.
 public class OnlineTests : GameTest
 {
 	static Moo_Netplay Lobby { get { return Moo_Netplay.self; } }

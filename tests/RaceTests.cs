@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Jobs 8-9: laps to the finish, the win and fail screens, levelMax, retries.
+// Laps to the finish, the win and fail screens, levelMax, retries.
 public class RaceTests : GameTest
 {
 	// Levels above 0 have no way in from the player; the game's own load is used.

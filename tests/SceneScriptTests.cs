@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Job 18: small scene scripts, text helpers, saved arrays, chat phrases and lobby error texts.
+// Small scene scripts, text helpers, saved arrays, chat phrases and lobby error texts.
 public class SceneScriptTests : GameTest
 {
 	[Fact]

@@ -9,7 +9,7 @@ using ArabicSupport;
 using UnityEngine;
 using Xunit;
 
-// Jobs 14 (ads and analytics), 15 (settings) and 16 (Arabic text).
+// Ads and analytics, settings and Arabic text.
 public class ServiceTests : GameTest
 {
 	// ###################### ADS AND ANALYTICS ######################

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 10 (vehicles, unlocks, shop) and 11 (back screen).
+// Vehicles, unlocks, the shop and the back screen.
 public class ShopTests : GameTest
 {
 	static string Text(string menu, string field)
