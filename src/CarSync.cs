@@ -267,11 +267,11 @@ public class CarSync : NetplaySync
 	private Quaternion pendingOutgoingWeaponRotation = Quaternion.identity;
 
 	private bool pendingOutgoingWeaponPayload = false;
-	private int pendingOutgoingWeapongPayloadID = 0;
+	private int pendingOutgoingWeaponPayloadID = 0;
 	public void localWeaponPayload(int viewID)
 	{
 		pendingOutgoingWeaponPayload = true;
-		pendingOutgoingWeapongPayloadID = viewID;
+		pendingOutgoingWeaponPayloadID = viewID;
 	}
 
 	public void handleServerWeaponPayload(int inWeaponID)
@@ -537,7 +537,7 @@ public class CarSync : NetplaySync
 				{
 					pendingOutgoingWeaponPayload = false;
 					stream.SendNext((byte)1);
-					stream.SendNext(pendingOutgoingWeapongPayloadID);
+					stream.SendNext(pendingOutgoingWeaponPayloadID);
 				}
 				else
 				{
@@ -716,10 +716,10 @@ public class CarSync : NetplaySync
 				setY(motorcycleController.suspensionRL.wheelMesh.transform, RLW);
 				setY(motorcycleController.suspensionRR.wheelMesh.transform, RRW);
 				
-				motorcycleController.suspensionFL.setWheeRotation(wheelRotation);
-				motorcycleController.suspensionFR.setWheeRotation(wheelRotation);
-				motorcycleController.suspensionRL.setWheeRotation(wheelRotation);
-				motorcycleController.suspensionRR.setWheeRotation(wheelRotation);
+				motorcycleController.suspensionFL.setWheelRotation(wheelRotation);
+				motorcycleController.suspensionFR.setWheelRotation(wheelRotation);
+				motorcycleController.suspensionRL.setWheelRotation(wheelRotation);
+				motorcycleController.suspensionRR.setWheelRotation(wheelRotation);
 				
 				motorcycleController.suspensionFL.setSteerAngle(steering_angle);
 				motorcycleController.suspensionFR.setSteerAngle(steering_angle);
@@ -774,13 +774,13 @@ public class CarSync : NetplaySync
 				ourGame_GatherScore = (int)stream.ReceiveNext();
 				// The score is assigned before coin messages, so the "Total" shown below is the
 				// sender's reported score.
-				Game_Gather.setPlayerSocre(photonView.ownerId, ourGame_GatherScore);
+				Game_Gather.setPlayerScore(photonView.ownerId, ourGame_GatherScore);
 			}
 			int ourGame_ScavengeScore = 0;
 			if(game_scavengeActive)
 			{
 				ourGame_ScavengeScore = (int)stream.ReceiveNext();
-				Game_Scavenge.setPlayerSocre(photonView.ownerId, ourGame_ScavengeScore);
+				Game_Scavenge.setPlayerScore(photonView.ownerId, ourGame_ScavengeScore);
 			}
 			
 			byte coinCount = (byte)stream.ReceiveNext();

@@ -180,7 +180,7 @@ public class CoinRound<T> : MonoBehaviour where T : CoinRound<T>
 	/// reached sooner. A player's first recorded score gets 120, which ranks them last among
 	/// players with the same score.
 	/// </summary>
-	protected static void setPlayerSocre(int inPlayer, int inScore, bool isFinished, float timeLeft)
+	protected static void setPlayerScore(int inPlayer, int inScore, bool isFinished, float timeLeft)
 	{
 		if (isFinished)
 			return;

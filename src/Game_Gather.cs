@@ -179,9 +179,9 @@ public class Game_Gather : CoinRound<Game_Gather>
 		self.spawnCoins(randomSeed);
 	}
 	
-	public static void setPlayerSocre(int inID, int inScore)
+	public static void setPlayerScore(int inID, int inScore)
 	{
-		setPlayerSocre(inID, inScore, isFinished, timeLeft);
+		setPlayerScore(inID, inScore, isFinished, timeLeft);
 	}
 	
 	public static void addPlayerScore(int inPlayer, int inScore)

@@ -254,9 +254,9 @@ public class Game_Scavenge : CoinRound<Game_Scavenge>
 		return self.collectCoin(objectID, ownerID, local, isFinished, timeLeft);
 	}
 	
-	public static void setPlayerSocre(int inPlayer, int inScore)
+	public static void setPlayerScore(int inPlayer, int inScore)
 	{
-		setPlayerSocre(inPlayer, inScore, isFinished, timeLeft);
+		setPlayerScore(inPlayer, inScore, isFinished, timeLeft);
 	}
 	
 	public static void addPlayerScore(int inPlayer, int inScore)

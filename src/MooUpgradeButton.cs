@@ -33,7 +33,7 @@ public class MooUpgradeButton : MooButton {
 	void findMyText(){
 	}
 	
-	public void overrideFuntions(string newFunction, int newIndex){
+	public void overrideFunctions(string newFunction, int newIndex){
 		functionString = newFunction;
 		upgradeIndex = newIndex;
 	}

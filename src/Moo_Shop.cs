@@ -40,7 +40,7 @@ public class Moo_Shop : MooMenu
 		go.AddComponent<MeshRenderer>();
 		MooUpgradeButton b = go.AddComponent<MooUpgradeButton>();
 		b.myString = "item_" + index;
-		b.overrideFuntions("itemClicked", index);
+		b.overrideFunctions("itemClicked", index);
 		b.myText = go.AddComponent<MooSubText>();
 
 		GameObject title = new GameObject("title");

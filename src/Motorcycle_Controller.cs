@@ -87,7 +87,7 @@ public class Motorcycle_Controller : MonoBehaviour
     private float _unstickDropTime;
     private Waypoint _unstickRestorationPoint;
 
-    private float _timeWeaponWasAccquired;
+    private float _timeWeaponWasAcquired;
 
     private bool _ignoreOtherCars;
     private float _startTime;
@@ -96,10 +96,10 @@ public class Motorcycle_Controller : MonoBehaviour
     private float _weapon_flicker_delay_current;
     private float _weapon_flicker_end_time;
     private float _weapon_flicker_next_time;
-    private bool _chosingWeapon;
+    private bool _choosingWeapon;
     private int _tempWeaponSelection;
     private WeaponType _currentWeapon;
-    private int launcFrameCount = 0;
+    private int launchFrameCount = 0;
 
     //
     // boost mode
@@ -1539,12 +1539,12 @@ public class Motorcycle_Controller : MonoBehaviour
 
     public void setRandomWeapon()
     {
-        if (!_chosingWeapon)
+        if (!_choosingWeapon)
         {
             _weapon_flicker_delay_current = m_weapon_flicker_delay_start;
             _weapon_flicker_end_time = Time.time + m_weapon_flicker_totalTime;
             _weapon_flicker_next_time = Time.time + _weapon_flicker_delay_current;
-            _chosingWeapon = true;
+            _choosingWeapon = true;
 
             // Only a random pickup starts the flicker from a random index among the first four.
             // Otherwise it starts from the last selection.
@@ -1574,13 +1574,13 @@ public class Motorcycle_Controller : MonoBehaviour
     // if forceCurrent is true, it will ignore flickering and set the weapon to be the current temp value
     private void updateRandomWeapon(bool forceCurrent = false)
     {
-        if (_chosingWeapon)
+        if (_choosingWeapon)
         {
             // When the flicker ends, or when a restore forces it, whatever index is showing
             // becomes the weapon.
             if (Time.time > _weapon_flicker_end_time || forceCurrent)
             {
-                _chosingWeapon = false;
+                _choosingWeapon = false;
 
                 if (forceCurrent)
                 {
@@ -1722,7 +1722,7 @@ public class Motorcycle_Controller : MonoBehaviour
 	public void setWeapon(WeaponType inWeapon, bool force = false) {
         // A new weapon is only accepted when slots are empty, when clearing, or when forced, and
         // never during the flicker.
-        if (!_chosingWeapon) {
+        if (!_choosingWeapon) {
             if (inWeapon == WeaponType.weapon_none || currentWeapon == WeaponType.weapon_none || force) {
                 if (inWeapon == WeaponType.weapon_random) {
                     setRandomWeapon();
@@ -1810,7 +1810,7 @@ public class Motorcycle_Controller : MonoBehaviour
                     }
 
                     if (_currentWeaponObject != null || _currentWeapon == WeaponType.weapon_boost) {
-                        _timeWeaponWasAccquired = Time.time;
+                        _timeWeaponWasAcquired = Time.time;
 
                         if (isPlayerVehicle && !m_finishedRace){
                             SoundHandler.playClip(SoundHandler.self.clip_ButtonPress);
@@ -1833,7 +1833,7 @@ public class Motorcycle_Controller : MonoBehaviour
         if (_currentWeapon != WeaponType.weapon_none && _currentWeapon != WeaponType.weapon_random)
         {
             // x % 1 is always 0, so computer cars are never throttled here.
-            if(isAI == false || (isAI == true && launcFrameCount % 1 == 0)) {
+            if(isAI == false || (isAI == true && launchFrameCount % 1 == 0)) {
                 float findAngle = 45f;
                 float findRange = 20f;
                 float useRange = 100f;
@@ -1881,7 +1881,7 @@ public class Motorcycle_Controller : MonoBehaviour
 					// m_AI_maximum_weapon_hold_time seconds.
 					if (isAI && TargetLocator.most_central_target != null) {
 						fireCondition = true;
-					} else if (isAI && Time.time > _timeWeaponWasAccquired + m_AI_maximum_weapon_hold_time) {
+					} else if (isAI && Time.time > _timeWeaponWasAcquired + m_AI_maximum_weapon_hold_time) {
 						fireCondition = true;
 					}
                 }

@@ -436,7 +436,7 @@ public class Suspension : MonoBehaviour
             float t_rpm = colliderArray[shortestTravelIndex].rpm;
             float degreesThisFrame = (t_rpm * 6.0f * Time.deltaTime);
             totalRotation += degreesThisFrame;
-            setWheeRotation(totalRotation);
+            setWheelRotation(totalRotation);
         }
     }
 
@@ -445,7 +445,7 @@ public class Suspension : MonoBehaviour
         return totalRotation;
     }
 
-    public void setWheeRotation(float inAngle)
+    public void setWheelRotation(float inAngle)
     {
         wheelMesh.transform.localEulerAngles = new Vector3(inAngle, 0, 0);
         if (flipDecorativeWheel)

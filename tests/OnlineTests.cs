@@ -284,11 +284,11 @@ public class OnlineTests : GameTest
 	[Fact]
 	public void SortedScoresPutsBestFirstAndTiesByEarlierTime()
 	{
-		Game_Scavenge.setPlayerSocre(1, 1);
-		Game_Scavenge.setPlayerSocre(2, 2);
-		Game_Scavenge.setPlayerSocre(3, 3);
+		Game_Scavenge.setPlayerScore(1, 1);
+		Game_Scavenge.setPlayerScore(2, 2);
+		Game_Scavenge.setPlayerScore(3, 3);
 		Game_Scavenge.timeLeft = 100;
-		Game_Scavenge.setPlayerSocre(4, 2);
+		Game_Scavenge.setPlayerScore(4, 2);
 		Game_Scavenge.addPlayerScore(5, 2);
 		Assert.Equal(new[] { 3, 5, 2, 4, 1 }, Game_Scavenge.sortedScores().ConvertAll(p => p.Key));
 	}
