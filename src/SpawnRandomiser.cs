@@ -55,7 +55,7 @@ public class SpawnRandomiser :MonoBehaviour {
 		int x = randCell % cellDivisionsX;
 		int y = Mathf.FloorToInt(randCell / cellDivisionsX);
 
-		Vector3 returnPos = new Vector3((float)x * cellSizeX,0, (float)y * cellSizeY);
+		Vector3 returnPos = new Vector3(x * cellSizeX,0, y * cellSizeY);
 		returnPos += new Vector3(offsetX,0,offsetY);
 		
 		return returnPos;

@@ -374,8 +374,8 @@ public class UpgradeManager : MonoBehaviour {
 			cacheDirty = true;
 		}
 	/// <summary>
-	/// Recomputed only after setCacheDirty, then clamped to 0..max_levels*3; with 20 levels the cap
-	/// is 60.
+	/// Recomputed only after setCacheDirty, then clamped to 0..max_levels*3; with 40 levels the cap
+	/// is 120.
 	/// </summary>
 	public static int totalCash
 	{
